@@ -12,24 +12,6 @@ using System.Xml.Serialization;
 
 namespace TELRIVIA.MLWebComponent
 {
-    [ComImport,
-    Guid("CB5BDC81-93C1-11CF-8F20-00805F2CD064"),
-    InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-    public interface IObjectSafety
-    {
-        [PreserveSig]
-        UInt32 GetInterfaceSafetyOptions(
-            ref Guid riid,
-            [MarshalAs(UnmanagedType.U4)] ref int pdwSupportedOptions,
-            [MarshalAs(UnmanagedType.U4)] ref int pdwEnabledOptions);
-
-        [PreserveSig]
-        UInt32 SetInterfaceSafetyOptions(
-            ref Guid riid,
-            [MarshalAs(UnmanagedType.U4)] int dwOptionSetMask,
-            [MarshalAs(UnmanagedType.U4)] int dwEnabledOptions);
-    }
-
     [ProgId("MLWebComponent.MLWebComponent"),
     ComVisible(true),
     Guid("C137E319-41FE-4F0F-BD1F-190424FD7E2B"),
@@ -135,7 +117,7 @@ namespace TELRIVIA.MLWebComponent
             try
             {
                 string strPath = Path.Combine(sComponentFolder, "MLWebComponentSettings.xml");
-                if (File.Exists(strPath))
+                if (System.IO.File.Exists(strPath))
                 {
                     using (Stream file = new FileStream(strPath, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {

@@ -1,5 +1,4 @@
 using System;
-using TELRIVIA.MLV5.i18nUtil;
 using System.Runtime.InteropServices;
 
 namespace TELRIVIA.MLWebComponent

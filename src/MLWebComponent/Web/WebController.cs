@@ -16,6 +16,7 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Print;
 using TELRIVIA.MLWebComponent.Settings;
+using TELRIVIA.MLV5.Common.InputSetting;
 
 namespace TELRIVIA.MLWebComponent.Web
 {
@@ -718,7 +719,7 @@ namespace TELRIVIA.MLWebComponent.Web
         private bool IsNeededDownloadFile(string sLocalFullPath, DateTime oServerFileDate, EnumGetFileParam eParam)
         {
             // Is exist local file?
-            if (!File.Exists(sLocalFullPath))
+            if (!System.IO.File.Exists(sLocalFullPath))
             {
                 return true;
             }
@@ -730,7 +731,7 @@ namespace TELRIVIA.MLWebComponent.Web
             }
 
             // Is need download because this file is later?
-            DateTime dateLocalFile = File.GetLastWriteTime(sLocalFullPath);
+            DateTime dateLocalFile = System.IO.File.GetLastWriteTime(sLocalFullPath);
             if (DateTime.Compare(dateLocalFile, oServerFileDate) >= 0)
             {
                 // Not need download because the local file is up to date.

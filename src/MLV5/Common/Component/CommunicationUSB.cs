@@ -1078,6 +1078,13 @@ namespace TELRIVIA.MLV5.Common.Component
                                                         UInt32* lpNumberOfBytesRead,
                                                         OVERLAPPED* lpOverlapped);
         #endregion
+        private static class CommunicationProtocol
+        {
+            public const Protocols None = default(Protocols);
+        }
+        private static String GetDeviceInterfacePath(IntPtr p0, SP_DEVICE_INTERFACE_DATA p1) { throw new NotImplementedException(); }
+        public byte[] ReceiveData() { throw new NotImplementedException(); }
+        public void sendData(Byte[] p0) { throw new NotImplementedException(); }
     }
 
 

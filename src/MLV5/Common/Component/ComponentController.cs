@@ -15,7 +15,6 @@ using TELRIVIA.MLWebComponent;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.App.Authenticate;
 using TELRIVIA.MLV5.Common.App.Data;
-using TELRIVIA.MLV5.Common.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input;

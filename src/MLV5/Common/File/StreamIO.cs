@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
-using TELRIVIA.MLV5.Common.Library;
 using System.Reflection;
 
 namespace TELRIVIA.MLV5.Common.File

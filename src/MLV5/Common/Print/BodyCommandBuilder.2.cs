@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using TELRIVIA.MLV5.Common;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.Data.Base;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Printer;

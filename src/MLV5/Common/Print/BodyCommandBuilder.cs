@@ -1,3 +1,12 @@
+using System;
+using System.Text;
+using TELRIVIA.MLV5.Common.Design;
+using TELRIVIA.MLV5.Common.Design.Data;
+using TELRIVIA.MLV5.Common.File.Data;
+using TELRIVIA.MLV5.Common.Input.Data;
+using TELRIVIA.MLV5.Common.Variable;
+using TELRIVIA.MLV5.Common.Variable.Data;
+
 namespace TELRIVIA.MLV5.Common.Print
 {
 	public partial class BodyCommandBuilder : TELRIVIA.MLV5.Common.Print.CommandBuilder
@@ -51,5 +60,36 @@ namespace TELRIVIA.MLV5.Common.Print
 		private int m_nWinFontLogDrawingNumOfTimes;
 		#endregion Fields
 		#endregion Private Member Variables
+		public class ArrayOfBodyCommandFormat
+		{
+		}
+		public bool BuildCommad(DesignObject p0, string p1, bool p2, ref bool p3) { throw new NotImplementedException(); }
+		public static bool CanTextCommand(Text p0, string p1) { throw new NotImplementedException(); }
+		public void ClearCommand() { throw new NotImplementedException(); }
+		private byte[] ConvertGraphicCommand(int p0, int p1, byte[] p2, ref string p3) { throw new NotImplementedException(); }
+		private byte[] GetByteData(string p0) { throw new NotImplementedException(); }
+		private byte[] GetByteDataIBM00858(string p0) { throw new NotImplementedException(); }
+		private byte[] GetByteDataShiftJIS(string p0) { throw new NotImplementedException(); }
+		private byte[] GetByteDataUTF8(string p0) { throw new NotImplementedException(); }
+		private string GetCommand(string p0, string p1, ReplaceAnyCommandParam p2) { throw new NotImplementedException(); }
+		private int GetDataLength(string p0) { throw new NotImplementedException(); }
+		private int GetDataLengthIBM00858(string p0) { throw new NotImplementedException(); }
+		private int GetDataLengthShiftJIS(string p0) { throw new NotImplementedException(); }
+		private int GetDataLengthUTF8(string p0) { throw new NotImplementedException(); }
+		public TELRIVIA.MLV5.Common.Print.SequencePrinterInfo GetSequencePrinterInfo(EnumVariableReference? p0, VariableNumber p1) { throw new NotImplementedException(); }
+		private string GetSumbolSubKey(string p0, object p1, object p2, EnumMicroPDFMode? p3, EnumInputMode? p4, bool? p5) { throw new NotImplementedException(); }
+		public bool HasSecurityQRCipheredData(SecurityQRSettings p0, ref string p1) { throw new NotImplementedException(); }
+		public bool IsBuildCommadWithPregeneratedCommand(PrintOperationSettings p0, Text p1) { throw new NotImplementedException(); }
+		private void RegistCommand(DesignObject p0, byte[] p1) { throw new NotImplementedException(); }
+		private void ReplaceBodyParam(string p0, ref string p1, object[] p2, Encoding p3) { throw new NotImplementedException(); }
+		private byte[] ReplaceByteData(byte[] p0, int p1, int p2, byte[] p3) { throw new NotImplementedException(); }
+		private void ReplaceCounterCommand(SequencePrinterInfo p0, ref string p1) { throw new NotImplementedException(); }
+		private void ReplaceLocateCommand(EnumRotation p0, int p1, int p2, ref string p3) { throw new NotImplementedException(); }
+		public MLFile GlobalFile { get; set; }
+		public MLFile LayoutFile { get; set; }
+		public int OffsetH { get; set; }
+		public int OffsetV { get; set; }
+		private MLEncoding m_oAscIIEncoding;
+		private TELRIVIA.MLV5.Common.Printer.Printer m_oPrinter;
 	}
 }

@@ -20,8 +20,6 @@ using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View;
 using TELRIVIA.MLV5.Common.Input.Data;
-using TELRIVIA.MLV5.Communication;
-using TELRIVIA.MLV5.Communication.Data;
 
 namespace TELRIVIA.MLV5.Common.Print
 {

@@ -391,7 +391,7 @@ namespace TELRIVIA.MLV5.Common.Print
                         // Only fixed, calculate, sequence and copy variables may take their tax
                         // rate from another variable; for other types oTaxEditVariable stays null
                         // and the rate comes from the settings alone.
-                        if (oPrintVariable.Type == TELRIVIA.MLV5.Common.Variable.EnumVariableType.Fixed ||
+                        if (oPrintVariable.Type == TELRIVIA.MLV5.Common.Variable.EnumVariableType.Fix ||
                             oPrintVariable.Type == TELRIVIA.MLV5.Common.Variable.EnumVariableType.Calculate ||
                             oPrintVariable.Type == TELRIVIA.MLV5.Common.Variable.EnumVariableType.Sequence ||
                             oPrintVariable.Type == TELRIVIA.MLV5.Common.Variable.EnumVariableType.Copy)

@@ -1,13 +1,16 @@
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input;
-using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Printer;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Core;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.MemoryMappedFiles;
+using System.Text;
+using System.Windows;
+using TELRIVIA.MLV5.Common.Component;
+using TELRIVIA.MLV5.Common.Design.Data;
+using TELRIVIA.MLV5.Common.Input.Data;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
@@ -1207,5 +1210,70 @@ namespace TELRIVIA.MLV5.Common.Print
 			}
 			return result;
 		}
+		public CreatePrinterCommandProc(System.Threading.CancellationToken? p0, string p1, MLFile p2, string p3, object p4, MemoryMappedFile p5, DateTime p6, DateTime p7, string p8, PrinterManager p9, TELRIVIA.MLV5.Common.Printer.Printer p10, bool p11, string p12, bool p13, object p14, bool p15, bool p16, object p17, bool p18, bool p19, bool p20, bool p21, int p22, int p23, object p24, object p25, bool p26) { throw new NotImplementedException(); }
+		public bool CanDividRecord() { throw new NotImplementedException(); }
+		private bool CreateFixedDocument(TELRIVIA.MLV5.Common.Design.UI.View.DesignViewModelBase p0, System.Drawing.Drawing2D.Matrix p1, bool p2, bool p3, System.Windows.Point p4, int p5, string[] p6, ref System.Windows.Controls.Canvas p7) { throw new NotImplementedException(); }
+		private string GetBasePathFromLayoutType(int p0) { throw new NotImplementedException(); }
+		private string GetDataFromVariableRecord(EnumPrintVariableReference p0, Variable.Data.VariableItem p1, TELRIVIA.MLV5.Common.Variable.Data.ArrayOfVariable p2, string[] p3) { throw new NotImplementedException(); }
+		private MLFile GetLayoutFile(int p0) { throw new NotImplementedException(); }
+		public void GetPrintDocumentPageSize(out Size p0, out Thickness p1, out Size p2, out Point p3) { throw new NotImplementedException(); }
+		private TELRIVIA.MLV5.Common.Variable.Data.ArrayOfVariable GetVariables(EnumPrintVariableReference p0) { throw new NotImplementedException(); }
+		public void IsDividePrintJob(RecordHead p0, int p1, out bool p2, out int? p3, out int p4) { throw new NotImplementedException(); }
+		private bool IsOutputPrintHistory(EnumBaseCommandType p0, DesignObject p1) { throw new NotImplementedException(); }
+		private void OutputPrintHistory(int p0, DesignObject p1, string p2) { throw new NotImplementedException(); }
+		public void PutExceptionLog(Exception p0) { throw new NotImplementedException(); }
+		public EnumResult Run() { throw new NotImplementedException(); }
+		public bool SearchNewPageRecord(int p0, bool p1) { throw new NotImplementedException(); }
+		public bool SearchSortCutItemRecord(int p0, bool p1) { throw new NotImplementedException(); }
+		private bool SetCopyDataAfterEdit(EnumPrintVariableReference p0, ref string[] p1) { throw new NotImplementedException(); }
+		private void SetDataToVariableRecord(string p0, EnumVariableEditDataModify p1, bool p2, EnumPrintVariableReference p3, VariableItem p4, ArrayOfVariable p5, ref string[] p6) { throw new NotImplementedException(); }
+		public bool SetMLComponetHeadTail(ref RecordHead p0) { throw new NotImplementedException(); }
+		private bool SetReferencedChildData(EnumPrintVariableReference p0, VariableItem p1, ArrayOfVariable p2, ref string[] p3) { throw new NotImplementedException(); }
+		public void SetSequenceValueOfRecord(bool p0, int p1, bool p2, VariableItem p3, ArrayOfVariable p4, string[] p5) { throw new NotImplementedException(); }
+		private void ShowError(string p0, params object[] p1) { throw new NotImplementedException(); }
+		private void ShowError(string p0) { throw new NotImplementedException(); }
+		public void UpdateSequenceValue(VariableItem p0, ArrayOfVariable p1) { throw new NotImplementedException(); }
+		public bool HasPrintHistoryHandler { get; set; }
+		public bool HasTraceLogHandler { get; set; }
+		public bool HasWinFontLogHandler { get; set; }
+		private bool IsMLComponent { get; set; }
+		public int LocalVariableCount { get; set; }
+		public MLComponentPrintInfo MLComponentPrintInfo { get; set; }
+		public List<string> PrintErrorCorection { get; set; }
+		public PrintHistoryHandler PrintHistoryHandler { get; set; }
+		public PrintPresetData PrintPresetData { get; set; }
+		public TraceLogHandler TraceLogHandler { get; set; }
+		public Int32 WinFontLogDrawingNumOfTimes { get; set; }
+		public WinFontLogHandler WinFontLogHandler { get; set; }
+		public bool m_bFinalPageFile;
+		public bool m_bFirstPageFile;
+		private bool m_bIsEjectionCut;
+		public bool m_bIsGenerateFixedDataCommands;
+		private bool m_bIsOutputFile;
+		public bool m_bIsRecordEndAsNextSortCut;
+		public bool m_bIsRecordEndAsPageEnd;
+		public bool m_bIsShownSampleCaption;
+		public System.DateTime m_dtBaseTime;
+		public int m_nBeginRecordNumber;
+		public int m_nEndRecordNumber;
+		private System.Threading.CancellationToken? m_oCancelToken;
+		public MemoryMappedFile m_oCurrentMappedFile;
+		private MLFile m_oGlobalFile;
+		private MLFile m_oHeadFile;
+		private MLFile m_oLayoutFile;
+		private MLCheck m_oMLCheck;
+		private MLComponentPrintInfo m_oMLComponentPrintInfo;
+		private MLEdit m_oMLEdit;
+		private MLEncoding m_oMLEncoding;
+		private PrintOperationSettings m_oPrintOperationSettings;
+		private TELRIVIA.MLV5.Common.Printer.Printer m_oPrinter;
+		private PrinterManager m_oPrinterManager;
+		public string[] m_oRemainderOnCreateCommand;
+		private StringBuilder m_oStringBuilder;
+		private MLFile m_oTailFile;
+		private TargetVariableInfos m_oTargetVariableInfos;
+		public string m_sLayoutPath;
+		public string m_sOutputFilePath;
+		public string m_sPrinterName;
 	}
 }

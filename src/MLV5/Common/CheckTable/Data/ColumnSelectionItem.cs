@@ -1,7 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using TELRIVIA.MLV5.Common.Variant.Data;
-using TELRIVIA.MLV5.Common.Driver.Data;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.App.Data;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 
-using TELRIVIA.MLV5.Common.Define;	
 
 namespace TELRIVIA.MLV5.Common.Design.Data
 {

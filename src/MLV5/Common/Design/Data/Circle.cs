@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using TELRIVIA.MLV5.Common.Design;
-using TELRIVIA.MLV5.Common.Design.Property.UI.Editor;
-using TELRIVIA.MLV5.Common.Variant.Data;
 using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
-using TELRIVIA.MLV5.Serializer;
-using TELRIVIA.MLV5.Common.Print.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes;
 using System.Windows;
 using System.Windows.Media;
 using TELRIVIA.MLV5.Common.Printer;
+using TELRIVIA.MLV5.Common.InputSetting;
 
 namespace TELRIVIA.MLV5.Common.Design.Data
 {

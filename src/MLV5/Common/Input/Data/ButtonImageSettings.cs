@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Windows.Media;
-using TELRIVIA.MLV5.Common.Variable.Util;
 using TELRIVIA.MLV5.Common.Variable.Data;
 using System.Windows.Media.Imaging;
 using System.Xml.Serialization;

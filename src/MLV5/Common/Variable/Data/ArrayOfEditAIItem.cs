@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using TELRIVIA.MLV5.Common.Data.Variable;
 
 namespace TELRIVIA.MLV5.Common.Variable.Data
 {

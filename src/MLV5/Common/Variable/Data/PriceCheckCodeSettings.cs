@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;       // INotifyPropertyChanged等
 
-using TELRIVIA.MLV5.Common.Define.Variable;
 using TELRIVIA.MLV5.Common.Variable.Data;
 
 namespace TELRIVIA.MLV5.Common.Variable.Data

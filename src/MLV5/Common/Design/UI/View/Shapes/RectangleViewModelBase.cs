@@ -2,11 +2,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using WPFControlLibrary;
 using TELRIVIA.MLV5.Common.Design.Data;
-using TELRIVIA.MLV5.Common.Design.Commands;
-using TELRIVIA.MLV5.Common.Design.Enum;
-using TELRIVIA.Common.Properties;
 #endregion
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 {

@@ -1,7 +1,6 @@
 using System;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Design.UI.View.Shapes.Primitives;
-using TELRIVIA.MLV5.Common.Design.UI.View.ViewModel;
 
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 {

@@ -1,0 +1,16 @@
+
+namespace TELRIVIA.MLV5.Common.App.Authenticate
+{
+    public enum EnumAuthenticateResult
+    {
+        Success,
+        NotExistFile,
+        IoError,
+        InvalidFormat,
+        Falsificated,
+        Expired,
+        MismatchedKey,
+        MismatchedApplication,
+        NotAllowColorLayout
+    }
+}

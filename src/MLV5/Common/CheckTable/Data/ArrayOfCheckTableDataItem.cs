@@ -1,0 +1,7 @@
+
+namespace TELRIVIA.MLV5.Common.CheckTable.Data
+{
+    public class ArrayOfCheckTableDataItem : MLDataCollectionBase<object>
+    {
+    }
+}

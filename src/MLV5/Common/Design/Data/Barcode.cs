@@ -1,0 +1,9 @@
+using System;
+
+namespace TELRIVIA.MLV5.Common.Design.Data
+{
+    [Serializable]
+    public class Barcode : DesignObject
+    {
+    }
+}

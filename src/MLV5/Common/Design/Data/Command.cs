@@ -1,0 +1,12 @@
+using System;
+using TELRIVIA.MLV5.Common.Print;
+
+namespace TELRIVIA.MLV5.Common.Design.Data
+{
+    [Serializable]
+    public class Command : DesignObject
+    {
+        public bool IsDesignArea { get; set; }
+        public EnumSendTiming SendTiming { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using TELRIVIA.MLV5.Common.Variable;
+using TELRIVIA.MLV5.Common.Variable.Data;
+
+namespace TELRIVIA.MLV5.Common.Design.Data
+{
+    [Serializable]
+    public class CompositeSymbol : DesignObject
+    {
+        public object /*?*/ CompositeHeight { get; set; }
+        public EnumSymbolTypes CompositeType { get; set; }
+        public EnumDataType DataType { get; set; }
+        public object /*?*/ Magnification { get; set; }
+        public object /*?*/ Segment { get; set; }
+        public VariableNumber VariableNumber1 { get; set; }
+        public EnumVariableReference? VariableReference1 { get; set; }
+    }
+}

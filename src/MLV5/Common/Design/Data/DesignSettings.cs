@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+using TELRIVIA.MLV5.Common.InputSetting;
+
+namespace TELRIVIA.MLV5.Common.Design.Data
+{
+    [Serializable]
+    public class DesignSettings : MLDataBase
+    {
+        public IEnumerable<DesignObject> GetDesignObjects(bool p0) { throw new NotImplementedException(); }
+        public DesignObjectSettings BackSettings { get; set; }
+        public ColorPrinterSettings ColorPrinterSettings { get; set; }
+        public EnumDeviceType DeviceType { get; set; }
+        public DesignObjectSettings FrontSettings { get; set; }
+        public string GlobalInformationFile { get; set; }
+        public MultipleSettings MultipleSettings { get; set; }
+        public object /*?*/ OutputPrintTicket { get; set; }
+        public PrintDetailSettings PrintDetailSettings { get; set; }
+        public bool PrinterBothSide { get; set; }
+        public double PrinterDpm { get; set; }
+        public string PrinterModel { get; set; }
+        public SheetSettings SheetSettings { get; set; }
+    }
+}

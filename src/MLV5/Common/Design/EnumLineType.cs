@@ -1,0 +1,8 @@
+
+namespace TELRIVIA.MLV5.Common.Design
+{
+    public enum EnumLineType
+    {
+        Solid
+    }
+}

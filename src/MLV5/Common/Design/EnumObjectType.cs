@@ -1,0 +1,12 @@
+
+namespace TELRIVIA.MLV5.Common.Design
+{
+    public enum EnumObjectType
+    {
+        Circle,
+        Text,
+        Command,
+        Rfid,
+        RedArea
+    }
+}

@@ -1,0 +1,9 @@
+
+namespace TELRIVIA.MLV5.Common.Design
+{
+    public enum EnumPrintingMode
+    {
+        Command,
+        Graphic
+    }
+}

@@ -1,0 +1,11 @@
+
+namespace TELRIVIA.MLV5.Common.Design
+{
+    public enum EnumRotation
+    {
+        Rotation90,
+        Rotation180,
+        Rotation270,
+        Rotation0
+    }
+}

@@ -1,0 +1,7 @@
+
+namespace TELRIVIA.MLV5.Common.Design.UI.View.ViewModel
+{
+    internal class __ns
+    {
+    }
+}

@@ -1,0 +1,8 @@
+
+namespace TELRIVIA.MLV5.Common.File
+{
+    public enum FileFormat
+    {
+        Binary
+    }
+}

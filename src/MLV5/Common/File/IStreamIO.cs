@@ -1,0 +1,7 @@
+
+namespace TELRIVIA.MLV5.Common.File
+{
+    public interface IStreamIO
+    {
+    }
+}

@@ -1,0 +1,7 @@
+
+namespace TELRIVIA.MLV5.Common.Input.Data
+{
+    public abstract class FigureBase : InputObjectBase
+    {
+    }
+}

@@ -1,0 +1,7 @@
+
+namespace TELRIVIA.MLV5.Common.Input.Data
+{
+    public class ImageCustomSettings : MLDataBase
+    {
+    }
+}

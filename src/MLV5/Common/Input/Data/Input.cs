@@ -1,0 +1,23 @@
+
+namespace TELRIVIA.MLV5.Common.Input.Data
+{
+    public class Input : InputObjectBase
+    {
+        public bool CanDisplay { get; set; }
+        public bool CanInput { get; set; }
+        public int Height { get; set; }
+        public InitialValueSettings InitialValueSettings { get; set; }
+        public InputCheckSettings InputCheckSettings { get; set; }
+        public InputFontSettings InputFontSettings { get; set; }
+        public int InputHeight { get; set; }
+        public int InputLength { get; set; }
+        public int InputWidth { get; set; }
+        public bool IsClearAfterPrint { get; set; }
+        public bool IsIMEStart { get; set; }
+        public bool IsRow { get; set; }
+        public bool IsSortingCutHeaderTailKey { get; set; }
+        public int Width { get; set; }
+        public int X { get; set; }
+        public int Y { get; set; }
+    }
+}

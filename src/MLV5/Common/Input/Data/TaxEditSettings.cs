@@ -1,0 +1,19 @@
+using TELRIVIA.MLV5.Common.Variable;
+using TELRIVIA.MLV5.Common.Variable.Data;
+
+namespace TELRIVIA.MLV5.Common.Input.Data
+{
+    public class TaxEditSettings : MLDataBase
+    {
+        public bool IsEnabled { get; set; }
+        public bool IsFixed { get; set; }
+        public object /*?*/ RoundPoint { get; set; }
+        public object /*?*/ RoundType { get; set; }
+        public decimal TaxRate { get; set; }
+        public int TaxSelectionNumber { get; set; }
+        public EnumTaxSelectionType TaxSelectionType { get; set; }
+        public EnumVariableReference? TaxVariableReference { get; set; }
+        public VariableNumber TaxVariableSelectionNumber { get; set; }
+        public object /*?*/ Type { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+
+namespace TELRIVIA.MLV5.Common.Input
+{
+    public enum EnumCheckDigitItemType
+    {
+        Fixed,
+        Variable
+    }
+}

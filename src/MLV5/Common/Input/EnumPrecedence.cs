@@ -1,0 +1,8 @@
+
+namespace TELRIVIA.MLV5.Common.Input
+{
+    public enum EnumPrecedence
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+
+namespace TELRIVIA.MLV5.Common.InputSetting
+{
+    public enum EnumInputDataType
+    {
+        Hex,
+        Ascii
+    }
+}

@@ -1,0 +1,7 @@
+
+namespace TELRIVIA.MLV5.Common.Print.Data
+{
+    internal class __ns
+    {
+    }
+}

@@ -1,0 +1,8 @@
+
+namespace TELRIVIA.MLV5.Common.Print
+{
+    public enum EnumSendTiming
+    {
+        Data
+    }
+}

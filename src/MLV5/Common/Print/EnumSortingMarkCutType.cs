@@ -1,0 +1,14 @@
+
+namespace TELRIVIA.MLV5.Common.Print
+{
+    public enum EnumSortingMarkCutType
+    {
+        PrintNumber,
+        Disable,
+        PrinterSetting,
+        Row,
+        Page,
+        ItemValue,
+        Operation
+    }
+}

@@ -1,0 +1,9 @@
+
+namespace TELRIVIA.MLV5.Common.Print
+{
+    public enum MLComponentFormoverlayTypes
+    {
+        Load,
+        Save
+    }
+}

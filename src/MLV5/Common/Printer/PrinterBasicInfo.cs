@@ -1,0 +1,8 @@
+
+namespace TELRIVIA.MLV5.Common.Printer
+{
+    public class PrinterBasicInfo
+    {
+        public System.Text.Encoding PrinterEncoding { get; set; }
+    }
+}

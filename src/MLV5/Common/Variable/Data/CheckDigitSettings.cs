@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace TELRIVIA.MLV5.Common.Variable.Data
+{
+    [System.Serializable]
+    public class CheckDigitSettings : TELRIVIA.MLV5.Common.MLDataBase
+    {
+        public List<CheckDigitItemVariable> Items { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+
+namespace TELRIVIA.MLV5.Common.Variable
+{
+    public enum EnumCalculateType
+    {
+        PriceRound,
+        PriceCheckCode,
+        Expression,
+        CheckDigit
+    }
+}

@@ -1,0 +1,9 @@
+
+namespace TELRIVIA.MLV5.Common.Variable
+{
+    public enum EnumCommaEdit
+    {
+        None,
+        Half
+    }
+}

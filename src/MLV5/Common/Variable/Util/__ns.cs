@@ -1,0 +1,7 @@
+
+namespace TELRIVIA.MLV5.Common.Variable.Util
+{
+    internal class __ns
+    {
+    }
+}

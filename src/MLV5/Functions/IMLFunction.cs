@@ -1,0 +1,7 @@
+
+namespace TELRIVIA.MLV5.Functions
+{
+    public interface IMLFunction
+    {
+    }
+}
