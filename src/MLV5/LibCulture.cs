@@ -1,10 +1,23 @@
 using System;
+using System.Globalization;
 
 namespace TELRIVIA.MLV5
 {
+    /// <summary>
+    /// The culture that the library formats and parses in, whatever the machine's culture is.
+    /// </summary>
     public static class LibCulture
     {
-        public static System.Globalization.CultureInfo GetMLDefaultCulture() { throw new NotImplementedException(); }
-        public static string GetMLDefaultCultureName() { throw new NotImplementedException(); }
+        private const string ML_DEFAULT_CULTURE_NAME = "ja-JP";
+
+        public static CultureInfo GetMLDefaultCulture()
+        {
+            return new CultureInfo(GetMLDefaultCultureName());
+        }
+
+        public static string GetMLDefaultCultureName()
+        {
+            return ML_DEFAULT_CULTURE_NAME;
+        }
     }
 }

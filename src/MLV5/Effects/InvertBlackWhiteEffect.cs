@@ -1,4 +1,3 @@
-
 namespace TELRIVIA.MLV5.Effects
 {
     public class InvertBlackWhiteEffect : System.Windows.Media.Effects.ShaderEffect

@@ -1,4 +1,3 @@
-
 namespace TELRIVIA.MLV5.Functions
 {
     public interface IMLFunction

@@ -1,4 +1,3 @@
-
 namespace TELRIVIA.MLV5.Win32APIs
 {
     public static class GDI32

@@ -1,4 +1,3 @@
-
 namespace TELRIVIA.MLV5.Common.Component
 {
     public enum COMM_ERROR

@@ -1,6 +1,10 @@
-
 namespace TELRIVIA.MLV5.Common.Component
 {
+    /// <summary>
+    /// Result codes of the components' calls. Success is 0 and the printer-type mismatches are
+    /// 151-153; the others are numbered from 1001 so that none meets a code that the same calls
+    /// return as a number (1, 2, 7, 11, 12, 51-53, 201, 202, 804, 820, 821, the print-error codes).
+    /// </summary>
     public enum EnumMLComponentError
     {
         OpenedCommunicationPort = 1001,

@@ -1,8 +1,8 @@
-
 namespace TELRIVIA.MLV5.Common.File
 {
     public enum FileFormat
     {
-        Binary
+        Binary,
+        Xml
     }
 }

@@ -1,4 +1,3 @@
-
 namespace TELRIVIA.MLV5.Common.Input
 {
     public enum EnumVariableEditDataModify

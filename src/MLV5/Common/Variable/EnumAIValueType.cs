@@ -1,4 +1,3 @@
-
 namespace TELRIVIA.MLV5.Common.Variable
 {
     public enum EnumAIValueType

@@ -1,4 +1,3 @@
-
 namespace TELRIVIA.MLV5.Common.CheckTable.Data
 {
     public class ArrayOfCheckTableDataItem : MLDataCollectionBase<object>

@@ -1,4 +1,3 @@
-
 namespace TELRIVIA.MLV5.Common.Input.Data
 {
     public class InputFontSettings : MLDataBase

@@ -1,4 +1,3 @@
-
 namespace TELRIVIA.MLV5.Common.Sort.Data
 {
     public class ArrayOfAssignmentItem : MLDataCollectionBase<object>

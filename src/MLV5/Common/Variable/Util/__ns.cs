@@ -1,4 +1,3 @@
-
 namespace TELRIVIA.MLV5.Common.Variable.Util
 {
     internal class __ns
