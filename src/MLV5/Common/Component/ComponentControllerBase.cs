@@ -5,6 +5,7 @@ using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.File;
 using System.IO.MemoryMappedFiles;
 using TELRIVIA.MLV5.Common.File.Data;
+using TELRIVIA.MLV5.Common.InputSetting;
 using TELRIVIA.MLWebComponent;
 
 namespace TELRIVIA.MLV5.Common.Component
@@ -64,6 +65,8 @@ namespace TELRIVIA.MLV5.Common.Component
         protected string m_sLayoutFile;
         protected string m_sOpenLayout;
         protected MLFile m_oLayoutFile;
+        /// <summary>The write time of the file that m_oLayoutFile was read from.</summary>
+        protected DateTime m_dtOpenLayout;
         protected string m_sPrnData;
         protected bool m_bHeaderTailSetting;
         protected string m_sLayoutNameCaption;
@@ -184,10 +187,57 @@ namespace TELRIVIA.MLV5.Common.Component
             return oPrinterManager;
         }
 
-        public virtual bool IsColorPrinter() { throw new NotImplementedException(); }
+        /// <summary>
+        /// Whether the layout is made for a colour printer; false when it cannot be read.
+        /// </summary>
+        public virtual bool IsColorPrinter()
+        {
+            MLFile oMLFile = this.GetLayoutFile();
+            return oMLFile != null && oMLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter;
+        }
         public int CreatePrintFile(ref MemoryMappedFile p0, MLFile p1, string p2, PrnDataTypesBase p3, bool p4, out int p5) { throw new NotImplementedException(); }
         public int CreatePrintFile(ref MemoryMappedFile p0, MLFile p1, string[] p2, PrnDataTypesBase p3, bool p4, ComponentControllerBase.OutputTypes p5, out int p6) { throw new NotImplementedException(); }
-        public MLFile GetLayoutFile() { throw new NotImplementedException(); }
-        protected string GetLayoutFullPath(string p0) { throw new NotImplementedException(); }
+        /// <summary>
+        /// The layout named by LayoutFile, read again only when the path or the file's write time
+        /// changed; null when it cannot be read.
+        /// </summary>
+        public MLFile GetLayoutFile()
+        {
+            try
+            {
+                string sPath = this.GetLayoutFullPath(this.m_sLayoutFile);
+                DateTime dtWrite = System.IO.File.GetLastWriteTimeUtc(sPath);
+                if (this.m_oLayoutFile == null || this.m_sOpenLayout != sPath || this.m_dtOpenLayout != dtWrite)
+                {
+                    this.m_oLayoutFile = null;
+                    using (FileStream oStream = new FileStream(sPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    {
+                        this.m_oLayoutFile = (MLFile)new StreamIO(oStream, typeof(MLFile), FileFormat.Xml).Deserialize();
+                    }
+                    this.m_sOpenLayout = sPath;
+                    this.m_dtOpenLayout = dtWrite;
+                }
+            }
+            catch (Exception ex)
+            {
+                this.LastError = ex;
+                this.m_sOpenLayout = "";
+                this.m_oLayoutFile = null;
+            }
+            return this.m_oLayoutFile;
+        }
+
+        /// <summary>
+        /// The full path of a layout file; a relative path is taken from the current folder, as
+        /// the paths that are relative to a layout are.
+        /// </summary>
+        protected string GetLayoutFullPath(string sLayoutFile)
+        {
+            if (String.IsNullOrEmpty(sLayoutFile))
+            {
+                return String.Empty;
+            }
+            return Path.GetFullPath(sLayoutFile);
+        }
     }
 }

@@ -2,6 +2,7 @@ namespace TELRIVIA.MLV5.Common.Design
 {
     public enum EnumOrientation
     {
-        Vertical
+        Vertical,
+        Horizontal
     }
 }

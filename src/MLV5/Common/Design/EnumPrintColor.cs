@@ -2,6 +2,7 @@ namespace TELRIVIA.MLV5.Common.Design
 {
     public enum EnumPrintColor
     {
+        Black,
         Reverse,
         Red
     }

@@ -2,6 +2,7 @@ namespace TELRIVIA.MLV5.Common.InputSetting
 {
     public enum EnumOtherCheckType
     {
+        None,
         CheckDigit,
         CheckTable,
         PriceRound,

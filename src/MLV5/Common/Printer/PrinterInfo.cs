@@ -3,35 +3,43 @@ using System.Collections.Generic;
 
 namespace TELRIVIA.MLV5.Common.Printer
 {
+    /// <summary>
+    /// What a printer model can do and the commands it takes, read from its printer definition.
+    /// Command text uses ^, { and } for ESC, STX and ETX.
+    /// </summary>
     public class PrinterInfo
     {
         public class DeviceInfo
         {
-            public double Dpm { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+            /// <summary>Dots per millimetre.</summary>
+            public double Dpm { get; set; }
         }
         public class PrintInfo
         {
-            public bool SortMark { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-            public bool FormOverlay { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+            public bool SortMark { get; set; }
+            public bool FormOverlay { get; set; }
         }
         public class MLComponentInfo
         {
-            public string CutCommand { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-            public string USBProductID { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+            /// <summary>The job that Cut sends.</summary>
+            public string CutCommand { get; set; }
+            /// <summary>The USB product ID, four hex digits.</summary>
+            public string USBProductID { get; set; }
         }
         public class GraphicCommandInfo
         {
-            public bool Exist { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+            public bool Exist { get; set; }
         }
         public class SymbolCommandInfo
         {
-            public bool QRCodeVersionSupport { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+            public bool QRCodeVersionSupport { get; set; }
         }
         public class SupportSymbolInfo
         {
-            public TELRIVIA.MLV5.Common.Design.EnumSymbolTypes Type { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+            public TELRIVIA.MLV5.Common.Design.EnumSymbolTypes Type { get; set; }
         }
         public ArcCommand ArcCommand { get; set; }
+        /// <summary>The printable area, in dots.</summary>
         public IntSize Area { get; set; }
         public PrinterInfo.DeviceInfo Device { get; set; }
         public PrinterInfo.GraphicCommandInfo GraphicCommand { get; set; }

@@ -5,5 +5,9 @@ namespace TELRIVIA.MLV5.Common.Design.Data
     [Serializable]
     public class AutoShape : DesignObject
     {
+        public AutoShape()
+            : base(EnumObjectType.AutoShape)
+        {
+        }
     }
 }

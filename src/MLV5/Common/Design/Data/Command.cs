@@ -6,6 +6,11 @@ namespace TELRIVIA.MLV5.Common.Design.Data
     [Serializable]
     public class Command : DesignObject
     {
+        public Command()
+            : base(EnumObjectType.Command)
+        {
+        }
+
         public bool IsDesignArea { get; set; }
         public EnumSendTiming SendTiming { get; set; }
     }

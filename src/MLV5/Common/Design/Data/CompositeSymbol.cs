@@ -7,6 +7,11 @@ namespace TELRIVIA.MLV5.Common.Design.Data
     [Serializable]
     public class CompositeSymbol : DesignObject
     {
+        public CompositeSymbol()
+            : base(EnumObjectType.CompositeSymbol)
+        {
+        }
+
         public object /*?*/ CompositeHeight { get; set; }
         public EnumSymbolTypes CompositeType { get; set; }
         public EnumDataType DataType { get; set; }

@@ -7,7 +7,19 @@ namespace TELRIVIA.MLV5.Common.Design.Data
     [Serializable]
     public class DesignSettings : MLDataBase
     {
-        public IEnumerable<DesignObject> GetDesignObjects(bool p0) { throw new NotImplementedException(); }
+        /// <summary>
+        /// The objects of the back side (bIsBackSide) or of the front side; none for a side the
+        /// layout does not have.
+        /// </summary>
+        public IEnumerable<DesignObject> GetDesignObjects(bool bIsBackSide)
+        {
+            DesignObjectSettings oSettings = bIsBackSide ? this.BackSettings : this.FrontSettings;
+            if (oSettings == null || oSettings.DesignObjects == null)
+            {
+                return new DesignObject[0];
+            }
+            return oSettings.DesignObjects;
+        }
         public DesignObjectSettings BackSettings { get; set; }
         public ColorPrinterSettings ColorPrinterSettings { get; set; }
         public EnumDeviceType DeviceType { get; set; }

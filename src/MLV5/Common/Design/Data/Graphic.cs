@@ -5,6 +5,11 @@ namespace TELRIVIA.MLV5.Common.Design.Data
     [Serializable]
     public class Graphic : DesignObject
     {
+        public Graphic()
+            : base(EnumObjectType.Graphic)
+        {
+        }
+
         public int GetGraphicDataBasePosX(bool p0) { throw new NotImplementedException(); }
         public int GetGraphicDataBasePosY(bool p0) { throw new NotImplementedException(); }
         public void InitPrintGraphicData() { throw new NotImplementedException(); }

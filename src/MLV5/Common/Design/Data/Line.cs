@@ -5,5 +5,9 @@ namespace TELRIVIA.MLV5.Common.Design.Data
     [Serializable]
     public class Line : DesignObject
     {
+        public Line()
+            : base(EnumObjectType.Line)
+        {
+        }
     }
 }

@@ -5,5 +5,9 @@ namespace TELRIVIA.MLV5.Common.Design.Data
     [Serializable]
     public class Rectangle : DesignObject
     {
+        public Rectangle()
+            : base(EnumObjectType.Rectangle)
+        {
+        }
     }
 }

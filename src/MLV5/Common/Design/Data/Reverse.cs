@@ -5,5 +5,9 @@ namespace TELRIVIA.MLV5.Common.Design.Data
     [Serializable]
     public class Reverse : DesignObject
     {
+        public Reverse()
+            : base(EnumObjectType.Reverse)
+        {
+        }
     }
 }

@@ -5,6 +5,11 @@ namespace TELRIVIA.MLV5.Common.Design.Data
     [Serializable]
     public class Text : DesignObject
     {
+        public Text()
+            : base(EnumObjectType.Text)
+        {
+        }
+
         public void ClearPrintGraphicData() { throw new NotImplementedException(); }
         public void CreatePrintGraphicData(TELRIVIA.MLV5.Common.Printer.Printer p0) { throw new NotImplementedException(); }
         public void SetPrintTextData(string p0) { throw new NotImplementedException(); }

@@ -2,6 +2,11 @@ namespace TELRIVIA.MLV5.Common.Input.Data
 {
     public class Input : InputObjectBase
     {
+        public Input()
+        {
+            base.m_eInputObjectType = InputSetting.EnumInputObjectType.Input;
+        }
+
         public bool CanDisplay { get; set; }
         public bool CanInput { get; set; }
         public int Height { get; set; }
