@@ -1444,11 +1444,12 @@ namespace TELRIVIA.MLWebComponent.File
                 // not already cached. Once the cache is full, rows are read but not stored.
                 bIsCache = CanAddCache(i);
                 string[] sValue = m_oFileStream.ReadFields();
-                // A null from ReadFields means the data ran out before the target. sRowData then
-                // keeps the last row read, or null if nothing was read.
+                // A null from ReadFields means the data ran out before the target, so there is
+                // no such row and sRowData is null.
                 if (sValue == null)
                 {
                     //EOF
+                    sRowData = null;
                     break;
                 }
                 sRowData = FormatRowData(sValue);
