@@ -10,6 +10,7 @@ namespace WebPage
     /// command line in order and prints what comes back. A step is "Name" (read a property),
     /// "Name=value" (set a property), "Name(arg,arg)" (call a method; the last argument takes the
     /// rest of the text, commas included; byte[] arguments are given in hex) or "sleep:ms".
+    /// "FileAccess" creates the file access component and directs the following steps to it.
     /// </summary>
     internal static class Program
     {
@@ -27,6 +28,7 @@ namespace WebPage
             foreach (string sStep in args.Length > 0 ? args : new[] { "Version" })
             {
                 if (sStep.StartsWith("sleep:")) { System.Threading.Thread.Sleep(int.Parse(sStep.Substring(6))); continue; }
+                if (sStep == "FileAccess") { oTarget = new FileAccessComponent(); continue; }
                 try { Console.WriteLine("{0} -> {1}", sStep, Show(Run(oTarget, sStep))); }
                 catch (TargetInvocationException ex) { Console.WriteLine("{0} -> {1}: {2}", sStep, ex.InnerException.GetType().Name, ex.InnerException.Message); }
             }
