@@ -1193,12 +1193,12 @@ namespace TELRIVIA.MLV5.Common.Component {
                     if ( this.ComponentType == EnumComponentType.MLWebComponent ||
                         (this.ComponentType == EnumComponentType.MLComponent && m_sPortType == "DRVX")) {
                             if ( this.m_oLicenseInformation == null ) {
-                                return (Int32)EnumMLComponentError.NoLicense;
+                                return nRes = (Int32)EnumMLComponentError.NoLicense;
                             } else {
                             var bIsDocumentMode = m_sPortType == "DRVX" ? true : false;
                             var oAuthenticateResult = this.m_oLicenseInformation.DoValidate( bIsDocumentMode );
                             if ( EnumAuthenticateResult.Success != oAuthenticateResult ) {
-                                return this.ConvertAuthenticateResult( oAuthenticateResult );
+                                return nRes = this.ConvertAuthenticateResult( oAuthenticateResult );
                             }
                         }
                     }
