@@ -125,6 +125,10 @@ namespace TELRIVIA.MLWebComponent.Tests
             Assert.Equal(1011, m_oFile.MovePrevious());
             Assert.Equal(1011, m_oFile.Move(-1));
             Assert.Throws<ArgumentOutOfRangeException>(() => m_oFile.RowPosition = 1);
+            // From before the first row, a move reads from the file's start.
+            m_oFile.CacheSize = 1;
+            Assert.Equal(0, m_oFile.Move(3));
+            At(2, "r2\tv2");
         }
 
         [Fact]

@@ -752,6 +752,7 @@ namespace TELRIVIA.MLWebComponent.File
                     {
                         m_nRowPosition = RowPositions.EmptyFileOrNotOpen;
                         m_bBOF = true;
+                        m_nNextOffset = 0;
                         m_bEOF = false;
                         return EnumFileResult.OK;
                     }
@@ -924,6 +925,7 @@ namespace TELRIVIA.MLWebComponent.File
                         // row 0 through MoveFirst.
                         m_nRowPosition = RowPositions.EmptyFileOrNotOpen;
                         m_bBOF = true;
+                        m_nNextOffset = 0;
                         return eReturn;
                     }
                     int nTargetIndex = m_nRowPosition - 1;
