@@ -209,7 +209,6 @@ namespace TELRIVIA.MLV5.Common.Component
                 DateTime dtWrite = System.IO.File.GetLastWriteTimeUtc(sPath);
                 if (this.m_oLayoutFile == null || this.m_sOpenLayout != sPath || this.m_dtOpenLayout != dtWrite)
                 {
-                    this.m_oLayoutFile = null;
                     using (FileStream oStream = new FileStream(sPath, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         this.m_oLayoutFile = (MLFile)new StreamIO(oStream, typeof(MLFile), FileFormat.Xml).Deserialize();
