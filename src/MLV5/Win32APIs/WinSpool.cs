@@ -1,20 +1,43 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace TELRIVIA.MLV5.Win32APIs
 {
+    /// <summary>
+    /// Spooler functions (winspool.drv) that the driver port sends RAW data through.
+    /// </summary>
     public static class WinSpool
     {
+        /// <summary>
+        /// DOC_INFO_1
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         public class DOC_INFO
         {
-            public string pDataType { get; set; }
-            public string pDocName { get; set; }
+            public string pDocName;
+            public string pOutputFile;
+            public string pDataType;
         }
-        public static void ClosePrinter(IntPtr p0) { throw new NotImplementedException(); }
-        public static void EndDocPrinter(IntPtr p0) { throw new NotImplementedException(); }
-        public static void EndPagePrinter(IntPtr p0) { throw new NotImplementedException(); }
-        public static bool OpenPrinter(string p0, out IntPtr p1, IntPtr p2) { throw new NotImplementedException(); }
-        public static bool StartDocPrinter(IntPtr p0, int p1, WinSpool.DOC_INFO p2) { throw new NotImplementedException(); }
-        public static bool StartPagePrinter(IntPtr p0) { throw new NotImplementedException(); }
-        public static bool WritePrinter(IntPtr p0, IntPtr p1, int p2, out int p3) { throw new NotImplementedException(); }
+
+        [DllImport("winspool.drv", CharSet = CharSet.Unicode, SetLastError = true)]
+        public static extern bool OpenPrinter(string pPrinterName, out IntPtr phPrinter, IntPtr pDefault);
+
+        [DllImport("winspool.drv", SetLastError = true)]
+        public static extern bool ClosePrinter(IntPtr hPrinter);
+
+        [DllImport("winspool.drv", CharSet = CharSet.Unicode, SetLastError = true)]
+        public static extern bool StartDocPrinter(IntPtr hPrinter, int Level, [In] DOC_INFO pDocInfo);
+
+        [DllImport("winspool.drv", SetLastError = true)]
+        public static extern bool EndDocPrinter(IntPtr hPrinter);
+
+        [DllImport("winspool.drv", SetLastError = true)]
+        public static extern bool StartPagePrinter(IntPtr hPrinter);
+
+        [DllImport("winspool.drv", SetLastError = true)]
+        public static extern bool EndPagePrinter(IntPtr hPrinter);
+
+        [DllImport("winspool.drv", SetLastError = true)]
+        public static extern bool WritePrinter(IntPtr hPrinter, IntPtr pBytes, int dwCount, out int dwWritten);
     }
 }

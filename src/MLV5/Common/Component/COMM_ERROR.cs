@@ -1,11 +1,15 @@
+
 namespace TELRIVIA.MLV5.Common.Component
 {
+    /// <summary>
+    /// Results of the driver port, in the codes ComponentController.ConvertCommunicationError maps.
+    /// </summary>
     public enum COMM_ERROR
     {
-        TPCL_ERR_INITIALIZATION,
-        TPCL_SUCCEED,
-        TPCL_ERR_NODEVICE,
-        TPCL_ERR_SEND,
-        TPCL_ERR_ARGRUMENT
+        TPCL_SUCCEED = 0,
+        TPCL_ERR_NODEVICE = -1,
+        TPCL_ERR_SEND = -2,
+        TPCL_ERR_INITIALIZATION = -4,
+        TPCL_ERR_ARGRUMENT = -99
     }
 }

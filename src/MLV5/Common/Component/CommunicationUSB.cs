@@ -1080,11 +1080,104 @@ namespace TELRIVIA.MLV5.Common.Component
         #endregion
         private static class CommunicationProtocol
         {
-            public const Protocols None = default(Protocols);
+            public const Protocols None = Protocols.None;
         }
-        private static String GetDeviceInterfacePath(IntPtr p0, SP_DEVICE_INTERFACE_DATA p1) { throw new NotImplementedException(); }
-        public byte[] ReceiveData() { throw new NotImplementedException(); }
-        public void sendData(Byte[] p0) { throw new NotImplementedException(); }
+
+        /// <summary>
+        /// Device path of an interface, read from SetupDi: the first call gives the size of the
+        /// detail data, the second fills it. null when it cannot be read.
+        /// </summary>
+        private static unsafe String GetDeviceInterfacePath(IntPtr hwndDevInfoSet, SP_DEVICE_INTERFACE_DATA oSpDeviceInterFaceData)
+        {
+            UInt32 requiredSize = 0;
+            SP_DEVINFO_DATA oDevInfoData = new SP_DEVINFO_DATA();
+            oDevInfoData.cbSize = (UInt32)Marshal.SizeOf(oDevInfoData);
+            SetupDiGetDeviceInterfaceDetail(hwndDevInfoSet, ref oSpDeviceInterFaceData, ref *(SP_DEVICE_INTERFACE_DETAIL_DATA*)null, 0, out requiredSize, out oDevInfoData);
+            if (requiredSize == 0)
+            {
+                return null;
+            }
+
+            Byte[] detailData = new Byte[requiredSize];
+            fixed (Byte* pDetailData = detailData)
+            {
+                SP_DEVICE_INTERFACE_DETAIL_DATA* pDetail = (SP_DEVICE_INTERFACE_DETAIL_DATA*)pDetailData;
+                // cbSize is the size of the fixed part as the system counts it: 8 in a 64-bit
+                // process, 6 in a 32-bit one.
+                pDetail->cbSize = (UInt32)(IntPtr.Size == 8 ? 8 : 6);
+                if (!SetupDiGetDeviceInterfaceDetail(hwndDevInfoSet, ref oSpDeviceInterFaceData, ref *pDetail, requiredSize, out requiredSize, out oDevInfoData))
+                {
+                    return null;
+                }
+                return new String(pDetail->DevicePath);
+            }
+        }
+
+        /// <summary>
+        /// Reads one buffer from the receive pipe, waiting up to TimeOut; an empty array when
+        /// nothing came in that time.
+        /// </summary>
+        private unsafe Byte[] ReceiveData()
+        {
+            Byte[] buffer = new Byte[ReceiveBufferSize];
+            UInt32 readLength = 0;
+            using (ManualResetEvent ioEvent = new ManualResetEvent(false))
+            {
+                OVERLAPPED overlapped = new OVERLAPPED();
+                overlapped.hEvent = ioEvent.SafeWaitHandle.DangerousGetHandle();
+                fixed (Byte* pBuffer = buffer)
+                {
+                    if (!ReadFile(mReceivePort, pBuffer, ReceiveBufferSize, null, &overlapped))
+                    {
+                        Int32 nError = Marshal.GetLastWin32Error();
+                        if (nError != ERROR_IO_PENDING)
+                        {
+                            throw new Win32Exception(nError);
+                        }
+                    }
+                    try
+                    {
+                        readLength = WaitIOCompletion(mReceivePort, ref overlapped, ioEvent, ReceiveBufferSize, this.TimeOut);
+                    }
+                    catch (TimeoutException)
+                    {
+                        readLength = 0;
+                    }
+                }
+            }
+            Array.Resize(ref buffer, (Int32)readLength);
+            return buffer;
+        }
+
+        /// <summary>
+        /// Writes the data to the send pipe in pieces of MaxBytesToWrite, each within TimeOut
+        /// (TimeoutException otherwise).
+        /// </summary>
+        private unsafe void sendData(Byte[] byteArray)
+        {
+            Int32 offset = 0;
+            while (offset < byteArray.Length)
+            {
+                Int32 length = Math.Min(MaxBytesToWrite, byteArray.Length - offset);
+                using (ManualResetEvent ioEvent = new ManualResetEvent(false))
+                {
+                    OVERLAPPED overlapped = new OVERLAPPED();
+                    overlapped.hEvent = ioEvent.SafeWaitHandle.DangerousGetHandle();
+                    fixed (Byte* pData = &byteArray[offset])
+                    {
+                        if (!WriteFile(mSendPort, pData, (UInt32)length, null, &overlapped))
+                        {
+                            Int32 nError = Marshal.GetLastWin32Error();
+                            if (nError != ERROR_IO_PENDING)
+                            {
+                                throw new Win32Exception(nError);
+                            }
+                        }
+                        offset += (Int32)WaitIOCompletion(mSendPort, ref overlapped, ioEvent, length, this.TimeOut);
+                    }
+                }
+            }
+        }
     }
 
 
