@@ -215,7 +215,8 @@ namespace TELRIVIA.MLWebComponent.Tests
                 Assert.Equal(0, oController.OutBufferCount);
                 Assert.Equal(0, oController.SendCancel());
                 Assert.True(SpinWait.SpinUntil(() => oEvents.Count == 4, 5000));
-                Assert.Equal(new[] { "ExOutput 0", "SendData 0 0230374130303030303003", "Recv 0 07A000000", "Cancel 0" }, oEvents);
+                // The worker raises each event on a pool thread, so the order of arrival may vary.
+                Assert.Equal(new[] { "Cancel 0", "ExOutput 0", "Recv 0 07A000000", "SendData 0 0230374130303030303003" }, oEvents.OrderBy(s => s, StringComparer.Ordinal));
 
                 Assert.Equal(0, oController.ClosePort());
                 Assert.Equal(1004, oController.ExOutput(Job));
