@@ -207,16 +207,16 @@ namespace TELRIVIA.MLWebComponent.Tests
                 Assert.Equal(0, oController.OpenPort(0));
 
                 string sStatus = null;
-                Assert.Equal(0, oController.ExOutput(Job));
+                // The first call waits 1 s for an ACK that does not come, so the others wait meanwhile.
+                Assert.Equal(0, oController.ExOutput("plain"));
                 Assert.Equal("", oController.SendStringData(Hex, "\u0005", 11, null));
                 Assert.Equal(0, oController.GetStatus(ref sStatus));
-                Assert.InRange(oController.OutBufferCount, 1, 3);
-                Assert.True(SpinWait.SpinUntil(() => oEvents.Count == 3, 5000));
-                Assert.Equal(0, oController.OutBufferCount);
+                Assert.Equal(3, oController.OutBufferCount);
+                Assert.True(SpinWait.SpinUntil(() => oEvents.Count == 3 && oController.OutBufferCount == 0, 5000));
                 Assert.Equal(0, oController.SendCancel());
                 Assert.True(SpinWait.SpinUntil(() => oEvents.Count == 4, 5000));
                 // The worker raises each event on a pool thread, so the order of arrival may vary.
-                Assert.Equal(new[] { "Cancel 0", "ExOutput 0", "Recv 0 07A000000", "SendData 0 0230374130303030303003" }, oEvents.OrderBy(s => s, StringComparer.Ordinal));
+                Assert.Equal(new[] { "Cancel 0", "ExOutput 1017", "Recv 0 00A000000", "SendData 0 0230304130303030303003" }, oEvents.OrderBy(s => s, StringComparer.Ordinal));
 
                 Assert.Equal(0, oController.ClosePort());
                 Assert.Equal(1004, oController.ExOutput(Job));
