@@ -1,11 +1,16 @@
-using System;
-
 namespace TELRIVIA.MLV5
 {
-    public struct IntSize
-    {
-        public IntSize(int width, int height) { throw new NotImplementedException(); }
-        public int Width { get; set; }
-        public int Height { get; set; }
-    }
+	/// <summary>サイズを表します。</summary>
+	/// <remarks>幅と高さはすべて整数値とします。</remarks>
+	public struct IntSize
+	{
+		public IntSize( int width, int height ) : this()
+		{
+			Width = width;
+			Height = height;
+		}
+
+		public int Width { get; set; }
+		public int Height { get; set; }
+	}
 }

@@ -8,15 +8,52 @@ namespace TELRIVIA.MLV5
         public static bool CanCreateSymbolObject() { throw new NotImplementedException(); }
         public static bool CheckCreateSymbolObject() { throw new NotImplementedException(); }
         public static double DotToPixel(double p0, int p1, double p2) { throw new NotImplementedException(); }
-        public static bool EqualsFilePath(string p0, string p1) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Whether two paths name the same file: their full paths are compared, ignoring case as
+        /// Windows file names do.
+        /// </summary>
+        public static bool EqualsFilePath(string sPath1, string sPath2)
+        {
+            return string.Equals(System.IO.Path.GetFullPath(sPath1), System.IO.Path.GetFullPath(sPath2), StringComparison.OrdinalIgnoreCase);
+        }
         public static int ExchangeDpm(int p0, double p1, double p2) { throw new NotImplementedException(); }
-        public static System.Windows.Media.DashStyle GetDashStyle(EnumLineType p0) { throw new NotImplementedException(); }
-        public static double GetRotationAngle(EnumRotation p0) { throw new NotImplementedException(); }
+        public static System.Windows.Media.DashStyle GetDashStyle(EnumLineType eLineType)
+        {
+            return System.Windows.Media.DashStyles.Solid;
+        }
+        /// <summary>
+        /// The clockwise angle in degrees that draws an object of the given rotation, which turns
+        /// counterclockwise (Rotation90 is drawn at 270).
+        /// </summary>
+        public static double GetRotationAngle(EnumRotation eRotation)
+        {
+            switch (eRotation)
+            {
+                case EnumRotation.Rotation90: return 270;
+                case EnumRotation.Rotation180: return 180;
+                case EnumRotation.Rotation270: return 90;
+                default: return 0;
+            }
+        }
         public static bool IsGs1DataBarNotExpanded(EnumSymbolTypes p0) { throw new NotImplementedException(); }
         public static int MmToDot(double p0, double p1) { throw new NotImplementedException(); }
         public static int MmToDot(double p0, decimal p1) { throw new NotImplementedException(); }
-        public static decimal Pow(int p0, uint p1) { throw new NotImplementedException(); }
+        public static decimal Pow(int nBase, uint nExponent)
+        {
+            decimal dResult = 1;
+            for (uint i = 0; i < nExponent; i++)
+            {
+                dResult *= nBase;
+            }
+            return dResult;
+        }
         public static int RoundRange(int p0, int p1, int p2) { throw new NotImplementedException(); }
-        public static bool TryParse(string p0, out decimal p1) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Reads a number written with an optional sign, a decimal point and thousands separators.
+        /// </summary>
+        public static bool TryParse(string sValue, out decimal dValue)
+        {
+            return decimal.TryParse(sValue, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out dValue);
+        }
     }
 }

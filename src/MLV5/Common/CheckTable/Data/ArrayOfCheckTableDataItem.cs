@@ -1,6 +1,12 @@
+using System;
+
 namespace TELRIVIA.MLV5.Common.CheckTable.Data
 {
-    public class ArrayOfCheckTableDataItem : MLDataCollectionBase<object>
+    /// <summary>
+    /// The values of one check table row, one per column.
+    /// </summary>
+    [Serializable]
+    public class ArrayOfCheckTableDataItem : MLDataCollectionBase<string>
     {
     }
 }

@@ -1,5 +1,8 @@
+using System;
+
 namespace TELRIVIA.MLV5.Common.Sort.Data
 {
+    [Serializable]
     public class ArrayOfAssignmentItem : MLDataCollectionBase<object>
     {
     }

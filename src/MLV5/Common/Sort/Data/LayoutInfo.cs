@@ -13,7 +13,7 @@ namespace TELRIVIA.MLV5.Common.Sort.Data
         #region [ﾌｨｰﾙﾄﾞ]
         private string m_sFileName = string.Empty;
         private ArrayOfAssignmentItem m_oAssignmentItems = new ArrayOfAssignmentItem();
-        PrintTicket m_oPrintTicket;         //印刷設定
+        object m_oPrintTicket;         //印刷設定 (object: a System.Printing field keeps the class from loading without it)
         double m_nLayoutOriginalDpm;      //到着時レイアウトの印字密度
         #endregion
         #region [ﾌﾟﾛﾊﾟﾃｨ]
@@ -38,7 +38,7 @@ namespace TELRIVIA.MLV5.Common.Sort.Data
         [System.Xml.Serialization.XmlIgnore]
         public PrintTicket PrintTicket         //印刷設定 
         {
-            get { return m_oPrintTicket; }
+            get { return m_oPrintTicket as PrintTicket; }
             set { m_oPrintTicket = value; }
         }
 
