@@ -752,6 +752,7 @@ namespace TELRIVIA.MLWebComponent.File
                     {
                         m_nRowPosition = RowPositions.EmptyFileOrNotOpen;
                         m_bBOF = true;
+                        m_nNextOffset = 0;
                         m_bEOF = false;
                         return EnumFileResult.OK;
                     }
@@ -924,6 +925,7 @@ namespace TELRIVIA.MLWebComponent.File
                         // row 0 through MoveFirst.
                         m_nRowPosition = RowPositions.EmptyFileOrNotOpen;
                         m_bBOF = true;
+                        m_nNextOffset = 0;
                         return eReturn;
                     }
                     int nTargetIndex = m_nRowPosition - 1;
@@ -1444,11 +1446,12 @@ namespace TELRIVIA.MLWebComponent.File
                 // not already cached. Once the cache is full, rows are read but not stored.
                 bIsCache = CanAddCache(i);
                 string[] sValue = m_oFileStream.ReadFields();
-                // A null from ReadFields means the data ran out before the target. sRowData then
-                // keeps the last row read, or null if nothing was read.
+                // A null from ReadFields means the data ran out before the target, so there is
+                // no such row and sRowData is null.
                 if (sValue == null)
                 {
                     //EOF
+                    sRowData = null;
                     break;
                 }
                 sRowData = FormatRowData(sValue);
