@@ -19,5 +19,10 @@ namespace TELRIVIA.MLV5.Win32APIs
         /// </summary>
         [DllImport("User32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         public static extern IntPtr GetDC(IntPtr hdc);
+        /// <summary>
+        /// Gives back a DC that GetDC returned.
+        /// </summary>
+        [DllImport("User32.dll")]
+        public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
     }
 }

@@ -1,8 +1,17 @@
+using TELRIVIA.MLV5.Common.Design.Data;
+
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
 {
+    /// <summary>
+    /// 円オブジェクトViewModel
+    /// </summary>
     public class CircleViewModel : ShapesViewModelBase
     {
-        public CircleViewModel(TELRIVIA.MLV5.Common.Design.Data.Circle o) : base(o) { }
-        public TELRIVIA.MLV5.Common.Design.Data.Circle MyData { get; set; }
+        public CircleViewModel(Circle oObjectData) : base(oObjectData) { }
+
+        public Circle MyData
+        {
+            get { return ObjectData as Circle; }
+        }
     }
 }

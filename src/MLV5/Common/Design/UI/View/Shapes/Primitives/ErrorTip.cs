@@ -1,9 +1,18 @@
 using System;
+using System.Windows.Controls;
 
 namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes.Primitives
 {
-    public class ErrorTip
+    /// <summary>
+    /// オブジェクトのエラーを表示するTip
+    /// </summary>
+    public class ErrorTip : ToolTip
     {
-        public ErrorTip(string p0, string p1) { throw new NotImplementedException(); }
+        /// <param name="sObjectName">オブジェクト名</param>
+        /// <param name="sMessage">エラーメッセージ</param>
+        public ErrorTip(string sObjectName, string sMessage)
+        {
+            Content = sObjectName + Environment.NewLine + sMessage;
+        }
     }
 }
