@@ -17,6 +17,9 @@ namespace TELRIVIA.MLV5
             return string.Equals(System.IO.Path.GetFullPath(sPath1), System.IO.Path.GetFullPath(sPath2), StringComparison.OrdinalIgnoreCase);
         }
         public static int ExchangeDpm(int p0, double p1, double p2) { throw new NotImplementedException(); }
+        /// <summary>
+        /// The pen's dashes for a line type: EnumLineType has only Solid.
+        /// </summary>
         public static System.Windows.Media.DashStyle GetDashStyle(EnumLineType eLineType)
         {
             return System.Windows.Media.DashStyles.Solid;
