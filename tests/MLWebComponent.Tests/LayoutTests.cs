@@ -19,11 +19,6 @@ namespace TELRIVIA.MLWebComponent.Tests
             return Path.Combine(LayoutFolder, sName);
         }
 
-        private class Sink : IComponentException
-        {
-            public void ExceptionExecute(int nHResult, string sMessage) { }
-        }
-
         /// <summary>
         /// The MLComponent controller of the program; the process's common settings are loaded by
         /// creating a web component first.
@@ -31,7 +26,7 @@ namespace TELRIVIA.MLWebComponent.Tests
         private static ComponentController NewController(MLComponentSettings oSettings)
         {
             new MLWebComponent();
-            return new ComponentController(EnumComponentType.MLComponent, oSettings, new Sink());
+            return new ComponentController(EnumComponentType.MLComponent, oSettings, new ComponentException());
         }
 
         [Theory]
@@ -140,29 +135,32 @@ namespace TELRIVIA.MLWebComponent.Tests
         [InlineData("None.mllayx", 53)]
         [InlineData("Color.mllayx", 1008)]                                        // NotSupport
         [InlineData("Unknown model", 53)]
-        public void Cut_SendsThePrintersCutCommand(string sLayout, int nResult)
+        public void Cut_SendsThePrintersCutCommandAndWaitsForItsAck(string sLayout, int nResult)
         {
-            string sOut = Path.GetTempFileName();
+            string sCapture = Path.GetTempFileName();
             string sLayoutFile = Layout(sLayout);
+            var oPrinter = new PrinterStandIn.Printer(false, sCapture, 0);
             try
             {
                 if (sLayout == "Unknown model")
                 {
-                    sLayoutFile = sOut + ".mllayx";
+                    sLayoutFile = sCapture + ".mllayx";
                     System.IO.File.WriteAllText(sLayoutFile, System.IO.File.ReadAllText(Layout("Body.mllayx")).Replace("MODEL-203", "MODEL-X"));
                 }
                 var oController = NewController(new MLComponentSettings());
-                oController.Setting = "FILE:" + sOut + ",0";
+                oController.Setting = "LAN:127.0.0.1," + oPrinter.Ports[0];
+                oController.Timeout = 1;
                 Assert.Equal(0, oController.OpenPort(1));
                 oController.LayoutFile = sLayoutFile;
                 Assert.Equal(nResult, oController.Cut());
                 oController.ClosePort();
-                Assert.Equal(nResult == 0 ? "\u0002\u001bA\u001bCT1\u001bZ\u0003" : "", System.IO.File.ReadAllText(sOut));
+                Assert.Equal(nResult == 0 ? "\u0002\u001bA\u001bCT1\u001bZ\u0003" : "", System.IO.File.ReadAllText(sCapture));
             }
             finally
             {
-                System.IO.File.Delete(sOut);
-                System.IO.File.Delete(sOut + ".mllayx");
+                oPrinter.Stop();
+                System.IO.File.Delete(sCapture);
+                System.IO.File.Delete(sCapture + ".mllayx");
             }
         }
     }
