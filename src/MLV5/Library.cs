@@ -6,7 +6,21 @@ namespace TELRIVIA.MLV5
     public static class Library
     {
         public static bool CanCreateSymbolObject() { throw new NotImplementedException(); }
-        public static bool CheckCreateSymbolObject() { throw new NotImplementedException(); }
+        /// <summary>
+        /// Whether symbol objects can be drawn here (CanCreateSymbolObject), false when even the
+        /// check cannot run; asked before every print, whatever the port.
+        /// </summary>
+        public static bool CheckCreateSymbolObject()
+        {
+            try
+            {
+                return CanCreateSymbolObject();
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
         public static double DotToPixel(double p0, int p1, double p2) { throw new NotImplementedException(); }
         /// <summary>
         /// Whether two paths name the same file: their full paths are compared, ignoring case as

@@ -1,11 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using TELRIVIA.MLV5.Common.App.Data;
 using TELRIVIA.MLV5.Common.File;
 using System.IO.MemoryMappedFiles;
 using TELRIVIA.MLV5.Common.File.Data;
+using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.InputSetting;
+using TELRIVIA.MLV5.Common.Print;
+using TELRIVIA.MLV5.Common.Variable;
+using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLWebComponent;
 
 namespace TELRIVIA.MLV5.Common.Component
@@ -29,6 +35,8 @@ namespace TELRIVIA.MLV5.Common.Component
         }
         protected class ConstBase
         {
+            /// <summary>The input field that gives the labels to print.</summary>
+            public const string PrintQuantityName = "Print quantity";
         }
         protected class OutputParamBase
         {
@@ -195,8 +203,96 @@ namespace TELRIVIA.MLV5.Common.Component
             MLFile oMLFile = this.GetLayoutFile();
             return oMLFile != null && oMLFile.DesignSettings.DeviceType == EnumDeviceType.ColorPrinter;
         }
-        public int CreatePrintFile(ref MemoryMappedFile p0, MLFile p1, string p2, PrnDataTypesBase p3, bool p4, out int p5) { throw new NotImplementedException(); }
-        public int CreatePrintFile(ref MemoryMappedFile p0, MLFile p1, string[] p2, PrnDataTypesBase p3, bool p4, ComponentControllerBase.OutputTypes p5, out int p6) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Writes the print file for one row of print data, PrnData split into its columns by its
+        /// type.
+        /// </summary>
+        public int CreatePrintFile(ref MemoryMappedFile oMappedFile, MLFile oLayoutFile, string sPrnData, PrnDataTypesBase ePrnDataType, bool bSheetError, out int nQuantityOfLabels)
+        {
+            return this.CreatePrintFile(ref oMappedFile, oLayoutFile, new string[] { sPrnData }, ePrnDataType, bSheetError, OutputTypes.Layout, out nQuantityOfLabels);
+        }
+
+        /// <summary>
+        /// Writes the print file: one record line per row of print data, its 13 head fields
+        /// (RecordHead: the row number from 1, the labels to print, the rest 0) and then, from
+        /// field 13, one field for each variable of the layout that is not a part (child) of
+        /// another, in the layout's order.
+        /// The binding: the column of an input field is its place in input order
+        /// (PrintFieldInfos), and an Input variable takes the column of the input field that has
+        /// its name; the layout model has no other link between the two. The other variables stay
+        /// empty here and are computed when the commands are made. The labels to print come from
+        /// the input field named "Print quantity" (1 without one, or when it is empty); a value
+        /// that is no number, or 0 when bSheetError, gives InvalidInputData.
+        /// Returns 0 or an error code; nQuantityOfLabels is the labels of all rows.
+        /// </summary>
+        public int CreatePrintFile(ref MemoryMappedFile oMappedFile, MLFile oLayoutFile, string[] asPrnData, PrnDataTypesBase ePrnDataType, bool bSheetError, ComponentControllerBase.OutputTypes eOutputType, out int nQuantityOfLabels)
+        {
+            nQuantityOfLabels = 0;
+            PrintFieldInfos oFieldInfos = PrintFieldInfos.Create(oLayoutFile.InputSettings.InputObjects);
+            var oColumns = new Dictionary<string, int>();
+            foreach (InputObjectBase oInput in oLayoutFile.InputSettings.InputObjects)
+            {
+                if (oFieldInfos.Fields.ContainsKey(oInput.ObjectID) && !oColumns.ContainsKey(oInput.Name))
+                {
+                    oColumns.Add(oInput.Name, oFieldInfos.Fields[oInput.ObjectID]);
+                }
+            }
+
+            MemoryMappedViewStream oStream = oMappedFile.CreateViewStream();
+            try
+            {
+                for (int nRow = 0; nRow < asPrnData.Length; nRow++)
+                {
+                    string[] asColumns = this.SplitPrnData(asPrnData[nRow], ePrnDataType);
+                    Func<string, string> GetColumn = sName => oColumns.ContainsKey(sName) && oColumns[sName] < asColumns.Length ? asColumns[oColumns[sName]] : string.Empty;
+
+                    int nQuantity = 1;
+                    string sQuantity = GetColumn(ConstBase.PrintQuantityName);
+                    if (sQuantity != string.Empty && (!int.TryParse(sQuantity, out nQuantity) || nQuantity < 0))
+                    {
+                        return (int)EnumMLComponentError.InvalidInputData;
+                    }
+                    if (bSheetError && nQuantity == 0)
+                    {
+                        return (int)EnumMLComponentError.InvalidInputData;
+                    }
+                    nQuantityOfLabels += nQuantity;
+
+                    var oFields = new List<string> { (nRow + 1).ToString(), nQuantity.ToString(), "0", "0", "0", "0", "0", "0", "0", "", "", "", "" };
+                    foreach (VariableItem oVariable in oLayoutFile.Variables.Where(oItem => !oItem.IsChild))
+                    {
+                        oFields.Add(oVariable.Type == EnumVariableType.Input ? GetColumn(oVariable.Name) : string.Empty);
+                    }
+                    MemoryMappedStreamController.WriteLine(ref oMappedFile, ref oStream, LibString.MakeSeparatorText(oFields, ',', '"', true, true));
+                }
+            }
+            finally
+            {
+                oStream.Dispose();
+            }
+            return (int)EnumMLComponentError.Success;
+        }
+
+        /// <summary>
+        /// The columns of one row of print data: Tsv split at tabs, Prn at spaces, Csv as CSV.
+        /// </summary>
+        private string[] SplitPrnData(string sPrnData, PrnDataTypesBase ePrnDataType)
+        {
+            string[] asColumns;
+            if (ePrnDataType == PrnDataTypesBase.Tsv)
+            {
+                asColumns = sPrnData.Split('\t');
+            }
+            else if (ePrnDataType == PrnDataTypesBase.Prn)
+            {
+                asColumns = sPrnData.Split(' ');
+            }
+            else
+            {
+                this.AnalyzeDelimitedText(sPrnData, out asColumns);
+            }
+            return asColumns;
+        }
         /// <summary>
         /// The layout named by LayoutFile, read again only when the path or the file's write time
         /// changed; null when it cannot be read.

@@ -1,12 +1,96 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
+    /// <summary>
+    /// Builds the header and the footer of a label job, STX ESC A ... ESC Z ETX, with the
+    /// component's print options. The printer answers one ACK for the job, at its ETX.
+    /// </summary>
     public class BaseCommandBuilder : CommandBuilder
     {
-        public bool BuildFooterCommand(EnumBaseCommandType p0, int p1, int p2, int p3, DesignSettings p4, PrintOperationSettings p5, string[] p6, bool p7, bool p8) { throw new NotImplementedException(); }
-        public bool BuildHeaderCommand(EnumBaseCommandType p0, int p1, int p2, DesignSettings p3, PrintOperationSettings p4, string[] p5) { throw new NotImplementedException(); }
+        /// <summary>Offsets above this many millimetres stand for "S", the printer's own setting.</summary>
+        private const double OffsetPrinterSetting = 5000;
+        /// <summary>The job name takes 16 bytes.</summary>
+        private const int JobNameLength = 16;
+
+        private MLComponentPrintInfo m_oMLComponentPrintInfo;
+
+        public BaseCommandBuilder(TELRIVIA.MLV5.Common.Printer.Printer oPrinter, MLComponentPrintInfo oMLComponentPrintInfo)
+            : base(oPrinter)
+        {
+            this.m_oMLComponentPrintInfo = oMLComponentPrintInfo;
+        }
+
+        public byte[] HeaderCommand { get; private set; }
+        public byte[] FooterCommand { get; private set; }
+        public int HeaderAckCount { get; private set; }
+        public int FooterAckCount { get; private set; }
+
+        /// <summary>
+        /// STX ESC A, the print offset (ESC A3, V then H in dots, signed), the label size (ESC A1,
+        /// height then width in dots), the darkness (ESC #E) and the speed (ESC CS) unless they
+        /// are the printer's setting "S", the status ID (ESC ID) and the job name (ESC WK, 16 bytes
+        /// in the printer's encoding) when there is one.
+        /// </summary>
+        public bool BuildHeaderCommand(EnumBaseCommandType eCommandType, int nSortType, int nCutType, DesignSettings oDesignSettings, PrintOperationSettings oPrintOperationSettings, string[] oObjectData)
+        {
+            double dDpm = this.m_oPrinter.PrinterInfo.Device.Dpm;
+            string sCommand = "{^A";
+            if (this.m_oMLComponentPrintInfo.OffsetX <= OffsetPrinterSetting || this.m_oMLComponentPrintInfo.OffsetY <= OffsetPrinterSetting)
+            {
+                sCommand += string.Format("^A3V{0:+000;-000}H{1:+000;-000}", this.GetOffsetDot(this.m_oMLComponentPrintInfo.OffsetY), this.GetOffsetDot(this.m_oMLComponentPrintInfo.OffsetX));
+            }
+            sCommand += string.Format("^A1{0:0000}{1:0000}", Library.MmToDot(dDpm, oDesignSettings.SheetSettings.SheetHeight), Library.MmToDot(dDpm, oDesignSettings.SheetSettings.SheetWidth));
+            if (!string.IsNullOrEmpty(this.m_oMLComponentPrintInfo.Darkness) && this.m_oMLComponentPrintInfo.Darkness != "S")
+            {
+                sCommand += "^#E" + this.m_oMLComponentPrintInfo.Darkness;
+            }
+            if (!string.IsNullOrEmpty(this.m_oMLComponentPrintInfo.Speed) && this.m_oMLComponentPrintInfo.Speed != "S")
+            {
+                sCommand += "^CS" + this.m_oMLComponentPrintInfo.Speed;
+            }
+            sCommand += string.Format("^ID{0:00}", this.m_oMLComponentPrintInfo.StatusID);
+            var oCommand = new List<byte>(this.m_oAscIIEncoding.Encoding.GetBytes(ToControlText(sCommand)));
+            if (!string.IsNullOrEmpty(this.m_oMLComponentPrintInfo.JobName))
+            {
+                oCommand.AddRange(this.m_oAscIIEncoding.Encoding.GetBytes(ToControlText("^WK")));
+                // The component allows no longer name; a shorter one is filled with spaces.
+                byte[] abJobName = this.m_oPrinter.BasicInfo.PrinterEncoding.GetBytes(this.m_oMLComponentPrintInfo.JobName);
+                oCommand.AddRange(abJobName.Concat(Enumerable.Repeat((byte)' ', JobNameLength - abJobName.Length)));
+            }
+            this.HeaderCommand = oCommand.ToArray();
+            this.HeaderAckCount = 0;
+            return true;
+        }
+
+        /// <summary>
+        /// The cut (ESC CT, after every nCutQty labels) for a record that is cut, or after the
+        /// job's labels for the eject cut at the end of the data; the quantity (ESC Q); ESC Z ETX.
+        /// </summary>
+        public bool BuildFooterCommand(EnumBaseCommandType eCommandType, int nPrintQty, int nCutType, int nCutQty, DesignSettings oDesignSettings, PrintOperationSettings oPrintOperationSettings, string[] oObjectData, bool bIsClearSheetSize, bool bIsEjectCut)
+        {
+            string sCommand = string.Empty;
+            if (nCutType == 1)
+            {
+                sCommand += "^CT" + nCutQty;
+            }
+            else if (bIsEjectCut)
+            {
+                sCommand += "^CT" + nPrintQty;
+            }
+            sCommand += "^Q" + nPrintQty + "^Z}";
+            this.FooterCommand = this.m_oAscIIEncoding.Encoding.GetBytes(ToControlText(sCommand));
+            this.FooterAckCount = 1;
+            return true;
+        }
+
+        private int GetOffsetDot(double dOffset)
+        {
+            return dOffset > OffsetPrinterSetting ? 0 : Library.MmToDot(this.m_oPrinter.PrinterInfo.Device.Dpm, dOffset);
+        }
     }
 }

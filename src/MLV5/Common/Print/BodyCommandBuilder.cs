@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Text;
+using System.Xml.Serialization;
 using TELRIVIA.MLV5.Common.Design;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.File.Data;
@@ -60,36 +64,251 @@ namespace TELRIVIA.MLV5.Common.Print
 		private int m_nWinFontLogDrawingNumOfTimes;
 		#endregion Fields
 		#endregion Private Member Variables
-		public class ArrayOfBodyCommandFormat
+		/// <summary>
+		/// A command template or a replace format of a printer definition. Key names the command
+		/// (the symbol type, Graphic, Reverse) or the placeholder ([CellSize]); SubKey, when given,
+		/// names the variant (GetSumbolSubKey) or the value (an enum member, True, False) it is for.
+		/// Format is command text (^, { and } for ESC, STX and ETX) or, for a placeholder, a .NET
+		/// format of the values ({0:0000}).
+		/// </summary>
+		public class BodyCommandFormat
 		{
+			[XmlAttribute]
+			public string Key { get; set; }
+			[XmlAttribute]
+			public string SubKey { get; set; }
+			[XmlText]
+			public string Format { get; set; }
 		}
-		public bool BuildCommad(DesignObject p0, string p1, bool p2, ref bool p3) { throw new NotImplementedException(); }
+		public class ArrayOfBodyCommandFormat : List<BodyCommandFormat>
+		{
+			/// <summary>
+			/// The format of the key for this sub key, else the one without a sub key; null when
+			/// there is neither.
+			/// </summary>
+			public BodyCommandFormat Find(string sKey, string sSubKey)
+			{
+				return this.FirstOrDefault(oFormat => oFormat.Key == sKey && oFormat.SubKey == sSubKey)
+					?? this.FirstOrDefault(oFormat => oFormat.Key == sKey && string.IsNullOrEmpty(oFormat.SubKey));
+			}
+		}
+
+		/// <summary>The body commands built since ClearCommand.</summary>
+		private List<byte> m_oCommand = new List<byte>();
+
+		public BodyCommandBuilder(TELRIVIA.MLV5.Common.Printer.Printer oPrinter, PrintOperationSettings oPrintOperationSettings, List<SequencePrinterInfo> oSequencePrinterInfos, MLEdit oMLEdit)
+			: base(oPrinter)
+		{
+			this.m_oPrintOperationSettings = oPrintOperationSettings;
+			this.m_oSequencePrinterInfos = oSequencePrinterInfos;
+			this.m_oMLEdit = oMLEdit;
+			this.m_oBodyCommandFormatList = oPrinter.PrinterInfo.BodyCommandFormats;
+			this.m_oReplaceFormatList = oPrinter.PrinterInfo.ReplaceFormats;
+			this.m_oReplaceAnyFormatList = oPrinter.PrinterInfo.ReplaceAnyFormats;
+		}
+
+		/// <summary>
+		/// The key of the error that made BuildCommad fail.
+		/// </summary>
+		public string ErrorKey { get; private set; }
+
+		/// <summary>
+		/// Builds the commands of a design object with its data for this label and adds them to
+		/// the body. False, with ErrorKey, when the object cannot be printed.
+		/// </summary>
+		public bool BuildCommad(DesignObject oDesignObject, string sData, bool bIsMLComponent, ref bool bIsSuccess)
+		{
+			bIsSuccess = false;
+			if (sData == "@NOT_PRINT_ITEM@")
+			{
+				return true;
+			}
+			try
+			{
+				switch (oDesignObject.ObjectType)
+				{
+					case EnumObjectType.TwoDimensionCode:
+						this.BuildTwoDimensionCodeObjectCommand((TwoDimensionCode)oDesignObject, sData);
+						break;
+					case EnumObjectType.CompositeSymbol:
+						this.BuildCompositeSymbolObjectCommand((CompositeSymbol)oDesignObject, sData);
+						break;
+					case EnumObjectType.Graphic:
+						this.BuildGraphicObjectCommand((Graphic)oDesignObject, sData);
+						break;
+					default:
+						// Circles, text, barcodes, lines and the other kinds (#6).
+						throw new NotImplementedException();
+				}
+			}
+			catch (BodyCommandBuilderException ex)
+			{
+				this.ErrorKey = ex.Message;
+				return false;
+			}
+			bIsSuccess = true;
+			return true;
+		}
 		public static bool CanTextCommand(Text p0, string p1) { throw new NotImplementedException(); }
-		public void ClearCommand() { throw new NotImplementedException(); }
-		private byte[] ConvertGraphicCommand(int p0, int p1, byte[] p2, ref string p3) { throw new NotImplementedException(); }
-		private byte[] GetByteData(string p0) { throw new NotImplementedException(); }
-		private byte[] GetByteDataIBM00858(string p0) { throw new NotImplementedException(); }
-		private byte[] GetByteDataShiftJIS(string p0) { throw new NotImplementedException(); }
-		private byte[] GetByteDataUTF8(string p0) { throw new NotImplementedException(); }
-		private string GetCommand(string p0, string p1, ReplaceAnyCommandParam p2) { throw new NotImplementedException(); }
-		private int GetDataLength(string p0) { throw new NotImplementedException(); }
-		private int GetDataLengthIBM00858(string p0) { throw new NotImplementedException(); }
-		private int GetDataLengthShiftJIS(string p0) { throw new NotImplementedException(); }
-		private int GetDataLengthUTF8(string p0) { throw new NotImplementedException(); }
+
+		public void ClearCommand()
+		{
+			this.m_oCommand.Clear();
+		}
+
+		/// <summary>
+		/// The body commands built since ClearCommand.
+		/// </summary>
+		public byte[] GetBytes()
+		{
+			return this.m_oCommand.ToArray();
+		}
+
+		/// <summary>
+		/// The graphic command: its size in blocks of 8 by 8 dots ([GraphicWidth], [GraphicHeight])
+		/// and the image bits in place of [Data].
+		/// </summary>
+		private byte[] ConvertGraphicCommand(int nWidthBlocks, int nHeightBlocks, byte[] abGraphicData, ref string sCommand)
+		{
+			this.ReplaceBodyParam("[GraphicWidth]", ref sCommand, new object[] { nWidthBlocks }, null);
+			this.ReplaceBodyParam("[GraphicHeight]", ref sCommand, new object[] { nHeightBlocks }, null);
+			byte[] abCommand = this.m_oAscIIEncoding.Encoding.GetBytes(sCommand);
+			int nPos = sCommand.IndexOf("[Data]");
+			return nPos < 0 ? abCommand : this.ReplaceByteData(abCommand, nPos, "[Data]".Length, abGraphicData);
+		}
+
+		/// <summary>Data in the printer's encoding.</summary>
+		private byte[] GetByteData(string sData)
+		{
+			return this.m_oPrinter.BasicInfo.PrinterEncoding.GetBytes(sData);
+		}
+		private byte[] GetByteDataIBM00858(string sData)
+		{
+			return Encoding.GetEncoding("IBM00858").GetBytes(sData);
+		}
+		private byte[] GetByteDataShiftJIS(string sData)
+		{
+			return Encoding.GetEncoding("shift_jis").GetBytes(sData);
+		}
+		private byte[] GetByteDataUTF8(string sData)
+		{
+			return Encoding.UTF8.GetBytes(sData);
+		}
+
+		/// <summary>
+		/// The command template of a key and sub key, with its optional parts ([TwoColor] ...) put
+		/// in when their flag is set (ReplaceAnyFormats: Key the placeholder, SubKey the flag) and
+		/// left out otherwise. A printer without the template cannot print the object.
+		/// </summary>
+		private string GetCommand(string sKey, string sSubKey, ReplaceAnyCommandParam oParam)
+		{
+			BodyCommandFormat oFormat = this.m_oBodyCommandFormatList.Find(sKey, sSubKey);
+			if (oFormat == null)
+			{
+				throw new BodyCommandBuilderException("E_NotSupportCommand");
+			}
+			string sCommand = oFormat.Format;
+			foreach (BodyCommandFormat oAny in this.m_oReplaceAnyFormatList)
+			{
+				bool bIsOn = (oAny.SubKey == "SQRCipherManual" && oParam.SQRCipherManual) || (oAny.SubKey == "SQRCipherAuto" && oParam.SQRCipherAuto)
+					|| (oAny.SubKey == "MaxiMode2or3" && oParam.MaxiMode2or3) || (oAny.SubKey == "Counter" && oParam.Counter) || (oAny.SubKey == "TwoColor" && oParam.TwoColor);
+				sCommand = sCommand.Replace(oAny.Key, bIsOn ? oAny.Format : string.Empty);
+			}
+			return ToControlText(sCommand);
+		}
+
+		/// <summary>The length of data in bytes, in the printer's encoding.</summary>
+		private int GetDataLength(string sData)
+		{
+			return this.m_oPrinter.BasicInfo.PrinterEncoding.GetByteCount(sData);
+		}
+		private int GetDataLengthIBM00858(string sData)
+		{
+			return Encoding.GetEncoding("IBM00858").GetByteCount(sData);
+		}
+		private int GetDataLengthShiftJIS(string sData)
+		{
+			return Encoding.GetEncoding("shift_jis").GetByteCount(sData);
+		}
+		private int GetDataLengthUTF8(string sData)
+		{
+			return Encoding.UTF8.GetByteCount(sData);
+		}
 		public TELRIVIA.MLV5.Common.Print.SequencePrinterInfo GetSequencePrinterInfo(EnumVariableReference? p0, VariableNumber p1) { throw new NotImplementedException(); }
-		private string GetSumbolSubKey(string p0, object p1, object p2, EnumMicroPDFMode? p3, EnumInputMode? p4, bool? p5) { throw new NotImplementedException(); }
+
+		/// <summary>
+		/// The sub key of a symbol's template: the settings that choose it, those given, joined by
+		/// commas, with "Version" when the printer takes a QR code's version (e.g. "Auto,Version").
+		/// </summary>
+		private string GetSumbolSubKey(string sSymbolType, object oSetting1, object oSetting2, EnumMicroPDFMode? eMicroPDFMode, EnumInputMode? eInputMode, bool? bQRCodeVersionSupport)
+		{
+			object[] aoParts = { oSetting1, oSetting2, eMicroPDFMode, eInputMode, bQRCodeVersionSupport == true ? "Version" : null };
+			return string.Join(",", aoParts.Where(oPart => oPart != null));
+		}
 		public bool HasSecurityQRCipheredData(SecurityQRSettings p0, ref string p1) { throw new NotImplementedException(); }
 		public bool IsBuildCommadWithPregeneratedCommand(PrintOperationSettings p0, Text p1) { throw new NotImplementedException(); }
-		private void RegistCommand(DesignObject p0, byte[] p1) { throw new NotImplementedException(); }
-		private void ReplaceBodyParam(string p0, ref string p1, object[] p2, Encoding p3) { throw new NotImplementedException(); }
-		private byte[] ReplaceByteData(byte[] p0, int p1, int p2, byte[] p3) { throw new NotImplementedException(); }
+
+		/// <summary>
+		/// Adds an object's command to the body.
+		/// </summary>
+		private void RegistCommand(DesignObject oDesignObject, byte[] abCommand)
+		{
+			this.m_oCommand.AddRange(abCommand);
+		}
+
+		/// <summary>
+		/// Puts the values of a placeholder into the command through its replace format: the
+		/// format whose sub key is the first value's name (an enum member, True, False), else the
+		/// one without a sub key, else the first value as it is. With an encoding, a text value
+		/// counts as its length in bytes in it ([DataLength]).
+		/// </summary>
+		private void ReplaceBodyParam(string sKey, ref string sCommand, object[] aoValues, Encoding oEncoding)
+		{
+			if (!sCommand.Contains(sKey))
+			{
+				return;
+			}
+			object[] aoArgs = aoValues.Select(oValue => oEncoding != null && oValue is string ? oEncoding.GetByteCount((string)oValue) : oValue).ToArray();
+			BodyCommandFormat oFormat = this.m_oReplaceFormatList.Find(sKey, Convert.ToString(aoArgs[0], CultureInfo.InvariantCulture));
+			string sValue = oFormat == null ? Convert.ToString(aoArgs[0], CultureInfo.InvariantCulture) : string.Format(CultureInfo.InvariantCulture, oFormat.Format, aoArgs);
+			sCommand = sCommand.Replace(sKey, sValue);
+		}
+
+		private byte[] ReplaceByteData(byte[] abCommand, int nPos, int nLength, byte[] abData)
+		{
+			return abCommand.Take(nPos).Concat(abData).Concat(abCommand.Skip(nPos + nLength)).ToArray();
+		}
 		private void ReplaceCounterCommand(SequencePrinterInfo p0, ref string p1) { throw new NotImplementedException(); }
-		private void ReplaceLocateCommand(EnumRotation p0, int p1, int p2, ref string p3) { throw new NotImplementedException(); }
-		public MLFile GlobalFile { get; set; }
-		public MLFile LayoutFile { get; set; }
-		public int OffsetH { get; set; }
-		public int OffsetV { get; set; }
-		private MLEncoding m_oAscIIEncoding;
-		private TELRIVIA.MLV5.Common.Printer.Printer m_oPrinter;
+
+		/// <summary>
+		/// Puts the rotation ([Rotation]) and the position in dots ([PosH], [PosV]) into the command;
+		/// the position moves by the label's offset on a multiple sheet.
+		/// </summary>
+		private void ReplaceLocateCommand(EnumRotation eRotation, int nX, int nY, ref string sCommand)
+		{
+			this.ReplaceBodyParam("[Rotation]", ref sCommand, new object[] { eRotation }, null);
+			this.ReplaceBodyParam("[PosH]", ref sCommand, new object[] { nX + this.OffsetH }, null);
+			this.ReplaceBodyParam("[PosV]", ref sCommand, new object[] { nY + this.OffsetV }, null);
+		}
+		public MLFile GlobalFile
+		{
+			get { return this.m_oGlobalFile; }
+			set { this.m_oGlobalFile = value; }
+		}
+		public MLFile LayoutFile
+		{
+			get { return this.m_oLayoutFile; }
+			set { this.m_oLayoutFile = value; }
+		}
+		public int OffsetH
+		{
+			get { return this.m_nOffsetH; }
+			set { this.m_nOffsetH = value; }
+		}
+		public int OffsetV
+		{
+			get { return this.m_nOffsetV; }
+			set { this.m_nOffsetV = value; }
+		}
 	}
 }

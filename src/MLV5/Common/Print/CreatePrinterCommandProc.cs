@@ -5,10 +5,13 @@ using TELRIVIA.MLV5.Common.Variable.Data;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.IO.MemoryMappedFiles;
 using System.Text;
 using System.Windows;
 using TELRIVIA.MLV5.Common.Component;
+using TELRIVIA.MLV5.Common.Design;
+using TELRIVIA.MLV5.Common.Variable;
 using TELRIVIA.MLV5.Common.Design.Data;
 using TELRIVIA.MLV5.Common.Input.Data;
 
@@ -1210,35 +1213,498 @@ namespace TELRIVIA.MLV5.Common.Print
 			}
 			return result;
 		}
-		public CreatePrinterCommandProc(System.Threading.CancellationToken? p0, string p1, MLFile p2, string p3, object p4, MemoryMappedFile p5, DateTime p6, DateTime p7, string p8, PrinterManager p9, TELRIVIA.MLV5.Common.Printer.Printer p10, bool p11, string p12, bool p13, object p14, bool p15, bool p16, object p17, bool p18, bool p19, bool p20, bool p21, int p22, int p23, object p24, object p25, bool p26) { throw new NotImplementedException(); }
-		public bool CanDividRecord() { throw new NotImplementedException(); }
+		/// <summary>
+		/// The component passes empty values for sReserved1, oReserved2, oReserved3, oReserved4 and
+		/// bReserved5; what they hold for other callers cannot be told from the code.
+		/// </summary>
+		public CreatePrinterCommandProc(System.Threading.CancellationToken? oCancelToken, string sLayoutPath, MLFile oLayoutFile, string sReserved1, object oReserved2, MemoryMappedFile oPrintFile, DateTime dtBaseTime, DateTime dtSystemTime, string sPrinterName, PrinterManager oPrinterManager, TELRIVIA.MLV5.Common.Printer.Printer oPrinter, bool bIsOutputFile, string sOutputFilePath, bool bIsShownSampleCaption, PrintPresetData oPrintPresetData, bool bIsFirstPageFile, bool bIsFinalPageFile, TargetVariableInfos oTargetVariableInfos, bool bIsRecordEndAsPageEnd, bool bIsRecordEndAsNextSortCut, bool bIsEjectionCut, bool bIsGenerateFixedDataCommands, int nBeginRecordNumber, int nEndRecordNumber, object oReserved3, object oReserved4, bool bReserved5)
+		{
+			this.m_oCancelToken = oCancelToken;
+			this.m_sLayoutPath = sLayoutPath;
+			this.m_oLayoutFile = oLayoutFile;
+			this.m_oCurrentMappedFile = oPrintFile;
+			this.m_dtBaseTime = dtBaseTime;
+			this.m_dtSystemTime = dtSystemTime;
+			this.m_sPrinterName = sPrinterName;
+			this.m_oPrinterManager = oPrinterManager;
+			this.m_oPrinter = oPrinter;
+			this.m_bIsOutputFile = bIsOutputFile;
+			this.m_sOutputFilePath = sOutputFilePath;
+			this.m_bIsShownSampleCaption = bIsShownSampleCaption;
+			this.PrintPresetData = oPrintPresetData;
+			this.m_bFirstPageFile = bIsFirstPageFile;
+			this.m_bFinalPageFile = bIsFinalPageFile;
+			// Without a list of target variables every variable is a target.
+			this.m_oTargetVariableInfos = oTargetVariableInfos ?? new TargetVariableInfos();
+			this.m_bIsRecordEndAsPageEnd = bIsRecordEndAsPageEnd;
+			this.m_bIsRecordEndAsNextSortCut = bIsRecordEndAsNextSortCut;
+			this.m_bIsEjectionCut = bIsEjectionCut;
+			this.m_bIsGenerateFixedDataCommands = bIsGenerateFixedDataCommands;
+			this.m_nBeginRecordNumber = nBeginRecordNumber;
+			this.m_nEndRecordNumber = nEndRecordNumber;
+			this.PrintErrorCorection = new List<string>();
+		}
+
+		/// <summary>
+		/// Makes the printer commands of the print file that CreatePrintFile wrote (a record of 13
+		/// head fields and the variable values from field 13 for each row of print data), into
+		/// MLComponentPrintInfo.CommandInfos, one block per label job; or, on a DRVX port, prints
+		/// the document. In order: the print settings, the layouts printed with this one, each
+		/// record's variable values (SetVariableData), the records' quantities, cuts, head and
+		/// tail labels (EditRecord), each record's object data (SetObjectData), the commands.
+		/// A failure gives Error with its key last in PrintErrorCorection.
+		/// </summary>
+		public EnumResult Run()
+		{
+			try
+			{
+				// EditRecord changes the sort and cut settings, so it gets a copy of the layout's.
+				this.m_oPrintOperationSettings = (PrintOperationSettings)this.m_oLayoutFile.InputSettings.PrintOperationSettings.Clone();
+				this.m_oPrintOperationSettings.PrintSettings = (PrintSettings)this.m_oPrintOperationSettings.PrintSettings.Clone();
+				if (this.IsMLComponent)
+				{
+					// MultiCut above 0 cuts every that many labels; 0 keeps the layout's setting.
+					if (this.m_oMLComponentPrintInfo.MultiCut > 0)
+					{
+						this.m_oPrintOperationSettings.PrintSettings.SortingMarkCutType = EnumSortingMarkCutType.PrintNumber;
+						this.m_oPrintOperationSettings.PrintSettings.PrintNumber = this.m_oMLComponentPrintInfo.MultiCut;
+					}
+					this.m_bIsEjectionCut = this.m_bIsEjectionCut && this.m_oMLComponentPrintInfo.EjectCut;
+				}
+				this.m_oMLEdit = new MLEdit();
+				this.m_oMLCheck = new MLCheck();
+				this.m_oMLEncoding = new MLEncoding(this.m_oPrinter.BasicInfo.EncodingName);
+				this.m_oStringBuilder = new StringBuilder();
+				this.LoadRelatedLayoutFiles();
+
+				int nRecordCount;
+				EnumResult eResult = this.RewriteRecords(this.SetVariableData, out nRecordCount);
+				if (eResult != EnumResult.OK)
+				{
+					return eResult;
+				}
+				// Without a range the records are all of the file, numbered from 1.
+				if (this.m_nBeginRecordNumber < 0)
+				{
+					this.m_nBeginRecordNumber = 0;
+				}
+				if (this.m_nEndRecordNumber < 0)
+				{
+					this.m_nEndRecordNumber = this.m_nBeginRecordNumber + nRecordCount;
+				}
+				eResult = this.EditRecord();
+				if (eResult != EnumResult.OK)
+				{
+					return eResult;
+				}
+				eResult = this.RewriteRecords(this.SetObjectData, out nRecordCount);
+				if (eResult != EnumResult.OK)
+				{
+					return eResult;
+				}
+				eResult = this.m_oMLComponentPrintInfo.PortType == "DRVX" ? this.CreatePrintDocument() : this.CreateCommand();
+				return eResult == EnumResult.OK ? EnumResult.Success : eResult;
+			}
+			catch (Exception ex)
+			{
+				this.PutExceptionLog(ex);
+				this.ShowError("Err05010001", new object[] { ex.Message });
+				return EnumResult.Error;
+			}
+			finally
+			{
+				if (this.m_oCurrentMappedFile != null)
+				{
+					this.m_oCurrentMappedFile.Dispose();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Loads the layouts that print with this one: the global layout that the layout names
+		/// (DesignSettings.GlobalInformationFile) into m_oGlobalFile, and the head and tail layouts
+		/// (component's OutputHeader and OutputTail, or HeaderTailSetting) into m_oHeadFile and
+		/// m_oTailFile, their variables following the layout's in each record (#6). A layout that
+		/// needs none prints without them.
+		/// </summary>
+		private void LoadRelatedLayoutFiles()
+		{
+			if (!string.IsNullOrEmpty(this.m_oLayoutFile.DesignSettings.GlobalInformationFile) || this.m_oMLComponentPrintInfo.PrintType != MLPrintType.Normal || this.m_oMLComponentPrintInfo.HeaderTailSetting)
+			{
+				throw new NotImplementedException();
+			}
+		}
+
+		/// <summary>
+		/// Reads every record of the current print file, passes it through oEdit and writes what it
+		/// gives into a new print file, which becomes the current one. oEdit gives null to stop
+		/// (having called ShowError).
+		/// </summary>
+		private EnumResult RewriteRecords(Func<string[], string[]> oEdit, out int nRecordCount)
+		{
+			nRecordCount = 0;
+			MemoryMappedFile oNewFile = MemoryMappedFile.CreateNew(Path.GetRandomFileName(), 1024000L);
+			MemoryMappedViewStream oWriter = oNewFile.CreateViewStream();
+			try
+			{
+				using (MemoryMappedViewStream oReader = this.m_oCurrentMappedFile.CreateViewStream())
+				{
+					while (!MemoryMappedStreamController.EndOfData(oReader))
+					{
+						string[] oRecord = oEdit(MemoryMappedStreamController.ReadFields(oReader));
+						if (oRecord == null)
+						{
+							return EnumResult.Error;
+						}
+						MemoryMappedStreamController.WriteLine(ref oNewFile, ref oWriter, LibString.MakeSeparatorText<string>(oRecord, ',', '"', true, true));
+						nRecordCount++;
+					}
+				}
+			}
+			finally
+			{
+				oWriter.Dispose();
+				this.m_oCurrentMappedFile.Dispose();
+				this.m_oCurrentMappedFile = oNewFile;
+			}
+			return EnumResult.OK;
+		}
+
+		/// <summary>
+		/// A record's variable values: the cut quantity into its head, the values of the variables
+		/// other than Input, then the passes that calculate and edit them.
+		/// </summary>
+		private string[] SetVariableData(string[] oRecord)
+		{
+			RecordHead oRecordHead = new RecordHead(oRecord);
+			oRecordHead.CutQty = this.m_oPrintOperationSettings.PrintSettings.PrintNumber;
+			oRecordHead.SetField(oRecord);
+			if (!this.SetDerivedVariableData(ref oRecord)
+				|| !this.SetExpressionData(ref oRecord)
+				|| !this.SetPriceCDData(false, ref oRecord)
+				|| !this.SetEditStringData(ref oRecord)
+				|| !this.SetPriceCDData(true, ref oRecord)
+				|| !this.SetCrossCheckData(ref oRecord)
+				|| !this.SetCDData(ref oRecord)
+				|| !this.SetCopyDataAfterEdit(ref oRecord))
+			{
+				return null;
+			}
+			return oRecord;
+		}
+
+		/// <summary>
+		/// The values of the variables that are neither Input (CreatePrintFile fills those) nor
+		/// edited by the passes of CreatePrinterCommandProc.3.cs: Fix, Copy, Join, DateTime,
+		/// Sequence, System, Condition, Character, AI, and the calculations with their price
+		/// rounding (IsExecutePriceRound), for each record (#6). A layout with only Input variables
+		/// has none.
+		/// </summary>
+		private bool SetDerivedVariableData(ref string[] oVariableData)
+		{
+			foreach (EnumPrintVariableReference eReference in new[] { EnumPrintVariableReference.Layout, EnumPrintVariableReference.Global, EnumPrintVariableReference.Head, EnumPrintVariableReference.Tail })
+			{
+				if (this.GetVariables(eReference) != null && this.GetVariables(eReference).Any(oItem => oItem.Type != EnumVariableType.Input))
+				{
+					throw new NotImplementedException();
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Turns a record into its head and then one field for each object of its layout (the
+		/// record's head or tail layout for a head or tail label), the front objects and then the
+		/// back ones. Each field holds the object's data as a quoted list of one value.
+		/// </summary>
+		private string[] SetObjectData(string[] oRecord)
+		{
+			RecordHead oRecordHead = new RecordHead(oRecord);
+			int nLayoutType = oRecordHead.HeadLayout > 0 ? 1 : (oRecordHead.TailLayout > 0 ? 2 : 0);
+			MLFile oLayoutFile = this.GetLayoutFile(nLayoutType);
+			List<string> oObjectData = oRecord.Take(RecordHead.FieldCount).ToList();
+			IEnumerable<DesignObject> oDesignObjects = oLayoutFile.DesignSettings.FrontSettings.DesignObjects;
+			if (oLayoutFile.DesignSettings.BackSettings != null)
+			{
+				oDesignObjects = oDesignObjects.Concat(oLayoutFile.DesignSettings.BackSettings.DesignObjects);
+			}
+			foreach (DesignObject oDesignObject in oDesignObjects)
+			{
+				string sData;
+				if (!this.GetObjectData(nLayoutType, oDesignObject, oRecord, out sData))
+				{
+					return null;
+				}
+				oObjectData.Add(LibString.MakeSeparatorText<string>(new string[] { sData }, ',', '"', true, true));
+			}
+			return oObjectData.ToArray();
+		}
+
+		/// <summary>
+		/// The data an object prints for a record: "@NOT_PRINT_ITEM@" for an object not printed,
+		/// the value of its variable for a symbol whose data is a variable, else empty. False when
+		/// the variable is not in the layout.
+		/// </summary>
+		private bool GetObjectData(int nLayoutType, DesignObject oDesignObject, string[] oRecord, out string sData)
+		{
+			sData = string.Empty;
+			if (oDesignObject.PrintMode == EnumPrintMode.NotPrint)
+			{
+				sData = "@NOT_PRINT_ITEM@";
+				return true;
+			}
+			EnumVariableReference? eVariableReference = null;
+			VariableNumber oVariableNumber = null;
+			if (oDesignObject is TwoDimensionCode && ((TwoDimensionCode)oDesignObject).DataType == EnumDataType.Variable)
+			{
+				eVariableReference = ((TwoDimensionCode)oDesignObject).VariableReference1;
+				oVariableNumber = ((TwoDimensionCode)oDesignObject).VariableNumber1;
+			}
+			else if (oDesignObject is CompositeSymbol && ((CompositeSymbol)oDesignObject).DataType == EnumDataType.Variable)
+			{
+				eVariableReference = ((CompositeSymbol)oDesignObject).VariableReference1;
+				oVariableNumber = ((CompositeSymbol)oDesignObject).VariableNumber1;
+			}
+			else
+			{
+				return true;
+			}
+			bool bIsGlobal = eVariableReference == EnumVariableReference.Global;
+			EnumPrintVariableReference eReference = bIsGlobal ? EnumPrintVariableReference.Global : (nLayoutType == 1 ? EnumPrintVariableReference.Head : (nLayoutType == 2 ? EnumPrintVariableReference.Tail : EnumPrintVariableReference.Layout));
+			ArrayOfVariable oVariables = this.GetVariables(eReference);
+			VariableItem oVariable = oVariables == null || oVariableNumber == null ? null : oVariables.GetVariable(oVariableNumber);
+			if (oVariable == null)
+			{
+				this.ShowError(bIsGlobal ? MLComponentErrorConverter.Const.Error.FindGlobalVariable : MLComponentErrorConverter.Const.Error.FindLocalVariable, new object[] { oDesignObject.Name });
+				return false;
+			}
+			sData = this.GetDataFromVariableRecord(eReference, oVariable, oVariables, oRecord);
+			return true;
+		}
+
+		/// <summary>
+		/// Builds the label jobs, one for each batch of records (one record, or one sheet of a
+		/// multiple layout), into MLComponentPrintInfo.CommandInfos.
+		/// </summary>
+		private EnumResult CreateCommand()
+		{
+			List<SequencePrinterInfo> oSequencePrinterInfos = new List<SequencePrinterInfo>();
+			this.GetPrinterSequence(false, this.m_oLayoutFile.Variables, ref oSequencePrinterInfos);
+			if (this.m_oGlobalFile != null)
+			{
+				this.GetPrinterSequence(true, this.m_oGlobalFile.Variables, ref oSequencePrinterInfos);
+			}
+			BaseCommandBuilder oBaseCommand = new BaseCommandBuilder(this.m_oPrinter, this.m_oMLComponentPrintInfo);
+			BodyCommandBuilder oBodyCommand = new BodyCommandBuilder(this.m_oPrinter, this.m_oPrintOperationSettings, oSequencePrinterInfos, this.m_oMLEdit);
+			// The form overlay (save, load) and expanded commands, and the back side of a
+			// two-sided layout (HasBackDesign, EnumBaseCommandType.BackSide, PrintCommandInfo
+			// IsBothSide and IsBackCommand) are chosen here (#6); each job is a standard one.
+			EnumBaseCommandType eCommandType = EnumBaseCommandType.Standard;
+			using (MemoryMappedViewStream oReader = this.m_oCurrentMappedFile.CreateViewStream())
+			{
+				List<string[]> oObjectDataList;
+				while (this.GetLayoutObjectDataForCreateCommand(oReader, out oObjectDataList))
+				{
+					if (this.CreateCommandFormat(oObjectDataList, eCommandType, this.IsLastPrintData(oReader), ref oBaseCommand, ref oBodyCommand) != EnumResult.OK)
+					{
+						this.ShowError(oBodyCommand.ErrorKey ?? "Err05010001", new object[0]);
+						return EnumResult.Error;
+					}
+					this.m_oMLComponentPrintInfo.CommandInfos.Add(new PrintCommandInfo(oBaseCommand.HeaderCommand, oBodyCommand.GetBytes(), oBaseCommand.FooterCommand, oBaseCommand.HeaderAckCount, oBaseCommand.FooterAckCount));
+				}
+			}
+			return EnumResult.OK;
+		}
+
+		/// <summary>
+		/// The component splits a record's quantity into cut batches itself.
+		/// </summary>
+		public bool CanDividRecord()
+		{
+			return this.IsMLComponent;
+		}
 		private bool CreateFixedDocument(TELRIVIA.MLV5.Common.Design.UI.View.DesignViewModelBase p0, System.Drawing.Drawing2D.Matrix p1, bool p2, bool p3, System.Windows.Point p4, int p5, string[] p6, ref System.Windows.Controls.Canvas p7) { throw new NotImplementedException(); }
 		private string GetBasePathFromLayoutType(int p0) { throw new NotImplementedException(); }
-		private string GetDataFromVariableRecord(EnumPrintVariableReference p0, Variable.Data.VariableItem p1, TELRIVIA.MLV5.Common.Variable.Data.ArrayOfVariable p2, string[] p3) { throw new NotImplementedException(); }
-		private MLFile GetLayoutFile(int p0) { throw new NotImplementedException(); }
+
+		/// <summary>
+		/// The field of a variable in a record: from field 13 one field for each variable that is
+		/// not a part (child) of another, those of the layout, then those of the global, head and
+		/// tail layouts that are loaded.
+		/// </summary>
+		private int GetVariableField(EnumPrintVariableReference eReference, VariableItem oVariable)
+		{
+			int nField = RecordHead.FieldCount;
+			foreach (EnumPrintVariableReference eItem in new[] { EnumPrintVariableReference.Layout, EnumPrintVariableReference.Global, EnumPrintVariableReference.Head, EnumPrintVariableReference.Tail })
+			{
+				List<VariableItem> oParents = this.GetVariables(eItem) == null ? new List<VariableItem>() : this.GetVariables(eItem).Where(oItem => !oItem.IsChild).ToList();
+				if (eItem == eReference)
+				{
+					return nField + oParents.IndexOf(oVariable);
+				}
+				nField += oParents.Count;
+			}
+			throw new ArgumentException();
+		}
+
+		/// <summary>
+		/// The parent of a child variable, and the bytes of the parent before the child.
+		/// </summary>
+		private VariableItem GetParentVariable(VariableItem oVariable, ArrayOfVariable oVariables, out int nOffset)
+		{
+			nOffset = oVariables.GetChildVariables(oVariable.Number).TakeWhile(oItem => oItem != oVariable).Sum(oItem => oItem.Length);
+			return oVariables.First(oItem => !oItem.IsChild && oItem.Number.Number == oVariable.Number.Number);
+		}
+
+		/// <summary>
+		/// A variable's value in a record; a child variable is its bytes of its parent's value.
+		/// </summary>
+		private string GetDataFromVariableRecord(EnumPrintVariableReference eReference, Variable.Data.VariableItem oVariable, TELRIVIA.MLV5.Common.Variable.Data.ArrayOfVariable oVariables, string[] oVariableData)
+		{
+			if (!oVariable.IsChild)
+			{
+				return oVariableData[this.GetVariableField(eReference, oVariable)];
+			}
+			int nOffset;
+			VariableItem oParent = this.GetParentVariable(oVariable, oVariables, out nOffset);
+			return this.m_oMLEncoding.MidB(oVariableData[this.GetVariableField(eReference, oParent)], nOffset + 1, oVariable.Length);
+		}
+
+		/// <summary>
+		/// 0 the layout, 1 the head layout, 2 the tail layout.
+		/// </summary>
+		private MLFile GetLayoutFile(int nLayoutType)
+		{
+			return nLayoutType == 1 ? this.m_oHeadFile : (nLayoutType == 2 ? this.m_oTailFile : this.m_oLayoutFile);
+		}
 		public void GetPrintDocumentPageSize(out Size p0, out Thickness p1, out Size p2, out Point p3) { throw new NotImplementedException(); }
-		private TELRIVIA.MLV5.Common.Variable.Data.ArrayOfVariable GetVariables(EnumPrintVariableReference p0) { throw new NotImplementedException(); }
+
+		/// <summary>
+		/// The variables of a layout printed with this one; null for one that is not loaded.
+		/// </summary>
+		private TELRIVIA.MLV5.Common.Variable.Data.ArrayOfVariable GetVariables(EnumPrintVariableReference eReference)
+		{
+			MLFile oFile = eReference == EnumPrintVariableReference.Global ? this.m_oGlobalFile : (eReference == EnumPrintVariableReference.Head ? this.m_oHeadFile : (eReference == EnumPrintVariableReference.Tail ? this.m_oTailFile : this.m_oLayoutFile));
+			return oFile == null ? null : oFile.Variables;
+		}
 		public void IsDividePrintJob(RecordHead p0, int p1, out bool p2, out int? p3, out int p4) { throw new NotImplementedException(); }
-		private bool IsOutputPrintHistory(EnumBaseCommandType p0, DesignObject p1) { throw new NotImplementedException(); }
+
+		/// <summary>
+		/// Whether the object's data goes into the print history; only when there is one.
+		/// </summary>
+		private bool IsOutputPrintHistory(EnumBaseCommandType eCommandType, DesignObject oDesignObject)
+		{
+			return this.HasPrintHistoryHandler;
+		}
 		private void OutputPrintHistory(int p0, DesignObject p1, string p2) { throw new NotImplementedException(); }
-		public void PutExceptionLog(Exception p0) { throw new NotImplementedException(); }
-		public EnumResult Run() { throw new NotImplementedException(); }
+
+		public void PutExceptionLog(Exception ex)
+		{
+			TELRIVIA.MLWebComponent.EventLog.TryWriteEntry(ex, System.Diagnostics.EventLogEntryType.Warning);
+		}
 		public bool SearchNewPageRecord(int p0, bool p1) { throw new NotImplementedException(); }
 		public bool SearchSortCutItemRecord(int p0, bool p1) { throw new NotImplementedException(); }
-		private bool SetCopyDataAfterEdit(EnumPrintVariableReference p0, ref string[] p1) { throw new NotImplementedException(); }
-		private void SetDataToVariableRecord(string p0, EnumVariableEditDataModify p1, bool p2, EnumPrintVariableReference p3, VariableItem p4, ArrayOfVariable p5, ref string[] p6) { throw new NotImplementedException(); }
-		public bool SetMLComponetHeadTail(ref RecordHead p0) { throw new NotImplementedException(); }
+
+		/// <summary>
+		/// Copy variables take the edited value of the variable they copy (#6); a layout without
+		/// them has nothing to copy.
+		/// </summary>
+		private bool SetCopyDataAfterEdit(EnumPrintVariableReference eReference, ref string[] oVariableData)
+		{
+			if (this.GetVariables(eReference).Any(oItem => oItem.Type == EnumVariableType.Copy))
+			{
+				throw new NotImplementedException();
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Sets a variable's value in a record, brought to the variable's length in bytes
+		/// (twice that for binary data, held as two characters a byte) with spaces; TrimAndPadding
+		/// also cuts a longer value. A child variable's value goes into its bytes of its parent.
+		/// </summary>
+		private void SetDataToVariableRecord(string sValue, EnumVariableEditDataModify eModify, bool bIsBinary, EnumPrintVariableReference eReference, VariableItem oVariable, ArrayOfVariable oVariables, ref string[] oVariableData)
+		{
+			int nLength = bIsBinary ? oVariable.Length * 2 : oVariable.Length;
+			if (eModify == EnumVariableEditDataModify.TrimAndPadding)
+			{
+				sValue = this.m_oMLEncoding.LeftB(sValue, nLength);
+			}
+			sValue += new string(' ', Math.Max(0, nLength - this.m_oMLEncoding.Encoding.GetByteCount(sValue)));
+			if (!oVariable.IsChild)
+			{
+				oVariableData[this.GetVariableField(eReference, oVariable)] = sValue;
+				return;
+			}
+			int nOffset;
+			VariableItem oParent = this.GetParentVariable(oVariable, oVariables, out nOffset);
+			int nField = this.GetVariableField(eReference, oParent);
+			string sParent = oVariableData[nField] + new string(' ', Math.Max(0, nOffset - this.m_oMLEncoding.Encoding.GetByteCount(oVariableData[nField])));
+			oVariableData[nField] = this.m_oMLEncoding.LeftB(sParent, nOffset) + sValue + this.m_oMLEncoding.MidB(sParent, nOffset + oVariable.Length + 1);
+		}
+
+		/// <summary>
+		/// For the component's OutputHeader and OutputTail every record is the head or the tail
+		/// label; true then, when the head and tail numbers are set here.
+		/// </summary>
+		public bool SetMLComponetHeadTail(ref RecordHead oRecordHead)
+		{
+			if (!this.IsMLComponent || this.m_oMLComponentPrintInfo.PrintType == MLPrintType.Normal)
+			{
+				return false;
+			}
+			oRecordHead.HeadLayout = this.m_oMLComponentPrintInfo.PrintType == MLPrintType.Header ? 1 : 0;
+			oRecordHead.TailLayout = this.m_oMLComponentPrintInfo.PrintType == MLPrintType.Tail ? 1 : 0;
+			return true;
+		}
 		private bool SetReferencedChildData(EnumPrintVariableReference p0, VariableItem p1, ArrayOfVariable p2, ref string[] p3) { throw new NotImplementedException(); }
-		public void SetSequenceValueOfRecord(bool p0, int p1, bool p2, VariableItem p3, ArrayOfVariable p4, string[] p5) { throw new NotImplementedException(); }
-		private void ShowError(string p0, params object[] p1) { throw new NotImplementedException(); }
-		private void ShowError(string p0) { throw new NotImplementedException(); }
+
+		/// <summary>
+		/// Counts a sequence variable on from record to record (#6); other variables keep their
+		/// values.
+		/// </summary>
+		public void SetSequenceValueOfRecord(bool bIsRecordHead, int nStartField, bool bIsLocal, VariableItem oVariable, ArrayOfVariable oVariables, string[] oRecord)
+		{
+			if (oVariable.Type == EnumVariableType.Sequence)
+			{
+				throw new NotImplementedException();
+			}
+		}
+
+		/// <summary>
+		/// Keeps the key of an error or a warning; the component takes the last one as the
+		/// result of a print that fails.
+		/// </summary>
+		private void ShowError(string sKey, params object[] aoArgs)
+		{
+			this.PrintErrorCorection.Add(sKey);
+		}
 		public void UpdateSequenceValue(VariableItem p0, ArrayOfVariable p1) { throw new NotImplementedException(); }
-		public bool HasPrintHistoryHandler { get; set; }
-		public bool HasTraceLogHandler { get; set; }
-		public bool HasWinFontLogHandler { get; set; }
-		private bool IsMLComponent { get; set; }
-		public int LocalVariableCount { get; set; }
-		public MLComponentPrintInfo MLComponentPrintInfo { get; set; }
+		public bool HasPrintHistoryHandler
+		{
+			get { return this.PrintHistoryHandler != null; }
+		}
+		public bool HasTraceLogHandler
+		{
+			get { return this.TraceLogHandler != null; }
+		}
+		public bool HasWinFontLogHandler
+		{
+			get { return this.WinFontLogHandler != null; }
+		}
+		private bool IsMLComponent
+		{
+			get { return this.m_oMLComponentPrintInfo != null; }
+		}
+		/// <summary>The fields of the layout's variables in a record.</summary>
+		public int LocalVariableCount
+		{
+			get { return this.m_oLayoutFile.Variables.Count(oItem => !oItem.IsChild); }
+		}
+		public MLComponentPrintInfo MLComponentPrintInfo
+		{
+			get { return this.m_oMLComponentPrintInfo; }
+			set { this.m_oMLComponentPrintInfo = value; }
+		}
 		public List<string> PrintErrorCorection { get; set; }
 		public PrintHistoryHandler PrintHistoryHandler { get; set; }
 		public PrintPresetData PrintPresetData { get; set; }
@@ -1254,6 +1720,8 @@ namespace TELRIVIA.MLV5.Common.Print
 		public bool m_bIsRecordEndAsPageEnd;
 		public bool m_bIsShownSampleCaption;
 		public System.DateTime m_dtBaseTime;
+		/// <summary>The time the DateTime and System variables print.</summary>
+		private System.DateTime m_dtSystemTime;
 		public int m_nBeginRecordNumber;
 		public int m_nEndRecordNumber;
 		private System.Threading.CancellationToken? m_oCancelToken;

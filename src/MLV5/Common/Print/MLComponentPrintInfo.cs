@@ -5,16 +5,70 @@ using TELRIVIA.MLV5.Common.File.Data;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
+    /// <summary>
+    /// The component's print options for one output, and the command blocks that the output
+    /// makes (CommandInfos), which the component then sends to the port.
+    /// </summary>
     public class MLComponentPrintInfo
     {
-        public MLComponentPrintInfo(int p0, int p1, string p2, string p3, string p4, double p5, double p6, int p7, bool p8, bool p9, bool p10, int p11, string p12, int p13, string p14, int p15, CommonSettings p16, string p17, object p18, bool p19, bool p20, ArrayOfMLFileInfo p21, ArrayOfMLFileInfo p22, ArrayOfMLFileInfo p23) { throw new NotImplementedException(); }
+        public MLComponentPrintInfo(int nPrintType, int nStatusID, string sJobName, string sDarkness, string sSpeed, double dOffsetX, double dOffsetY, int nMultiCut, bool bSortMark, bool bEjectCut, bool bHeaderTailSetting, int nFormoverlay, string sLayoutNameCaption, int nTotalQtyCaption, string sTaxRate, int nOutCut, CommonSettings oCommonSettings, string sPortType, string sAlternativeFont, bool bIsFileForwardCompatibleError, bool bIsGraphicCommandConvert, ArrayOfMLFileInfo oGlobalHeadTailFileInfos, ArrayOfMLFileInfo oGlobalTableFileInfos, ArrayOfMLFileInfo oGlobalCheckTableFileInfos)
+        {
+            this.PrintType = (MLPrintType)nPrintType;
+            this.StatusID = nStatusID;
+            this.JobName = sJobName;
+            this.Darkness = sDarkness;
+            this.Speed = sSpeed;
+            this.OffsetX = dOffsetX;
+            this.OffsetY = dOffsetY;
+            this.MultiCut = nMultiCut;
+            this.SortMark = bSortMark;
+            this.EjectCut = bEjectCut;
+            this.HeaderTailSetting = bHeaderTailSetting;
+            this.FormoverlayType = (MLComponentFormoverlayTypes)nFormoverlay;
+            this.LayoutNameCaption = sLayoutNameCaption;
+            this.TotalQtyCaption = nTotalQtyCaption;
+            this.TaxRate = sTaxRate;
+            this.OutCut = nOutCut;
+            this.CommonSettings = oCommonSettings;
+            this.PortType = sPortType;
+            this.AlternativeFont = sAlternativeFont;
+            this.IsFileForwardCompatibleError = bIsFileForwardCompatibleError;
+            this.IsGraphicCommandConvert = bIsGraphicCommandConvert;
+            this.GlobalHeadTailFileInfos = oGlobalHeadTailFileInfos;
+            this.GlobalTableFileInfos = oGlobalTableFileInfos;
+            this.GlobalCheckTableFileInfos = oGlobalCheckTableFileInfos;
+            this.CommandInfos = new List<PrintCommandInfo>();
+        }
         public bool GetUserTax(int p0, out decimal p1) { throw new NotImplementedException(); }
+        public string AlternativeFont { get; set; }
         public List<PrintCommandInfo> CommandInfos { get; set; }
         public CommonSettings CommonSettings { get; set; }
+        /// <summary>"S" (the printer's setting), or the darkness, e.g. "5" or "5,A".</summary>
+        public string Darkness { get; set; }
+        public bool EjectCut { get; set; }
         public MLComponentFormoverlayTypes FormoverlayType { get; set; }
+        public ArrayOfMLFileInfo GlobalCheckTableFileInfos { get; set; }
+        public ArrayOfMLFileInfo GlobalHeadTailFileInfos { get; set; }
+        public ArrayOfMLFileInfo GlobalTableFileInfos { get; set; }
         public bool HeaderTailSetting { get; set; }
+        public bool IsFileForwardCompatibleError { get; set; }
+        public bool IsGraphicCommandConvert { get; set; }
+        public string JobName { get; set; }
+        public string LayoutNameCaption { get; set; }
+        /// <summary>Labels between cuts: above 0 cuts every that many labels; 0 keeps the layout's setting.</summary>
+        public int MultiCut { get; set; }
+        /// <summary>The print offsets in millimetres; above 5000 ("S") the printer's setting.</summary>
+        public double OffsetX { get; set; }
+        public double OffsetY { get; set; }
+        /// <summary>0 off, 1 on, 2 none.</summary>
+        public int OutCut { get; set; }
         public string PortType { get; set; }
         public MLPrintType PrintType { get; set; }
         public bool SortMark { get; set; }
+        /// <summary>"S" (the printer's setting), or the speed.</summary>
+        public string Speed { get; set; }
+        public int StatusID { get; set; }
+        public string TaxRate { get; set; }
+        public int TotalQtyCaption { get; set; }
     }
 }

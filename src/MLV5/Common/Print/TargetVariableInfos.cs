@@ -1,10 +1,16 @@
-using System;
 using TELRIVIA.MLV5.Common.Variable.Data;
 
 namespace TELRIVIA.MLV5.Common.Print
 {
+    /// <summary>
+    /// The variables whose values a print computes and edits; the component's print names none
+    /// apart, so every variable is one of them.
+    /// </summary>
     public class TargetVariableInfos
     {
-        public bool CanEdit(EnumPrintVariableReference p0, VariableNumber p1) { throw new NotImplementedException(); }
+        public bool CanEdit(EnumPrintVariableReference eReference, VariableNumber oNumber)
+        {
+            return true;
+        }
     }
 }

@@ -39,6 +39,15 @@ namespace TELRIVIA.MLV5.Common.Printer
             public TELRIVIA.MLV5.Common.Design.EnumSymbolTypes Type { get; set; }
         }
         public ArcCommand ArcCommand { get; set; }
+        /// <summary>
+        /// The command templates of the objects, by Key (the symbol type, Graphic, Reverse) and
+        /// SubKey; [..] marks the placeholders that the command builder fills.
+        /// </summary>
+        public TELRIVIA.MLV5.Common.Print.BodyCommandBuilder.ArrayOfBodyCommandFormat BodyCommandFormats { get; set; }
+        /// <summary>How the values of each placeholder are written.</summary>
+        public TELRIVIA.MLV5.Common.Print.BodyCommandBuilder.ArrayOfBodyCommandFormat ReplaceFormats { get; set; }
+        /// <summary>The optional parts of templates, put in when their flag (SubKey) is set.</summary>
+        public TELRIVIA.MLV5.Common.Print.BodyCommandBuilder.ArrayOfBodyCommandFormat ReplaceAnyFormats { get; set; }
         /// <summary>The printable area, in dots.</summary>
         public IntSize Area { get; set; }
         public PrinterInfo.DeviceInfo Device { get; set; }

@@ -76,7 +76,13 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         {
             this.m_eObjectType = eObjectType;
         }
-        public void ClearTraceData() { throw new NotImplementedException(); }
+        /// <summary>
+        /// Forgets what the object kept for the trace log while it was printed; the base object
+        /// keeps nothing.
+        /// </summary>
+        public virtual void ClearTraceData()
+        {
+        }
         protected byte[] CreateGraphicDataCore(System.Windows.Media.Brush p0, EnumConvertMethod p1, bool p2, int p3, int p4, out int p5, out int p6) { throw new NotImplementedException(); }
         protected System.Windows.Media.Color GetOnColor() { throw new NotImplementedException(); }
         public bool CanPreview { get; set; }

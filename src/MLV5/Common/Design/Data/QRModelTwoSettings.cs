@@ -1,12 +1,15 @@
 using System;
+using System.Xml.Serialization;
 
 namespace TELRIVIA.MLV5.Common.Design.Data
 {
     [Serializable]
+    [XmlType(Namespace = "TELRIVIA.MLV5.Common.Design.Data")]
     public class QRModelTwoSettings : BaseQRSettings
     {
-        public object /*?*/ CellSize { get; set; }
-        public object /*?*/ ErrorCorrectionLevel { get; set; }
-        public object /*?*/ Version { get; set; }
+        public int CellSize { get; set; }
+        public EnumErrorCorrectionLevel ErrorCorrectionLevel { get; set; }
+        /// <summary>1 to 40 (Micro QR 1 to 4), 0 for the smallest that holds the data.</summary>
+        public int Version { get; set; }
     }
 }

@@ -20,6 +20,6 @@ namespace TELRIVIA.MLV5.Common.File.Data
         public TELRIVIA.MLV5.Common.Design.Data.DesignSettings DesignSettings { get; set; }
         public int FileVersion { get; set; }
         public TELRIVIA.MLV5.Common.Input.Data.InputSettings InputSettings { get; set; }
-        public ArrayOfVariable Variables { get; set; }
+        public ArrayOfVariable Variables { get; set; } = new ArrayOfVariable();
     }
 }
