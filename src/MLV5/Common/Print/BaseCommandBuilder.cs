@@ -7,8 +7,9 @@ using TELRIVIA.MLV5.Common.Input.Data;
 namespace TELRIVIA.MLV5.Common.Print
 {
     /// <summary>
-    /// Builds the header and the footer of a label job, STX ESC A ... ESC Z ETX, with the
-    /// component's print options. The printer answers one ACK for the job, at its ETX.
+    /// Builds the header and the footer of a label job, STX ESC A ... ESC Z ETX (the printer's
+    /// JobStartCommand and JobEndCommand), with the component's print options. The printer
+    /// answers one ACK for the job, at its ETX.
     /// </summary>
     public class BaseCommandBuilder : CommandBuilder
     {
@@ -31,7 +32,7 @@ namespace TELRIVIA.MLV5.Common.Print
         public int FooterAckCount { get; private set; }
 
         /// <summary>
-        /// STX ESC A, the print offset (ESC A3, V then H in dots, signed), the label size (ESC A1,
+        /// The job's start, the print offset (ESC A3, V then H in dots, signed), the label size (ESC A1,
         /// height then width in dots), the darkness (ESC #E) and the speed (ESC CS) unless they
         /// are the printer's setting "S", the status ID (ESC ID) and the job name (ESC WK, 16 bytes
         /// in the printer's encoding) when there is one.
@@ -39,7 +40,7 @@ namespace TELRIVIA.MLV5.Common.Print
         public bool BuildHeaderCommand(EnumBaseCommandType eCommandType, int nSortType, int nCutType, DesignSettings oDesignSettings, PrintOperationSettings oPrintOperationSettings, string[] oObjectData)
         {
             double dDpm = this.m_oPrinter.PrinterInfo.Device.Dpm;
-            string sCommand = "{^A";
+            string sCommand = this.m_oPrinter.PrinterInfo.MLComponent.JobStartCommand;
             if (this.m_oMLComponentPrintInfo.OffsetX <= OffsetPrinterSetting || this.m_oMLComponentPrintInfo.OffsetY <= OffsetPrinterSetting)
             {
                 sCommand += string.Format("^A3V{0:+000;-000}H{1:+000;-000}", this.GetOffsetDot(this.m_oMLComponentPrintInfo.OffsetY), this.GetOffsetDot(this.m_oMLComponentPrintInfo.OffsetX));
@@ -69,7 +70,8 @@ namespace TELRIVIA.MLV5.Common.Print
 
         /// <summary>
         /// The cut (ESC CT, after every nCutQty labels) for a record that is cut, or after the
-        /// job's labels for the eject cut at the end of the data; the quantity (ESC Q); ESC Z ETX.
+        /// job's labels for the eject cut at the end of the data; the quantity (ESC Q); the job's
+        /// end.
         /// </summary>
         public bool BuildFooterCommand(EnumBaseCommandType eCommandType, int nPrintQty, int nCutType, int nCutQty, DesignSettings oDesignSettings, PrintOperationSettings oPrintOperationSettings, string[] oObjectData, bool bIsClearSheetSize, bool bIsEjectCut)
         {
@@ -82,7 +84,7 @@ namespace TELRIVIA.MLV5.Common.Print
             {
                 sCommand += "^CT" + nPrintQty;
             }
-            sCommand += "^Q" + nPrintQty + "^Z}";
+            sCommand += "^Q" + nPrintQty + this.m_oPrinter.PrinterInfo.MLComponent.JobEndCommand;
             this.FooterCommand = this.m_oAscIIEncoding.Encoding.GetBytes(ToControlText(sCommand));
             this.FooterAckCount = 1;
             return true;

@@ -23,6 +23,9 @@ namespace TELRIVIA.MLV5.Common.Printer
         {
             /// <summary>The job that Cut sends.</summary>
             public string CutCommand { get; set; }
+            /// <summary>The start and the end of a label job (STX ESC A, ESC Z ETX).</summary>
+            public string JobStartCommand { get; set; }
+            public string JobEndCommand { get; set; }
             /// <summary>The USB product ID, four hex digits.</summary>
             public string USBProductID { get; set; }
         }
