@@ -5,6 +5,6 @@ namespace TELRIVIA.MLV5.Common.Variable.Data
     {
         public string AddChar { get; set; }
         public bool IsEnabled { get; set; }
-        public object /*?*/ Position { get; set; }
+        public EnumAddCharacterPosition Position { get; set; }
     }
 }

@@ -4,7 +4,7 @@ namespace TELRIVIA.MLV5.Common.Variable.Data
     public class CrossCheckSettings : TELRIVIA.MLV5.Common.MLDataBase
     {
         public VariableNumber CompareVariable { get; set; }
-        public object /*?*/ ConvertChar { get; set; }
+        public string ConvertChar { get; set; }
         public int ConvertPos { get; set; }
         public bool IsChangedExecuted { get; set; }
         public bool IsEnabled { get; set; }
