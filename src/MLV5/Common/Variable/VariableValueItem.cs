@@ -1,5 +1,8 @@
 namespace TELRIVIA.MLV5.Common.Variable
 {
+    /// <summary>
+    /// The value a variable has in the record being printed, as handed to MLCalculateVariable.
+    /// </summary>
     public class VariableValueItem
     {
         public int InputLength { get; set; }

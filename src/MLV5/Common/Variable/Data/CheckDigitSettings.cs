@@ -6,6 +6,6 @@ namespace TELRIVIA.MLV5.Common.Variable.Data
     public class CheckDigitSettings : TELRIVIA.MLV5.Common.MLDataBase
     {
         public EnumCheckDigitType CheckDigitType { get; set; }
-        public List<CheckDigitItemVariable> Items { get; set; }
+        public List<CheckDigitItemVariable> Items { get; set; } = new List<CheckDigitItemVariable>();
     }
 }
