@@ -223,5 +223,17 @@ namespace TELRIVIA.MLWebComponent.Tests
             Assert.Same(oLayouts[1], oLayouts.GetLayoutInfo(sBase, Path.Combine("sub", "b.mllayx")));
             Assert.Null(oLayouts.GetLayoutInfo(sBase, "c.mllayx"));
         }
+
+        [Theory]
+        [InlineData("<CodeMin{0}>20</CodeMin><CodeMax{0}>7E</CodeMax>", "20_7e")]
+        [InlineData("<CodeMin{0}>41</CodeMin><CodeMax{0}>4142</CodeMax>", "41")]
+        [InlineData("<CodeMin{0}>41</CodeMin>", "")]
+        public void SymbolCode_ReadsItsCodeRangeAndWritesItAsParameterText(string sRange, string sParameterText)
+        {
+            var oSerializer = new System.Xml.Serialization.XmlSerializer(typeof(TELRIVIA.MLV5.Common.Printer.SymbolCode));
+            var oCode = (TELRIVIA.MLV5.Common.Printer.SymbolCode)oSerializer.Deserialize(new StringReader(
+                "<SymbolCode>" + string.Format(sRange, " xmlns=\"http://www.telrivia.co.jp/MLV5/SymbolListSchema\"") + "</SymbolCode>"));
+            Assert.Equal(sParameterText, oCode.ParameterText);
+        }
     }
 }
