@@ -12,9 +12,9 @@ namespace TELRIVIA.MLWebComponent.Tests
 {
     /// <summary>
     /// J8 and J11: the layout Layouts/QrGraphic.mllayx (a QR code whose variable takes the input
-    /// field "Code", and a fixed 16 by 16 dot graphic) printed through the program's own
-    /// controller, built for an MLComponent (no licence asked on LAN and FILE), to a file and to
-    /// the printer stand-in.
+    /// field "Code", and a fixed 16 by 16 dot graphic; it asks for the bad bitmap check, which
+    /// passes here) printed through the program's own controller, built for an MLComponent (no
+    /// licence asked on LAN and FILE), to a file and to the printer stand-in.
     /// </summary>
     public class PrintTests
     {
@@ -83,8 +83,10 @@ namespace TELRIVIA.MLWebComponent.Tests
             }
         }
 
-        [Fact]
-        public void Output_OfTwoRows_WritesTwoJobs_WithThePrintOptionsAsTheirCommands()
+        [Theory]
+        [InlineData(0, true, "ROW1:^Q1|ラベル2:^CT3^Q3")]                   // the eject cut after the last job's labels
+        [InlineData(2, false, "ROW1:^CT2^Q1|ラベル2:^CT2^Q2|ラベル2:^CT2^Q1")]  // MultiCut: jobs of at most 2 labels, cut
+        public void Output_OfTwoRows_WritesAJobForEach_WithThePrintOptionsAsTheirCommands(int nMultiCut, bool bEjectCut, string sJobs)
         {
             string sFile = Path.GetTempFileName();
             try
@@ -97,13 +99,14 @@ namespace TELRIVIA.MLWebComponent.Tests
                 oController.Offset = "1.5,-2";
                 oController.StatusID = 7;
                 oController.JobName = "ラベル";
-                oController.EjectCut = true;
+                oController.MultiCut = nMultiCut;
+                oController.EjectCut = bEjectCut;
                 Assert.Equal(0, oController.OpenPort(1));
                 Assert.Equal(0, oController.Output());
                 oController.ClosePort();
                 string sHeader = "^A3V-016H+012^A102400400^#E5,A^CS3^ID07^WKラベル          ";
-                // The eject cut cuts after the last job's labels.
-                Assert.Equal(LabelJob(sHeader, "ROW1", "^Q1").Concat(LabelJob(sHeader, "ラベル2", "^CT3^Q3")), System.IO.File.ReadAllBytes(sFile));
+                var oExpected = sJobs.Split('|').SelectMany(sJob => LabelJob(sHeader, sJob.Split(':')[0], sJob.Split(':')[1]));
+                Assert.Equal(oExpected, System.IO.File.ReadAllBytes(sFile));
             }
             finally
             {

@@ -1263,7 +1263,7 @@ namespace TELRIVIA.MLV5.Common.Print
 				this.m_oPrintOperationSettings.PrintSettings = (PrintSettings)this.m_oPrintOperationSettings.PrintSettings.Clone();
 				if (this.IsMLComponent)
 				{
-					// MultiCut above 0 cuts every that many labels; 0 keeps the layout's setting.
+					// MultiCut above 0 cuts every that many labels; otherwise the layout's setting holds.
 					if (this.m_oMLComponentPrintInfo.MultiCut > 0)
 					{
 						this.m_oPrintOperationSettings.PrintSettings.SortingMarkCutType = EnumSortingMarkCutType.PrintNumber;

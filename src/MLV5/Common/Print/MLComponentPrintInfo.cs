@@ -55,7 +55,7 @@ namespace TELRIVIA.MLV5.Common.Print
         public bool IsGraphicCommandConvert { get; set; }
         public string JobName { get; set; }
         public string LayoutNameCaption { get; set; }
-        /// <summary>Labels between cuts: above 0 cuts every that many labels; 0 keeps the layout's setting.</summary>
+        /// <summary>Above 0, a cut every that many labels; otherwise the layout's cut setting holds.</summary>
         public int MultiCut { get; set; }
         /// <summary>The print offsets in millimetres; above 5000 ("S") the printer's setting.</summary>
         public double OffsetX { get; set; }
