@@ -114,6 +114,29 @@ namespace TELRIVIA.MLWebComponent.Tests
             }
         }
 
+        [Fact]
+        public void Output_OfRowsLargerThanThePrintFileAtFirst_PrintsThemWhole()
+        {
+            string sFile = Path.GetTempFileName();
+            try
+            {
+                var oController = Controller("FILE:" + sFile + ",0");
+                string sCode = new string('A', 400000);       // three rows take more than the 1,024,000 bytes of the print file
+                for (int i = 0; i < 3; i++)
+                {
+                    oController.SetPrnDataRow(sCode + i);
+                }
+                Assert.Equal(0, oController.OpenPort(1));
+                Assert.Equal(0, oController.Output());
+                oController.ClosePort();
+                Assert.Equal(Enumerable.Range(0, 3).SelectMany(i => LabelJob(Header, sCode + i, "^Q1")), System.IO.File.ReadAllBytes(sFile));
+            }
+            finally
+            {
+                System.IO.File.Delete(sFile);
+            }
+        }
+
         [Theory]
         [InlineData(Protocols.Status3, "07A000000")]
         [InlineData(Protocols.Status4, "07A000000LABEL01         ")]
