@@ -5,9 +5,30 @@ namespace TELRIVIA.MLV5
 {
     public static class Library
     {
-        public static bool CanCreateSymbolObject() { throw new NotImplementedException(); }
+        /// <summary>
+        /// Whether the label's visuals can be made on this thread: WPF controls can only be made
+        /// on an STA thread.
+        /// </summary>
+        public static bool CanCreateSymbolObject()
+        {
+            try
+            {
+                new System.Windows.Controls.Canvas();
+                return true;
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
+        }
         public static bool CheckCreateSymbolObject() { throw new NotImplementedException(); }
-        public static double DotToPixel(double p0, int p1, double p2) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Printer dots at dDpm dots per millimetre to pixels at dDpi pixels per inch.
+        /// </summary>
+        public static double DotToPixel(double dDpm, int nDot, double dDpi)
+        {
+            return nDot / dDpm / 25.4 * dDpi;
+        }
         /// <summary>
         /// Whether two paths name the same file: their full paths are compared, ignoring case as
         /// Windows file names do.

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Management;
 using System.Reflection;
 using System.Xml.Serialization;
 
@@ -16,6 +17,12 @@ namespace TELRIVIA.MLV5.Common.Printer
         /// </summary>
         private const string DefinitionPrefix = "TELRIVIA.MLV5.Common.Printer.Definitions.";
         private const string DefinitionExtension = ".xml";
+        /// <summary>
+        /// The prefix of the maker's printer drivers: document mode prints only through them.
+        /// </summary>
+        private const string EnablePrinterDriverPrefix = "TELRIVIA";
+
+        private PrinterCollection m_oPrinters;
 
         /// <summary>
         /// Loads the printer definitions; false, with the reason in sError, when one cannot be read.
@@ -47,9 +54,75 @@ namespace TELRIVIA.MLV5.Common.Printer
             }
             return true;
         }
-        public string GetDriverName(String p0) { throw new NotImplementedException(); }
-        public bool HasEnablePrinterDriver(string p0) { throw new NotImplementedException(); }
+
+        /// <summary>
+        /// The driver of the installed Windows printer sPrinterName, or null when there is none.
+        /// </summary>
+        public string GetDriverName(String sPrinterName)
+        {
+            using (ManagementObjectSearcher oSearcher = new ManagementObjectSearcher("Select Name,DriverName From Win32_Printer"))
+            using (ManagementObjectCollection oPrinters = oSearcher.Get())
+            {
+                foreach (ManagementObject oPrinter in oPrinters)
+                {
+                    using (oPrinter)
+                    {
+                        if (string.Equals(oPrinter["Name"] as string, sPrinterName, StringComparison.OrdinalIgnoreCase))
+                        {
+                            return oPrinter["DriverName"] as string;
+                        }
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Whether sDriverName is an enabled printer driver, one of the maker's.
+        /// </summary>
+        public bool HasEnablePrinterDriver(string sDriverName)
+        {
+            return sDriverName != null && sDriverName.StartsWith(EnablePrinterDriverPrefix, StringComparison.Ordinal);
+        }
+
+        /// <summary>
+        /// Whether Printers looks up the installed Windows printers with an enabled driver, by
+        /// printer name (document mode), instead of the printer models.
+        /// </summary>
         public bool EnablePrinterDriver { get; set; }
-        public PrinterCollection Printers { get; set; }
+
+        public PrinterCollection Printers
+        {
+            get { return this.EnablePrinterDriver ? GetDriverPrinters() : this.m_oPrinters; }
+            set { this.m_oPrinters = value; }
+        }
+
+        /// <summary>
+        /// The installed Windows printers with an enabled driver. They print the label as a
+        /// document, so they take no sort mark and no form overlay; their dots are the driver's.
+        /// </summary>
+        private PrinterCollection GetDriverPrinters()
+        {
+            PrinterCollection oDriverPrinters = new PrinterCollection();
+            using (ManagementObjectSearcher oSearcher = new ManagementObjectSearcher("Select Name,DriverName,HorizontalResolution From Win32_Printer"))
+            using (ManagementObjectCollection oPrinters = oSearcher.Get())
+            {
+                foreach (ManagementObject oPrinter in oPrinters)
+                {
+                    using (oPrinter)
+                    {
+                        if (HasEnablePrinterDriver(oPrinter["DriverName"] as string))
+                        {
+                            Printer oDriverPrinter = new Printer();
+                            oDriverPrinter.PrinterInfo = new PrinterInfo();
+                            oDriverPrinter.PrinterInfo.Device = new PrinterInfo.DeviceInfo() { Dpm = Convert.ToDouble(oPrinter["HorizontalResolution"]) / 25.4 };
+                            oDriverPrinter.PrinterInfo.Print = new PrinterInfo.PrintInfo();
+                            oDriverPrinters.Add(oPrinter["Name"] as string, oDriverPrinter);
+                        }
+                    }
+                }
+            }
+            return oDriverPrinters;
+        }
     }
 }

@@ -26,7 +26,11 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         public DesignObjectSettings FrontSettings { get; set; }
         public string GlobalInformationFile { get; set; }
         public MultipleSettings MultipleSettings { get; set; }
-        public object /*?*/ OutputPrintTicket { get; set; }
+        /// <summary>
+        /// The print ticket (Print Schema XML) that document mode prints with; none for the
+        /// printer's default.
+        /// </summary>
+        public byte[] OutputPrintTicket { get; set; }
         public PrintDetailSettings PrintDetailSettings { get; set; }
         public bool PrinterBothSide { get; set; }
         public double PrinterDpm { get; set; }
