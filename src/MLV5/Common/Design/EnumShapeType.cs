@@ -11,6 +11,7 @@ namespace TELRIVIA.MLV5.Common.Design
         OutCommand,
         OutRfid,
         Circle,
-        Text
+        Text,
+        Graphic
     }
 }

@@ -1103,6 +1103,115 @@ namespace TELRIVIA.MLV5.Common.Print
                 catch { }                
             }
         }
+
+        /// <summary>
+        /// ラベルの印刷ドキュメントを作成する: lays one label of layout type nLayoutType (0 body,
+        /// 1 header, 2 tail) with its record's object data on the sheet page at oOffset, turned
+        /// with the sheet by oMatrix when the sheet is reversed or mirrored.
+        /// </summary>
+        /// <returns>false when an object has no shape to print with</returns>
+        private bool CreateFixedDocument(DesignViewModelBase oDesignViewModel, System.Drawing.Drawing2D.Matrix oMatrix, bool bIsReverseRotation, bool bIsSmoothRotation, Point oOffset, int nLayoutType, string[] oObjectData, ref Canvas oSheetPage)
+        {
+            MLFile oLayoutFile = GetLayoutFile(nLayoutType);
+
+            // The label canvas has the sheet's coordinates, so the sheet's turn applies to it as
+            // it is.
+            Canvas oLabel = new Canvas();
+            if (bIsReverseRotation || bIsSmoothRotation)
+            {
+                float[] afElements = oMatrix.Elements;
+                oLabel.RenderTransform = new MatrixTransform(afElements[0], afElements[1], afElements[2], afElements[3], afElements[4], afElements[5]);
+            }
+
+            // As in BuildBodyCommands, the front objects' data start at field 13, one field each.
+            TELRIVIA.MLV5.Common.Design.UI.View.Shapes.ArrayOfAreaShape oLabelShapes = new TELRIVIA.MLV5.Common.Design.UI.View.Shapes.ArrayOfAreaShape();
+            int nObjectDataSeek = 13;
+            foreach (DesignObject oDesignObject in oLayoutFile.DesignSettings.FrontSettings.DesignObjects)
+            {
+                string[] values;
+                LibString.AnalyzeDelimitedText(oObjectData[nObjectDataSeek++], ',', '"', true, false, out values);
+                string sData = values[0];
+                if (sData == "@NOT_PRINT_ITEM@" || oDesignObject.PrintMode == EnumPrintMode.NotPrint) { continue; }
+
+                //印刷データを設定する（コマンド作成と同じ）
+                if (oDesignObject.ObjectType == EnumObjectType.Text)
+                {
+                    Text oText = (Text)oDesignObject;
+                    oText.ClearPrintGraphicData();
+                    if (!BodyCommandBuilder.CanTextCommand(oText, sData)) { continue; }
+
+                    string sTemp = sData;
+                    m_oMLEdit.PackString(sTemp, '\u0004'.ToString(), false, out sTemp);
+                    m_oMLEdit.PackString(sTemp, '\u0005'.ToString(), false, out sTemp);
+                    oText.SetPrintTextData(CommandBuilder.ReplaceAiIndicator(sTemp, true));
+                    oText.CreatePrintGraphicData(m_oPrinter);
+                }
+                else if (oDesignObject.ObjectType == EnumObjectType.Graphic)
+                {
+                    Graphic oGraphic = (Graphic)oDesignObject;
+                    if (oGraphic.GraphicType == EnumGraphicType.Input)
+                    {
+                        oGraphic.InitPrintGraphicData();
+                        if (!string.IsNullOrEmpty(sData))
+                        {
+                            CommandBuilder.SetPrintInputGraphicData(oGraphic, sData, oLayoutFile, m_oGlobalFile);
+                        }
+                    }
+                    if (!oGraphic.HasPrintGraphic) { continue; }
+                }
+
+                if (!oDesignViewModel.AddShape(oLabel, oOffset, oDesignObject, oLabelShapes))
+                {
+                    ShowError("E_NotSupportCommand");
+                    return false;
+                }
+
+                //印刷履歴を出力する
+                if (IsOutputPrintHistory(EnumBaseCommandType.Standard, oDesignObject))
+                {
+                    OutputPrintHistory(nLayoutType, oDesignObject, sData);
+                }
+            }
+
+            oSheetPage.Children.Add(oLabel);
+            return true;
+        }
+
+        /// <summary>
+        /// 印刷ドキュメントのページサイズを取得する: the page is the layout's sheet; the labels start
+        /// below its top margin.
+        /// </summary>
+        /// <param name="oPrintSize">ページのサイズ[pixel]</param>
+        /// <param name="oPrintMargin">ページの余白[pixel]</param>
+        /// <param name="oSheetSize">シートのサイズ[pixel]</param>
+        /// <param name="oPrintOffset">ラベルの位置[pixel]</param>
+        public void GetPrintDocumentPageSize(out Size oPrintSize, out Thickness oPrintMargin, out Size oSheetSize, out Point oPrintOffset)
+        {
+            DesignSettings oDesignSettings = this.m_oLayoutFile.DesignSettings;
+            double dDpm = oDesignSettings.PrinterDpm;
+            oSheetSize = new Size(Library.DotToPixel(dDpm, Library.MmToDot(dDpm, oDesignSettings.SheetSettings.SheetWidth), LibImage.DpiX),
+                Library.DotToPixel(dDpm, Library.MmToDot(dDpm, oDesignSettings.SheetSettings.SheetHeight), LibImage.DpiY));
+            oPrintSize = oSheetSize;
+            oPrintMargin = new Thickness(0);
+            oPrintOffset = new Point(0, Library.DotToPixel(dDpm, Library.MmToDot(dDpm, oDesignSettings.PrintDetailSettings.MarginTop), LibImage.DpiY));
+        }
+
+        /// <summary>
+        /// 印刷ジョブを分割するかどうかを判定する: a record printed with a cut (CutType other than 0)
+        /// starts a job of its own, as the driver cuts at the end of a job. The page prints once
+        /// per label of its record.
+        /// </summary>
+        /// <param name="oRecordHead">ページの固定長データ情報</param>
+        /// <param name="nPreviousRecordNum">直前に出力したレコード番号（-1:なし）</param>
+        /// <param name="bIsDivide">作成途中のドキュメントを終えるかどうか</param>
+        /// <param name="nPrintQueueLevel">ジョブの開始時に印刷キューにあってよいジョブ数（null:制限なし）</param>
+        /// <param name="nCutQty">ページの出力回数</param>
+        public void IsDividePrintJob(RecordHead oRecordHead, int nPreviousRecordNum, out bool bIsDivide, out int? nPrintQueueLevel, out int nCutQty)
+        {
+            bIsDivide = nPreviousRecordNum != -1 && oRecordHead.RecordNum != nPreviousRecordNum && oRecordHead.CutType != 0;
+            nPrintQueueLevel = null;
+            nCutQty = oRecordHead.PrintQty;
+        }
         #endregion
     }
 }

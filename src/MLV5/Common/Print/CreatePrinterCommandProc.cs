@@ -1212,13 +1212,10 @@ namespace TELRIVIA.MLV5.Common.Print
 		}
 		public CreatePrinterCommandProc(System.Threading.CancellationToken? p0, string p1, MLFile p2, string p3, object p4, MemoryMappedFile p5, DateTime p6, DateTime p7, string p8, PrinterManager p9, TELRIVIA.MLV5.Common.Printer.Printer p10, bool p11, string p12, bool p13, object p14, bool p15, bool p16, object p17, bool p18, bool p19, bool p20, bool p21, int p22, int p23, object p24, object p25, bool p26) { throw new NotImplementedException(); }
 		public bool CanDividRecord() { throw new NotImplementedException(); }
-		private bool CreateFixedDocument(TELRIVIA.MLV5.Common.Design.UI.View.DesignViewModelBase p0, System.Drawing.Drawing2D.Matrix p1, bool p2, bool p3, System.Windows.Point p4, int p5, string[] p6, ref System.Windows.Controls.Canvas p7) { throw new NotImplementedException(); }
 		private string GetBasePathFromLayoutType(int p0) { throw new NotImplementedException(); }
 		private string GetDataFromVariableRecord(EnumPrintVariableReference p0, Variable.Data.VariableItem p1, TELRIVIA.MLV5.Common.Variable.Data.ArrayOfVariable p2, string[] p3) { throw new NotImplementedException(); }
 		private MLFile GetLayoutFile(int p0) { throw new NotImplementedException(); }
-		public void GetPrintDocumentPageSize(out Size p0, out Thickness p1, out Size p2, out Point p3) { throw new NotImplementedException(); }
 		private TELRIVIA.MLV5.Common.Variable.Data.ArrayOfVariable GetVariables(EnumPrintVariableReference p0) { throw new NotImplementedException(); }
-		public void IsDividePrintJob(RecordHead p0, int p1, out bool p2, out int? p3, out int p4) { throw new NotImplementedException(); }
 		private bool IsOutputPrintHistory(EnumBaseCommandType p0, DesignObject p1) { throw new NotImplementedException(); }
 		private void OutputPrintHistory(int p0, DesignObject p1, string p2) { throw new NotImplementedException(); }
 		public void PutExceptionLog(Exception p0) { throw new NotImplementedException(); }
