@@ -79,7 +79,11 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         public void ClearTraceData() { throw new NotImplementedException(); }
         protected byte[] CreateGraphicDataCore(System.Windows.Media.Brush p0, EnumConvertMethod p1, bool p2, int p3, int p4, out int p5, out int p6) { throw new NotImplementedException(); }
         protected System.Windows.Media.Color GetOnColor() { throw new NotImplementedException(); }
-        public bool CanPreview { get; set; }
+        /// <summary>
+        /// Whether the object shows outside edit mode (in a preview, and under a printed reverse);
+        /// it does unless the layout says otherwise.
+        /// </summary>
+        public bool CanPreview { get; set; } = true;
         public bool IsOutputTrace { get; set; }
         public bool IsOutputWinFontLog { get; set; }
         public string Name { get; set; }
