@@ -5,7 +5,22 @@ namespace TELRIVIA.MLV5
 {
     public static class Library
     {
-        public static bool CanCreateSymbolObject() { throw new NotImplementedException(); }
+        /// <summary>
+        /// Whether the label's visuals can be made on this thread: WPF controls can only be made
+        /// on an STA thread.
+        /// </summary>
+        public static bool CanCreateSymbolObject()
+        {
+            try
+            {
+                new System.Windows.Controls.Canvas();
+                return true;
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
+        }
         /// <summary>
         /// Whether symbol objects can be drawn here (CanCreateSymbolObject), false when even the
         /// check cannot run; asked before every print, whatever the port.
@@ -21,7 +36,13 @@ namespace TELRIVIA.MLV5
                 return false;
             }
         }
-        public static double DotToPixel(double p0, int p1, double p2) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Printer dots at dDpm dots per millimetre to pixels at dDpi pixels per inch.
+        /// </summary>
+        public static double DotToPixel(double dDpm, int nDot, double dDpi)
+        {
+            return nDot / dDpm / 25.4 * dDpi;
+        }
         /// <summary>
         /// Whether two paths name the same file: their full paths are compared, ignoring case as
         /// Windows file names do.

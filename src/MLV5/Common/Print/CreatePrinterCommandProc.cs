@@ -1523,7 +1523,6 @@ namespace TELRIVIA.MLV5.Common.Print
 		{
 			return this.IsMLComponent;
 		}
-		private bool CreateFixedDocument(TELRIVIA.MLV5.Common.Design.UI.View.DesignViewModelBase p0, System.Drawing.Drawing2D.Matrix p1, bool p2, bool p3, System.Windows.Point p4, int p5, string[] p6, ref System.Windows.Controls.Canvas p7) { throw new NotImplementedException(); }
 		private string GetBasePathFromLayoutType(int p0) { throw new NotImplementedException(); }
 
 		/// <summary>
@@ -1576,7 +1575,6 @@ namespace TELRIVIA.MLV5.Common.Print
 		{
 			return nLayoutType == 1 ? this.m_oHeadFile : (nLayoutType == 2 ? this.m_oTailFile : this.m_oLayoutFile);
 		}
-		public void GetPrintDocumentPageSize(out Size p0, out Thickness p1, out Size p2, out Point p3) { throw new NotImplementedException(); }
 
 		/// <summary>
 		/// The variables of a layout printed with this one; null for one that is not loaded.
@@ -1586,7 +1584,6 @@ namespace TELRIVIA.MLV5.Common.Print
 			MLFile oFile = eReference == EnumPrintVariableReference.Global ? this.m_oGlobalFile : (eReference == EnumPrintVariableReference.Head ? this.m_oHeadFile : (eReference == EnumPrintVariableReference.Tail ? this.m_oTailFile : this.m_oLayoutFile));
 			return oFile == null ? null : oFile.Variables;
 		}
-		public void IsDividePrintJob(RecordHead p0, int p1, out bool p2, out int? p3, out int p4) { throw new NotImplementedException(); }
 
 		/// <summary>
 		/// Whether the object's data goes into the print history; only when there is one.
