@@ -4,7 +4,8 @@
 // - ENQ (outside a job): STX + status + ETX. Status4: job id (2), status letter (1), labels left (6),
 //   job name (16); Status3: the first 9 of these. Job id and job name come from ESC ID nn and
 //   ESC WK name of the last job; the printer is always online and idle ('A', no labels left).
-// - a job STX ... ESC Z ETX: in Status3, ACK when it begins with ESC A, NAK otherwise.
+// - a job STX ... ESC Z ETX: in Status3, ACK when it begins with ESC A, NAK otherwise. The front
+//   side job of a two-sided label (ESC DP1 after ESC A) is answered with the job after it (its back).
 // - CAN: in Status3, ACK.
 // Usage: PrinterStandIn.exe <port> status3|status4 <capture file> [<port2>]
 using System;
@@ -87,6 +88,7 @@ namespace PrinterStandIn
         {
             var oJob = new List<byte>();
             bool bInJob = false;
+            var oAnswers = new List<byte>();
             var abBuffer = new byte[8192];
             try
             {
@@ -115,9 +117,15 @@ namespace PrinterStandIn
                                 {
                                     ReadJob(oJob.ToArray());
                                 }
-                                if (!m_bStatus4)
+                                oAnswers.Add(bValid ? ACK : NAK);
+                                bool bIsFront = bValid && n >= 6 && oJob[2] == ESC && oJob[3] == 'D' && oJob[4] == 'P' && oJob[5] == '1';
+                                if (!m_bStatus4 && !bIsFront)
                                 {
-                                    oClient.Send(new[] { bValid ? ACK : NAK });
+                                    oClient.Send(oAnswers.ToArray());
+                                }
+                                if (!bIsFront)
+                                {
+                                    oAnswers.Clear();
                                 }
                             }
                         }

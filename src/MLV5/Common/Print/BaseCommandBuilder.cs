@@ -15,6 +15,9 @@ namespace TELRIVIA.MLV5.Common.Print
     {
         /// <summary>Offsets above this many millimetres stand for "S", the printer's own setting.</summary>
         private const double OffsetPrinterSetting = 5000;
+        /// <summary>MLComponentPrintInfo.OutCut: on, none.</summary>
+        private const int OutCutOn = 1;
+        private const int OutCutNone = 2;
         /// <summary>The job name takes 16 bytes.</summary>
         private const int JobNameLength = 16;
 
@@ -32,15 +35,25 @@ namespace TELRIVIA.MLV5.Common.Print
         public int FooterAckCount { get; private set; }
 
         /// <summary>
-        /// The job's start, the print offset (ESC A3, V then H in dots, signed), the label size (ESC A1,
+        /// The job's start, the side for a layout with a back design (the back side job, or the
+        /// front), the print offset (ESC A3, V then H in dots, signed), the label size (ESC A1,
         /// height then width in dots), the darkness (ESC #E) and the speed (ESC CS) unless they
-        /// are the printer's setting "S", the status ID (ESC ID) and the job name (ESC WK, 16 bytes
-        /// in the printer's encoding) when there is one.
+        /// are the printer's setting "S", the sort mark when the record has one (nSortType 1) and
+        /// the printer makes them, the status ID (ESC ID), the job name (ESC WK, 16 bytes in the
+        /// printer's encoding) when there is one, and the saved form overlay for a job that loads it.
         /// </summary>
         public bool BuildHeaderCommand(EnumBaseCommandType eCommandType, int nSortType, int nCutType, DesignSettings oDesignSettings, PrintOperationSettings oPrintOperationSettings, string[] oObjectData)
         {
             double dDpm = this.m_oPrinter.PrinterInfo.Device.Dpm;
             string sCommand = this.m_oPrinter.PrinterInfo.MLComponent.JobStartCommand;
+            if (eCommandType == EnumBaseCommandType.BackSide)
+            {
+                sCommand += this.m_oPrinter.PrinterInfo.MLComponent.BackSideCommand;
+            }
+            else if (oDesignSettings.BackSettings != null && oDesignSettings.BackSettings.DesignObjects != null && oDesignSettings.BackSettings.DesignObjects.Count > 0)
+            {
+                sCommand += this.m_oPrinter.PrinterInfo.MLComponent.FrontSideCommand;
+            }
             if (this.m_oMLComponentPrintInfo.OffsetX <= OffsetPrinterSetting || this.m_oMLComponentPrintInfo.OffsetY <= OffsetPrinterSetting)
             {
                 sCommand += string.Format("^A3V{0:+000;-000}H{1:+000;-000}", this.GetOffsetDot(this.m_oMLComponentPrintInfo.OffsetY), this.GetOffsetDot(this.m_oMLComponentPrintInfo.OffsetX));
@@ -54,6 +67,10 @@ namespace TELRIVIA.MLV5.Common.Print
             {
                 sCommand += "^CS" + this.m_oMLComponentPrintInfo.Speed;
             }
+            if (nSortType == 1 && this.m_oPrinter.PrinterInfo.Print.SortMark)
+            {
+                sCommand += this.m_oPrinter.PrinterInfo.MLComponent.SortMarkCommand;
+            }
             sCommand += string.Format("^ID{0:00}", this.m_oMLComponentPrintInfo.StatusID);
             var oCommand = new List<byte>(this.m_oAscIIEncoding.Encoding.GetBytes(ToControlText(sCommand)));
             if (!string.IsNullOrEmpty(this.m_oMLComponentPrintInfo.JobName))
@@ -63,28 +80,44 @@ namespace TELRIVIA.MLV5.Common.Print
                 byte[] abJobName = this.m_oPrinter.BasicInfo.PrinterEncoding.GetBytes(this.m_oMLComponentPrintInfo.JobName);
                 oCommand.AddRange(abJobName.Concat(Enumerable.Repeat((byte)' ', JobNameLength - abJobName.Length)));
             }
+            if (eCommandType == EnumBaseCommandType.FormoverlayLoad)
+            {
+                oCommand.AddRange(this.m_oAscIIEncoding.Encoding.GetBytes(ToControlText(this.m_oPrinter.PrinterInfo.MLComponent.FormoverlayLoadCommand)));
+            }
             this.HeaderCommand = oCommand.ToArray();
             this.HeaderAckCount = 0;
             return true;
         }
 
         /// <summary>
-        /// The cut (ESC CT, after every nCutQty labels) for a record that is cut, or after the
-        /// job's labels for the eject cut at the end of the data; the quantity (ESC Q); the job's
-        /// end.
+        /// A job that saves the form overlay: the save, and no labels. Else the cut (ESC CT) after
+        /// every nCutQty labels (all of them without a number) for a record that is cut, or after
+        /// the job's labels for the eject cut at the end of the data and for every job with OutCut
+        /// on; none at all with OutCut none; the quantity (ESC Q). Then the job's end.
         /// </summary>
         public bool BuildFooterCommand(EnumBaseCommandType eCommandType, int nPrintQty, int nCutType, int nCutQty, DesignSettings oDesignSettings, PrintOperationSettings oPrintOperationSettings, string[] oObjectData, bool bIsClearSheetSize, bool bIsEjectCut)
         {
             string sCommand = string.Empty;
-            if (nCutType == 1)
+            if (eCommandType == EnumBaseCommandType.FormoverlaySave)
             {
-                sCommand += "^CT" + nCutQty;
+                sCommand += this.m_oPrinter.PrinterInfo.MLComponent.FormoverlaySaveCommand;
             }
-            else if (bIsEjectCut)
+            else
             {
-                sCommand += "^CT" + nPrintQty;
+                if (this.m_oMLComponentPrintInfo.OutCut != OutCutNone)
+                {
+                    if (nCutType == 1)
+                    {
+                        sCommand += "^CT" + (nCutQty > 0 ? nCutQty : nPrintQty);
+                    }
+                    else if (bIsEjectCut || this.m_oMLComponentPrintInfo.OutCut == OutCutOn)
+                    {
+                        sCommand += "^CT" + nPrintQty;
+                    }
+                }
+                sCommand += "^Q" + nPrintQty;
             }
-            sCommand += "^Q" + nPrintQty + this.m_oPrinter.PrinterInfo.MLComponent.JobEndCommand;
+            sCommand += this.m_oPrinter.PrinterInfo.MLComponent.JobEndCommand;
             this.FooterCommand = this.m_oAscIIEncoding.Encoding.GetBytes(ToControlText(sCommand));
             this.FooterAckCount = 1;
             return true;

@@ -1,3 +1,4 @@
+using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.File.Data;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Printer;
@@ -1275,7 +1276,10 @@ namespace TELRIVIA.MLV5.Common.Print
 				this.m_oMLCheck = new MLCheck();
 				this.m_oMLEncoding = new MLEncoding(this.m_oPrinter.BasicInfo.EncodingName);
 				this.m_oStringBuilder = new StringBuilder();
-				this.LoadRelatedLayoutFiles();
+				if (!this.LoadRelatedLayoutFiles())
+				{
+					return EnumResult.Error;
+				}
 
 				int nRecordCount;
 				EnumResult eResult = this.RewriteRecords(this.SetVariableData, out nRecordCount);
@@ -1323,16 +1327,73 @@ namespace TELRIVIA.MLV5.Common.Print
 		/// <summary>
 		/// Loads the layouts that print with this one: the global layout that the layout names
 		/// (DesignSettings.GlobalInformationFile) into m_oGlobalFile, and the head and tail layouts
-		/// (component's OutputHeader and OutputTail, or HeaderTailSetting) into m_oHeadFile and
-		/// m_oTailFile, their variables following the layout's in each record (#6). A layout that
-		/// needs none prints without them.
+		/// (the component's OutputHeader and OutputTail, or HeaderTailSetting with the layout's
+		/// header and tail output) into m_oHeadFile and m_oTailFile. Each record then gets one field
+		/// for each of their variables that is not a part of another, after the layout's, in that
+		/// order: empty, or for an Input variable the value of the layout's Input variable of its
+		/// name (the input fields are the layout's). False, with the file's error key, when one
+		/// cannot be read, or is newer than this library and the settings refuse that.
 		/// </summary>
-		private void LoadRelatedLayoutFiles()
+		private bool LoadRelatedLayoutFiles()
 		{
-			if (!string.IsNullOrEmpty(this.m_oLayoutFile.DesignSettings.GlobalInformationFile) || this.m_oMLComponentPrintInfo.PrintType != MLPrintType.Normal || this.m_oMLComponentPrintInfo.HeaderTailSetting)
+			HeaderTailSettings oHeaderTailSettings = this.m_oLayoutFile.InputSettings.PrintOperationSettings.HeaderTailSettings;
+			bool bIsHeaderTail = this.m_oMLComponentPrintInfo.HeaderTailSetting;
+			if (!this.LoadRelatedLayoutFile(this.m_oLayoutFile.DesignSettings.GlobalInformationFile, "Err07020103", MLComponentErrorConverter.Const.Error.InvalidGlobalFileVersion, out this.m_oGlobalFile)
+				|| ((this.m_oMLComponentPrintInfo.PrintType == MLPrintType.Header || (bIsHeaderTail && oHeaderTailSettings.HasHeaderOutput))
+					&& !this.LoadRelatedLayoutFile(oHeaderTailSettings.HeaderFileName, "Err07020104", MLComponentErrorConverter.Const.Error.InvalidHeadFileVersion, out this.m_oHeadFile))
+				|| ((this.m_oMLComponentPrintInfo.PrintType == MLPrintType.Tail || (bIsHeaderTail && oHeaderTailSettings.HasTailOutput))
+					&& !this.LoadRelatedLayoutFile(oHeaderTailSettings.TailFileName, "Err07020106", MLComponentErrorConverter.Const.Error.InvalidTailFileVersion, out this.m_oTailFile)))
 			{
-				throw new NotImplementedException();
+				return false;
 			}
+			var oInputs = new List<VariableItem>();
+			foreach (EnumPrintVariableReference eReference in new[] { EnumPrintVariableReference.Global, EnumPrintVariableReference.Head, EnumPrintVariableReference.Tail })
+			{
+				if (this.GetVariables(eReference) != null)
+				{
+					oInputs.AddRange(this.GetVariables(eReference).Where(oItem => !oItem.IsChild).Select(oItem => oItem.Type != EnumVariableType.Input ? null
+						: this.m_oLayoutFile.Variables.FirstOrDefault(oLocal => !oLocal.IsChild && oLocal.Type == EnumVariableType.Input && oLocal.Name == oItem.Name)));
+				}
+			}
+			int nRecordCount;
+			return oInputs.Count == 0 || this.RewriteRecords(oRecord => oRecord.Concat(oInputs.Select(oInput => oInput == null ? string.Empty : oRecord[this.GetVariableField(EnumPrintVariableReference.Layout, oInput)])).ToArray(), out nRecordCount) == EnumResult.OK;
+		}
+
+		/// <summary>
+		/// Reads a layout printed with this one, its path taken from the layout's folder when it is
+		/// not rooted; none (null) for no name.
+		/// </summary>
+		private bool LoadRelatedLayoutFile(string sFileName, string sReadErrorKey, string sVersionErrorKey, out MLFile oFile)
+		{
+			oFile = null;
+			if (string.IsNullOrEmpty(sFileName))
+			{
+				return true;
+			}
+			try
+			{
+				using (FileStream oStream = new FileStream(this.GetRelatedLayoutPath(sFileName), FileMode.Open, FileAccess.Read, FileShare.Read))
+				{
+					oFile = (MLFile)new StreamIO(oStream, typeof(MLFile), FileFormat.Xml).Deserialize();
+				}
+			}
+			catch (Exception ex)
+			{
+				this.PutExceptionLog(ex);
+				this.ShowError(sReadErrorKey, new object[] { sFileName });
+				return false;
+			}
+			if (MLFile.ApplicationFileVersion < oFile.FileVersion && this.m_oMLComponentPrintInfo.IsFileForwardCompatibleError)
+			{
+				this.ShowError(sVersionErrorKey, new object[] { sFileName });
+				return false;
+			}
+			return true;
+		}
+
+		private string GetRelatedLayoutPath(string sFileName)
+		{
+			return Path.IsPathRooted(sFileName) ? sFileName : LibString.GetRootedPathFromBasePath(this.m_sLayoutPath, sFileName);
 		}
 
 		/// <summary>
@@ -1484,7 +1545,12 @@ namespace TELRIVIA.MLV5.Common.Print
 
 		/// <summary>
 		/// Builds the label jobs, one for each batch of records (one record, or one sheet of a
-		/// multiple layout), into MLComponentPrintInfo.CommandInfos.
+		/// multiple layout), into MLComponentPrintInfo.CommandInfos. A layout with a back design
+		/// gets a front and a back job for each. With the component's form overlay Save every job
+		/// saves the overlay (after clearing the stored one), with Load every job prints over it;
+		/// Auto saves the first label's overlay and then loads it, when the layout and the printer
+		/// take it (IsExecuteFormOverLay), else prints the standard way. Save and Load give the
+		/// overlay's error when the printer or the layout cannot take them.
 		/// </summary>
 		private EnumResult CreateCommand()
 		{
@@ -1496,24 +1562,65 @@ namespace TELRIVIA.MLV5.Common.Print
 			}
 			BaseCommandBuilder oBaseCommand = new BaseCommandBuilder(this.m_oPrinter, this.m_oMLComponentPrintInfo);
 			BodyCommandBuilder oBodyCommand = new BodyCommandBuilder(this.m_oPrinter, this.m_oPrintOperationSettings, oSequencePrinterInfos, this.m_oMLEdit);
-			// The form overlay (save, load) and expanded commands, and the back side of a
-			// two-sided layout (HasBackDesign, EnumBaseCommandType.BackSide, PrintCommandInfo
-			// IsBothSide and IsBackCommand) are chosen here (#6); each job is a standard one.
 			EnumBaseCommandType eCommandType = EnumBaseCommandType.Standard;
+			MLComponentFormoverlayTypes eFormoverlayType = this.m_oMLComponentPrintInfo.FormoverlayType;
+			if (eFormoverlayType == MLComponentFormoverlayTypes.Save || eFormoverlayType == MLComponentFormoverlayTypes.Load)
+			{
+				if (!this.CanFormOverlay())
+				{
+					this.ShowError(MLComponentErrorConverter.Const.Error.Formoverlay, new object[0]);
+					return EnumResult.Error;
+				}
+				eCommandType = eFormoverlayType == MLComponentFormoverlayTypes.Save ? EnumBaseCommandType.FormoverlaySave : EnumBaseCommandType.FormoverlayLoad;
+			}
+			else if (eFormoverlayType == MLComponentFormoverlayTypes.Auto && this.IsExecuteFormOverLay())
+			{
+				eCommandType = EnumBaseCommandType.FormoverlayLoad;
+			}
+			bool bIsBothSide = this.HasBackDesign(this.m_oLayoutFile);
+			bool bIsFirst = true;
 			using (MemoryMappedViewStream oReader = this.m_oCurrentMappedFile.CreateViewStream())
 			{
 				List<string[]> oObjectDataList;
 				while (this.GetLayoutObjectDataForCreateCommand(oReader, out oObjectDataList))
 				{
-					if (this.CreateCommandFormat(oObjectDataList, eCommandType, this.IsLastPrintData(oReader), ref oBaseCommand, ref oBodyCommand) != EnumResult.OK)
+					bool bIsEndOfData = this.IsLastPrintData(oReader);
+					if ((bIsFirst && eFormoverlayType == MLComponentFormoverlayTypes.Auto && eCommandType == EnumBaseCommandType.FormoverlayLoad
+							&& !this.AddCommandInfo(oObjectDataList, EnumBaseCommandType.FormoverlaySave, false, false, ref oBaseCommand, ref oBodyCommand))
+						|| !this.AddCommandInfo(oObjectDataList, eCommandType, bIsEndOfData && !bIsBothSide, false, ref oBaseCommand, ref oBodyCommand)
+						|| (bIsBothSide && !this.AddCommandInfo(oObjectDataList, EnumBaseCommandType.BackSide, bIsEndOfData, true, ref oBaseCommand, ref oBodyCommand)))
 					{
-						this.ShowError(oBodyCommand.ErrorKey ?? "Err05010001", new object[0]);
 						return EnumResult.Error;
 					}
-					this.m_oMLComponentPrintInfo.CommandInfos.Add(new PrintCommandInfo(oBaseCommand.HeaderCommand, oBodyCommand.GetBytes(), oBaseCommand.FooterCommand, oBaseCommand.HeaderAckCount, oBaseCommand.FooterAckCount));
+					bIsFirst = false;
 				}
 			}
 			return EnumResult.OK;
+		}
+
+		/// <summary>
+		/// Builds one job of a batch of records into MLComponentPrintInfo.CommandInfos: a job that
+		/// saves the form overlay clears the stored one first; the front and back jobs of a layout
+		/// with a back design are sent as one (IsBothSide). The print history has then sent it.
+		/// </summary>
+		private bool AddCommandInfo(List<string[]> oObjectDataList, EnumBaseCommandType eCommandType, bool bIsEndOfData, bool bIsBackCommand, ref BaseCommandBuilder oBaseCommand, ref BodyCommandBuilder oBodyCommand)
+		{
+			if (this.CreateCommandFormat(oObjectDataList, eCommandType, bIsEndOfData, ref oBaseCommand, ref oBodyCommand) != EnumResult.OK)
+			{
+				this.ShowError(oBodyCommand.ErrorKey ?? "Err05010001", new object[0]);
+				return false;
+			}
+			this.m_oMLComponentPrintInfo.CommandInfos.Add(new PrintCommandInfo(oBaseCommand.HeaderCommand, oBodyCommand.GetBytes(), oBaseCommand.FooterCommand, oBaseCommand.HeaderAckCount, oBaseCommand.FooterAckCount)
+			{
+				FormoverlayClear = eCommandType == EnumBaseCommandType.FormoverlaySave,
+				IsBothSide = this.HasBackDesign(this.m_oLayoutFile),
+				IsBackCommand = bIsBackCommand
+			});
+			if (this.HasPrintHistoryHandler)
+			{
+				this.PrintHistoryHandler.OnSentPrinter(DateTime.Now, this.m_dtBaseTime);
+			}
+			return true;
 		}
 
 		/// <summary>
@@ -1523,7 +1630,15 @@ namespace TELRIVIA.MLV5.Common.Print
 		{
 			return this.IsMLComponent;
 		}
-		private string GetBasePathFromLayoutType(int p0) { throw new NotImplementedException(); }
+
+		/// <summary>
+		/// The path of the layout of a layout type: 0 the layout, 1 its head layout, 2 its tail layout.
+		/// </summary>
+		private string GetBasePathFromLayoutType(int nLayoutType)
+		{
+			HeaderTailSettings oHeaderTailSettings = this.m_oLayoutFile.InputSettings.PrintOperationSettings.HeaderTailSettings;
+			return nLayoutType == 1 ? this.GetRelatedLayoutPath(oHeaderTailSettings.HeaderFileName) : (nLayoutType == 2 ? this.GetRelatedLayoutPath(oHeaderTailSettings.TailFileName) : this.m_sLayoutPath);
+		}
 
 		/// <summary>
 		/// The field of a variable in a record: from field 13 one field for each variable that is
@@ -1586,20 +1701,74 @@ namespace TELRIVIA.MLV5.Common.Print
 		}
 
 		/// <summary>
-		/// Whether the object's data goes into the print history; only when there is one.
+		/// Whether the object's data goes into the print history: when there is one, for a job
+		/// that prints (a job that saves a form overlay prints nothing).
 		/// </summary>
 		private bool IsOutputPrintHistory(EnumBaseCommandType eCommandType, DesignObject oDesignObject)
 		{
-			return this.HasPrintHistoryHandler;
+			return this.HasPrintHistoryHandler && eCommandType != EnumBaseCommandType.FormoverlaySave && eCommandType != EnumBaseCommandType.ExpandedSave;
 		}
-		private void OutputPrintHistory(int p0, DesignObject p1, string p2) { throw new NotImplementedException(); }
+
+		/// <summary>
+		/// Adds the data an object prints to the history of its record.
+		/// </summary>
+		private void OutputPrintHistory(int nLayoutType, DesignObject oDesignObject, string sData)
+		{
+			this.PrintHistoryHandler.AddDesginData(new PrintHistoryDesignData { Value = sData });
+		}
 
 		public void PutExceptionLog(Exception ex)
 		{
 			TELRIVIA.MLWebComponent.EventLog.TryWriteEntry(ex, System.Diagnostics.EventLogEntryType.Warning);
 		}
-		public bool SearchNewPageRecord(int p0, bool p1) { throw new NotImplementedException(); }
-		public bool SearchSortCutItemRecord(int p0, bool p1) { throw new NotImplementedException(); }
+
+		/// <summary>
+		/// Whether a page starts at the record (bIsStart) or ends after it. The component prints
+		/// each output as one page: it starts at the first record of the print file; its end is the
+		/// end of the records, which the callers take from the range.
+		/// </summary>
+		public bool SearchNewPageRecord(int nRecordNum, bool bIsStart)
+		{
+			return bIsStart && this.ReadRecord(nRecordNum - 1) == null;
+		}
+
+		/// <summary>
+		/// Whether a group of the sort and cut key starts at the record (bIsStart: the first record,
+		/// or one whose key differs from the record before) or ends after it (the record after has
+		/// another key). The key is the values of the layout's Input variables of the input fields
+		/// marked IsSortingCutHeaderTailKey.
+		/// </summary>
+		public bool SearchSortCutItemRecord(int nRecordNum, bool bIsStart)
+		{
+			string[] oOther = this.ReadRecord(bIsStart ? nRecordNum - 1 : nRecordNum + 1);
+			return oOther == null ? bIsStart : this.GetSortCutKey(oOther) != this.GetSortCutKey(this.ReadRecord(nRecordNum));
+		}
+
+		/// <summary>
+		/// The record of a record number in the current print file; null when there is none.
+		/// </summary>
+		private string[] ReadRecord(int nRecordNum)
+		{
+			using (MemoryMappedViewStream oReader = this.m_oCurrentMappedFile.CreateViewStream())
+			{
+				while (!MemoryMappedStreamController.EndOfData(oReader))
+				{
+					string[] oRecord = MemoryMappedStreamController.ReadFields(oReader);
+					if (new RecordHead(oRecord).RecordNum == nRecordNum)
+					{
+						return oRecord;
+					}
+				}
+			}
+			return null;
+		}
+
+		private string GetSortCutKey(string[] oRecord)
+		{
+			IEnumerable<string> oKeyNames = this.m_oLayoutFile.InputSettings.InputObjects.OfType<Input.Data.Input>().Where(oInput => oInput.IsSortingCutHeaderTailKey).Select(oInput => oInput.Name);
+			IEnumerable<VariableItem> oKeys = this.m_oLayoutFile.Variables.Where(oItem => !oItem.IsChild && oItem.Type == EnumVariableType.Input && oKeyNames.Contains(oItem.Name));
+			return LibString.MakeSeparatorText<string>(oKeys.Select(oItem => oRecord[this.GetVariableField(EnumPrintVariableReference.Layout, oItem)]).ToArray(), ',', '"', true, true);
+		}
 
 		/// <summary>
 		/// Copy variables take the edited value of the variable they copy (#6); a layout without

@@ -60,7 +60,7 @@ namespace TELRIVIA.MLV5.Common.Print
         /// <summary>The print offsets in millimetres; above 5000 ("S") the printer's setting.</summary>
         public double OffsetX { get; set; }
         public double OffsetY { get; set; }
-        /// <summary>0 off, 1 on, 2 none.</summary>
+        /// <summary>0 off: the cuts of the settings; 1 on: also a cut after each job's labels; 2 none: no cut.</summary>
         public int OutCut { get; set; }
         public string PortType { get; set; }
         public MLPrintType PrintType { get; set; }

@@ -26,6 +26,15 @@ namespace TELRIVIA.MLV5.Common.Printer
             /// <summary>The start and the end of a label job (STX ESC A, ESC Z ETX).</summary>
             public string JobStartCommand { get; set; }
             public string JobEndCommand { get; set; }
+            /// <summary>The sort mark on a job's first label.</summary>
+            public string SortMarkCommand { get; set; }
+            /// <summary>After a job's objects: saves them as the form overlay, and prints nothing.</summary>
+            public string FormoverlaySaveCommand { get; set; }
+            /// <summary>Before a job's objects: prints the saved form overlay under them.</summary>
+            public string FormoverlayLoadCommand { get; set; }
+            /// <summary>The front and the back side job of a label of a two-sided printer.</summary>
+            public string FrontSideCommand { get; set; }
+            public string BackSideCommand { get; set; }
             /// <summary>The USB product ID, four hex digits.</summary>
             public string USBProductID { get; set; }
         }
