@@ -154,5 +154,82 @@ namespace TELRIVIA.MLWebComponent.Tests
                 System.IO.File.Delete(sLayout);
             }
         }
+
+        /// <summary>
+        /// Prints to the printer stand-in in Status3 (each job acknowledged) through oPrint and gives
+        /// what it got as command text.
+        /// </summary>
+        private static string PrintToLan(string sLayout, Func<ComponentController, int> oPrint)
+        {
+            string sCapture = Path.GetTempFileName();
+            var oPrinter = new Printer(false, sCapture, 0);
+            try
+            {
+                var oController = Controller("LAN:127.0.0.1," + oPrinter.Ports[0], sLayout);
+                Assert.Equal(0, oController.OpenPort(1));
+                Assert.Equal(0, oPrint(oController));
+                oController.ClosePort();
+                return ShiftJis.GetString(System.IO.File.ReadAllBytes(sCapture));
+            }
+            finally
+            {
+                oPrinter.Stop();
+                System.IO.File.Delete(sCapture);
+            }
+        }
+
+        [Fact]
+        public void Output_OfAMultipleLayoutToTheLanPrinter_TakesAnArrayOfRows_FourLabelsASheet_DownThenAcross()
+        {
+            string sSheet1 = Header + "^ID00" + Qr(40, 24, "R1") + Qr(40, 140, "R2") + Qr(256, 24, "R3") + Qr(256, 140, "R4") + "^Q2^Z}";
+            string sSheet2 = Header + "^ID00" + Qr(40, 24, "R5") + "^Q1^Z}";
+            Assert.Equal(Text(sSheet1 + sSheet2), PrintToLan("JobsMultiple.mllayx", o =>
+            {
+                o.SetPrnDataRow("R1\t2");
+                for (int i = 2; i <= 5; i++)
+                {
+                    o.SetPrnDataRow("R" + i);
+                }
+                return o.Output();
+            }));
+        }
+
+        [Fact]
+        public void Output_OfATwoSidedLayoutToTheLanPrinter_SendsTheFrontAndTheBackJob_AndWaitsForTheAcksOfBoth()
+        {
+            string sFront = "{^A^DP1^A3V+000H+000^A102400400^ID00" + Qr(40, 24, "BOTH") + "^Q2^Z}";
+            string sBack = "{^A^DP2^A3V+000H+000^A102400400^ID00" + Qr(120, 64, "BOTH") + "^CT2^Q2^Z}";     // the eject cut after the back
+            Assert.Equal(Text(sFront + sBack), PrintToLan("JobsBothSide.mllayx", o =>
+            {
+                o.PrnData = "BOTH\t2";
+                o.EjectCut = true;
+                return o.Output();
+            }));
+        }
+
+        [Fact]
+        public void Output_KeepsThePrintHistory_OfEachRecord()
+        {
+            var oHistory = new PrintHistoryHandler();
+            DateTime dtStart = DateTime.Now;
+            DateTime? dtBase = null;
+            PrintToFile("JobsBody.mllayx", o =>
+            {
+                o.PrintHistoryHandler = oHistory;
+                o.SetPrnDataRow("H1");
+                o.SetPrnDataRow("H2\t3");
+                int nResult = o.Output();
+                dtBase = o.LastPrintedBaseDateTime;
+                return nResult;
+            });
+            oHistory.Freeze();
+            foreach (string sCode in new[] { "H1", "H2" })
+            {
+                PrintHistoryRecord oRecord = oHistory.DequeueRecord();
+                Assert.Equal(new[] { sCode }, oRecord.DesignData.Select(o => o.Value));
+                Assert.Equal(dtBase, oRecord.BaseDateTime);
+                Assert.InRange(oRecord.PrintDateTime, dtStart, DateTime.Now);
+            }
+        }
     }
 }
