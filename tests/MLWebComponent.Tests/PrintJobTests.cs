@@ -21,6 +21,8 @@ namespace TELRIVIA.MLWebComponent.Tests
         private static readonly string LayoutFolder = Path.Combine(Path.GetDirectoryName(new Uri(typeof(PrintJobTests).Assembly.EscapedCodeBase).LocalPath), "Layouts");
         private static readonly Encoding ShiftJis = Encoding.GetEncoding("Shift_JIS");
         private const string Header = "{^A^A3V+000H+000^A102400400";
+        /// <summary>The circle of JobsOverlay by its command: its centre, radius 40, line 2.</summary>
+        private const string Ring = "^%0^V0160^H0340^FC040,002,0,0";
 
         static PrintJobTests()
         {
@@ -229,6 +231,72 @@ namespace TELRIVIA.MLWebComponent.Tests
                 Assert.Equal(new[] { sCode }, oRecord.DesignData.Select(o => o.Value));
                 Assert.Equal(dtBase, oRecord.BaseDateTime);
                 Assert.InRange(oRecord.PrintDateTime, dtStart, DateTime.Now);
+            }
+        }
+
+        /// <summary>
+        /// The form overlay option (0 none, 1 save, 2 load, 3 auto) on two rows of JobsOverlay:
+        /// a job that saves clears the stored overlay first (the component's own job) and ends with
+        /// the save and no labels; a job that loads starts with the load. Save and load build every
+        /// object; auto saves the circle once and then loads it under each QR code.
+        /// </summary>
+        [Theory]
+        [InlineData(0, "H!aQ|H!bQ")]
+        [InlineData(1, "CH!aS|CH!bS")]
+        [InlineData(2, "H/!aQ|H/!bQ")]
+        [InlineData(3, "CH!S|H/aQ|H/bQ")]
+        public void Output_WithAFormOverlay_SavesOrLoadsIt(int nFormoverlay, string sJobs)
+        {
+            var oParts = new System.Collections.Generic.Dictionary<char, string>
+            {
+                { 'C', "{^A^*&^Z}" }, { 'H', Header + "^ID00" }, { '/', "^/" }, { '!', Ring }, { 'a', Qr(40, 24, "O1") }, { 'b', Qr(40, 24, "O2") },
+                { 'S', "^&^Z}" }, { 'Q', "^Q1^Z}" }, { '|', "" }
+            };
+            string sExpected = string.Concat(sJobs.Select(c => oParts[c]));
+            Assert.Equal(Text(sExpected), PrintToFile("JobsOverlay.mllayx", o =>
+            {
+                o.SetPrnDataRow("O1");
+                o.SetPrnDataRow("O2");
+                o.Formoverlay = (FormoverlayTypes)nFormoverlay;
+                return o.Output();
+            }));
+        }
+
+        /// <summary>
+        /// The controller, with a printer definition of a printer that takes no form overlay.
+        /// </summary>
+        private class NoOverlayController : ComponentController
+        {
+            public NoOverlayController()
+                : base(EnumComponentType.MLComponent, new MLComponentSettings(), new ComponentException())
+            {
+                this.m_oPrinterManager.Printers["MODEL-203"].PrinterInfo.Print.FormOverlay = false;
+            }
+        }
+
+        [Fact]
+        public void Output_RefusesAFormOverlay_OfATwoSidedOrMultipleLayout_OrOnAPrinterWithout_WhereAutoPrintsTheStandardWay()
+        {
+            Assert.Equal("", PrintToFile("JobsMultiple.mllayx", o => { o.Formoverlay = FormoverlayTypes.Save; return o.Output(); }, 1016));
+            Assert.Equal("", PrintToFile("JobsBothSide.mllayx", o => { o.Formoverlay = FormoverlayTypes.Load; return o.Output(); }, 1016));
+            string sFile = Path.GetTempFileName();
+            try
+            {
+                var oController = new NoOverlayController();
+                oController.Setting = "FILE:" + sFile + ",0";
+                oController.LayoutFile = Path.Combine(LayoutFolder, "JobsOverlay.mllayx");
+                oController.PrnData = "O1";
+                Assert.Equal(0, oController.OpenPort(1));
+                oController.Formoverlay = FormoverlayTypes.Save;
+                Assert.Equal(803, oController.Output());
+                oController.Formoverlay = FormoverlayTypes.Auto;
+                Assert.Equal(0, oController.Output());
+                oController.ClosePort();
+                Assert.Equal(Text(Header + "^ID00" + Ring + Qr(40, 24, "O1") + "^Q1^Z}"), ShiftJis.GetString(System.IO.File.ReadAllBytes(sFile)));
+            }
+            finally
+            {
+                System.IO.File.Delete(sFile);
             }
         }
     }
