@@ -1601,7 +1601,7 @@ namespace TELRIVIA.MLV5.Common.Print
 		/// <summary>
 		/// Builds one job of a batch of records into MLComponentPrintInfo.CommandInfos: a job that
 		/// saves the form overlay clears the stored one first; the front and back jobs of a layout
-		/// with a back design are sent as one (IsBothSide). The print history has then sent it.
+		/// with a back design are sent as one (IsBothSide). The print history takes it as sent.
 		/// </summary>
 		private bool AddCommandInfo(List<string[]> oObjectDataList, EnumBaseCommandType eCommandType, bool bIsEndOfData, bool bIsBackCommand, ref BaseCommandBuilder oBaseCommand, ref BodyCommandBuilder oBodyCommand)
 		{
@@ -1724,12 +1724,12 @@ namespace TELRIVIA.MLV5.Common.Print
 
 		/// <summary>
 		/// Whether a page starts at the record (bIsStart) or ends after it. The component prints
-		/// each output as one page: it starts at the first record of the print file; its end is the
-		/// end of the records, which the callers take from the range.
+		/// each output as one page: it starts at the first record of the range; its end is the end
+		/// of the range, which the callers take from it.
 		/// </summary>
 		public bool SearchNewPageRecord(int nRecordNum, bool bIsStart)
 		{
-			return bIsStart && this.ReadRecord(nRecordNum - 1) == null;
+			return bIsStart && nRecordNum == this.m_nBeginRecordNumber + 1;
 		}
 
 		/// <summary>
@@ -1763,6 +1763,9 @@ namespace TELRIVIA.MLV5.Common.Print
 			return null;
 		}
 
+		/// <summary>
+		/// The values of the sort and cut key in a record, as one text.
+		/// </summary>
 		private string GetSortCutKey(string[] oRecord)
 		{
 			IEnumerable<string> oKeyNames = this.m_oLayoutFile.InputSettings.InputObjects.OfType<Input.Data.Input>().Where(oInput => oInput.IsSortingCutHeaderTailKey).Select(oInput => oInput.Name);
