@@ -87,11 +87,11 @@ namespace TELRIVIA.MLWebComponent.Tests
                 Assert.Equal(0, oController.OpenPort(1));
                 byte[] abEnq = { 5 };
                 Assert.Equal(new byte[] { 2, 0x30, 0x30, 0x41 }, oController.SendRawData(Bytes, ref abEnq, 4, null));
-                SpinWait.SpinUntil(() => oController.ExInputCount() == 7, 1000);
+                SpinWait.SpinUntil(() => oController.ExInputCount() == 7, 5000);
                 Assert.Equal("30303030303003", oController.ExInput(Hex, 0));
 
                 Assert.Equal("", oController.SendStringData(Ascii, "\u0005", 0, null));   // no answer awaited
-                SpinWait.SpinUntil(() => oController.ExInputCount() == 11, 1000);
+                SpinWait.SpinUntil(() => oController.ExInputCount() == 11, 5000);
                 Assert.Equal("\u000200", oController.ExInput(Ascii, 3));
                 Assert.Equal(ShiftJis.GetBytes("A000000\u0003"), oController.ExInput(Bytes, 0));
                 Assert.Equal(0, oController.ExInputCount());

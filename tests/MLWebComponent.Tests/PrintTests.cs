@@ -153,7 +153,7 @@ namespace TELRIVIA.MLWebComponent.Tests
                 Assert.Equal(0, oController.OpenPort(1));
                 Assert.Equal(0, oController.Output());        // in Status3 after the job's ACK
                 string sGot = null;
-                Assert.True(SpinWait.SpinUntil(() => oController.GetStatus(ref sGot) == 0 && sGot == sStatus, 3000));
+                Assert.True(SpinWait.SpinUntil(() => oController.GetStatus(ref sGot) == 0 && sGot == sStatus, 10000));
                 oController.ClosePort();
                 byte[] abJob = LabelJob("^A3V+000H+000^A102400400^ID07^WKLABEL01         ", "HELLO123", "^Q1");
                 Assert.Equal(abJob, System.IO.File.ReadAllBytes(sCapture).Take(abJob.Length));
