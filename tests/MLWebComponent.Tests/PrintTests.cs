@@ -156,7 +156,8 @@ namespace TELRIVIA.MLWebComponent.Tests
                 Assert.True(SpinWait.SpinUntil(() => oController.GetStatus(ref sGot) == 0 && sGot == sStatus, 10000));
                 oController.ClosePort();
                 byte[] abJob = LabelJob("^A3V+000H+000^A102400400^ID07^WKLABEL01         ", "HELLO123", "^Q1");
-                Assert.Equal(abJob, System.IO.File.ReadAllBytes(sCapture).Take(abJob.Length));
+                // The status requests (ENQ) may reach the capture before the job.
+                Assert.Equal(abJob, System.IO.File.ReadAllBytes(sCapture).Where(b => b != 0x05).Take(abJob.Length));
             }
             finally
             {
