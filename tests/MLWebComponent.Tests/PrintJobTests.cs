@@ -100,8 +100,8 @@ namespace TELRIVIA.MLWebComponent.Tests
                 System.IO.File.WriteAllText(Path.Combine(sFolder, "JobsHead.mllayx"), "<MLFile>");
                 System.IO.File.WriteAllText(Path.Combine(sFolder, "JobsTail.mllayx"), System.IO.File.ReadAllText(Path.Combine(LayoutFolder, "JobsTail.mllayx")).Replace("<FileVersion>1<", "<FileVersion>2<"));
                 Assert.Equal("", PrintToFile(sLayout, o => o.OutputHeader(), 471));       // the head layout cannot be read
-                Assert.Equal(Text(Header + "^ID00" + Qr(16, 16, "") + "^Q1^Z}"), PrintToFile(sLayout, o => o.OutputTail()));
-                Assert.Equal("", PrintToFile(sLayout, o => o.OutputTail(), 64, new MLComponentSettings { IsFileForwardCompatibleError = true }));
+                Assert.Equal(Text(Header + "^ID00" + Qr(16, 16, "") + "^Q1^Z}"), PrintToFile(sLayout, o => o.OutputTail()));   // a newer tail layout, taken
+                Assert.Equal("", PrintToFile(sLayout, o => o.OutputTail(), 64, new MLComponentSettings { IsFileForwardCompatibleError = true }));   // unless the settings refuse it
             }
             finally
             {
