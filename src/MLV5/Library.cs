@@ -51,7 +51,14 @@ namespace TELRIVIA.MLV5
         {
             return string.Equals(System.IO.Path.GetFullPath(sPath1), System.IO.Path.GetFullPath(sPath2), StringComparison.OrdinalIgnoreCase);
         }
-        public static int ExchangeDpm(int p0, double p1, double p2) { throw new NotImplementedException(); }
+        /// <summary>
+        /// A length in dots at dOldDpm dots per millimetre to dots at dNewDpm, rounded to the
+        /// nearest dot.
+        /// </summary>
+        public static int ExchangeDpm(int nDot, double dOldDpm, double dNewDpm)
+        {
+            return (int)Math.Round(nDot * dNewDpm / dOldDpm, MidpointRounding.AwayFromZero);
+        }
         /// <summary>
         /// The pen's dashes for a line type: EnumLineType has only Solid.
         /// </summary>
@@ -73,7 +80,14 @@ namespace TELRIVIA.MLV5
                 default: return 0;
             }
         }
-        public static bool IsGs1DataBarNotExpanded(EnumSymbolTypes p0) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Whether the symbol is a GS1 DataBar other than Expanded; none of EnumSymbolTypes is a
+        /// GS1 DataBar.
+        /// </summary>
+        public static bool IsGs1DataBarNotExpanded(EnumSymbolTypes eSymbolType)
+        {
+            return false;
+        }
         /// <summary>
         /// Millimetres to printer dots at dDpm dots per millimetre, rounded to the nearest dot.
         /// </summary>
@@ -94,7 +108,13 @@ namespace TELRIVIA.MLV5
             }
             return dResult;
         }
-        public static int RoundRange(int p0, int p1, int p2) { throw new NotImplementedException(); }
+        /// <summary>
+        /// The value brought into the range nMin to nMax.
+        /// </summary>
+        public static int RoundRange(int nValue, int nMin, int nMax)
+        {
+            return Math.Max(nMin, Math.Min(nMax, nValue));
+        }
         /// <summary>
         /// Reads a number written with an optional sign, a decimal point and thousands separators.
         /// </summary>

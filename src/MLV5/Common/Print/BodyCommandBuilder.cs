@@ -136,9 +136,21 @@ namespace TELRIVIA.MLV5.Common.Print
 					case EnumObjectType.Graphic:
 						this.BuildGraphicObjectCommand((Graphic)oDesignObject, sData);
 						break;
+					case EnumObjectType.Circle:
+						if (oDesignObject.GetPrintingMode(this.m_oPrinter.PrinterInfo) == EnumPrintingMode.Command)
+						{
+							this.BuildCircleObjectCommand((TELRIVIA.MLV5.Common.Design.Data.Circle)oDesignObject);
+						}
+						else
+						{
+							this.BuildGraphicModeObjectCommand(oDesignObject);
+						}
+						break;
+					case EnumObjectType.Text:
+						this.BuildGraphicModeObjectCommand(oDesignObject);
+						break;
 					default:
-						// Circles, text, barcodes, lines and the other kinds (#6).
-						throw new NotImplementedException();
+						throw new BodyCommandBuilderException("E_NotSupportCommand");
 				}
 			}
 			catch (BodyCommandBuilderException ex)
@@ -149,7 +161,51 @@ namespace TELRIVIA.MLV5.Common.Print
 			bIsSuccess = true;
 			return true;
 		}
-		public static bool CanTextCommand(Text p0, string p1) { throw new NotImplementedException(); }
+		/// <summary>
+		/// Whether a text prints on this label: it does when it has data.
+		/// </summary>
+		public static bool CanTextCommand(Text oText, string sData)
+		{
+			return !string.IsNullOrEmpty(sData);
+		}
+
+		/// <summary>
+		/// The printer's circle command ("Circle") for a circle in command mode: the centre
+		/// (GetCommandLocate), [Radius], [LineWidth] (BorderThickness) and [Section], the part of
+		/// the circle drawn (Arc).
+		/// </summary>
+		private void BuildCircleObjectCommand(TELRIVIA.MLV5.Common.Design.Data.Circle oCircle)
+		{
+			string sCommand = GetCommand("Circle", null, new ReplaceAnyCommandParam());
+			IntPoint oCenter = oCircle.GetCommandLocate();
+			ReplaceLocateCommand(oCircle.Rotation, oCenter.X, oCenter.Y, ref sCommand);
+			ReplaceBodyParam("[Radius]", ref sCommand, new object[] { oCircle.GetRadius() }, null);
+			ReplaceBodyParam("[LineWidth]", ref sCommand, new object[] { oCircle.BorderThickness }, null);
+			ReplaceBodyParam("[Section]", ref sCommand, new object[] { oCircle.Arc }, null);
+			RegistCommand(oCircle, m_oAscIIEncoding.Encoding.GetBytes(sCommand));
+		}
+
+		/// <summary>
+		/// The printer's graphic command ("Graphic") with an object's print image
+		/// (GetGraphicData) at its position: a text, a circle in graphic mode. An object without
+		/// an image prints nothing.
+		/// </summary>
+		private void BuildGraphicModeObjectCommand(DesignObject oDesignObject)
+		{
+			if (!m_oPrinter.PrinterInfo.GraphicCommand.Exist)
+			{
+				throw new BodyCommandBuilderException("E_NotSupportCommand");
+			}
+			int nWidth, nHeight;
+			byte[] abData = oDesignObject.GetGraphicData(false, out nWidth, out nHeight);
+			if (abData == null)
+			{
+				return;
+			}
+			string sCommand = GetCommand("Graphic", null, new ReplaceAnyCommandParam() { TwoColor = oDesignObject.PrintColor == EnumPrintColor.Red });
+			ReplaceLocateCommand(oDesignObject.Rotation, oDesignObject.X, oDesignObject.Y, ref sCommand);
+			RegistCommand(oDesignObject, ConvertGraphicCommand(nWidth / 8, nHeight / 8, abData, ref sCommand));
+		}
 
 		public void ClearCommand()
 		{
@@ -245,8 +301,24 @@ namespace TELRIVIA.MLV5.Common.Print
 			object[] aoParts = { oSetting1, oSetting2, eMicroPDFMode, eInputMode, bQRCodeVersionSupport == true ? "Version" : null };
 			return string.Join(",", aoParts.Where(oPart => oPart != null));
 		}
-		public bool HasSecurityQRCipheredData(SecurityQRSettings p0, ref string p1) { throw new NotImplementedException(); }
-		public bool IsBuildCommadWithPregeneratedCommand(PrintOperationSettings p0, Text p1) { throw new NotImplementedException(); }
+		/// <summary>
+		/// Whether a security QR code's data has a ciphered part: the part before the settings'
+		/// separator. The data is left as it is.
+		/// </summary>
+		public bool HasSecurityQRCipheredData(SecurityQRSettings oSettings, ref string sData)
+		{
+			return !string.IsNullOrEmpty(oSettings.SeparatorSymbol) && !string.IsNullOrEmpty(sData) && sData.Contains(oSettings.SeparatorSymbol);
+		}
+
+		/// <summary>
+		/// Whether a text's command made ahead of the print was put in its place; the builder
+		/// makes none ahead (the component generates no fixed data commands), so every text is
+		/// drawn for its label.
+		/// </summary>
+		public bool IsBuildCommadWithPregeneratedCommand(PrintOperationSettings oPrintOperationSettings, Text oText)
+		{
+			return false;
+		}
 
 		/// <summary>
 		/// Adds an object's command to the body.

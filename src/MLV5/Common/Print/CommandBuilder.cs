@@ -39,7 +39,54 @@ namespace TELRIVIA.MLV5.Common.Print
             return sCommand.Replace('^', '\u001b').Replace('{', '\u0002').Replace('}', '\u0003');
         }
 
-        public static string ReplaceAiIndicator(string p0, bool p1) { throw new NotImplementedException(); }
-        public static void SetPrintInputGraphicData(Graphic p0, string p1, MLFile p2, MLFile p3) { throw new NotImplementedException(); }
+        /// <summary>
+        /// GS1 data marks the start of each AI with FNC1 (BEL, as the symbols take it); a text
+        /// (bIsText) prints the data without the marks.
+        /// </summary>
+        public static string ReplaceAiIndicator(string sData, bool bIsText)
+        {
+            return bIsText ? sData.Replace("\u0007", string.Empty) : sData;
+        }
+
+        /// <summary>
+        /// An input graphic's image for the label: the image file that the data names (a path,
+        /// relative to the current folder), drawn on white into the graphic's area (SizeWidth by
+        /// SizeHeight dots), keeping its proportions when IsFinenessRatio (the graphic then
+        /// centres it), brought to whole bytes with white; its dark dots print. A file that
+        /// cannot be read as an image leaves the graphic without one. The layout and its global
+        /// layout are not needed for a file.
+        /// </summary>
+        public static void SetPrintInputGraphicData(Graphic oGraphic, string sData, MLFile oLayoutFile, MLFile oGlobalFile)
+        {
+            System.Drawing.Image oImage;
+            try
+            {
+                oImage = System.Drawing.Image.FromFile(sData);
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            using (oImage)
+            {
+                int nWidth = oGraphic.SizeWidth;
+                int nHeight = oGraphic.SizeHeight;
+                if (oGraphic.IsFinenessRatio)
+                {
+                    double dScale = Math.Min((double)nWidth / oImage.Width, (double)nHeight / oImage.Height);
+                    nWidth = Math.Max(1, (int)Math.Round(oImage.Width * dScale));
+                    nHeight = Math.Max(1, (int)Math.Round(oImage.Height * dScale));
+                }
+                using (System.Drawing.Bitmap oBitmap = new System.Drawing.Bitmap((nWidth + 7) / 8 * 8, (nHeight + 7) / 8 * 8))
+                {
+                    using (System.Drawing.Graphics oGraphics = System.Drawing.Graphics.FromImage(oBitmap))
+                    {
+                        oGraphics.Clear(System.Drawing.Color.White);
+                        oGraphics.DrawImage(oImage, 0, 0, nWidth, nHeight);
+                    }
+                    oGraphic.SetPrintGraphicData(LibImage.GetPrintData(oBitmap), oBitmap.Width, oBitmap.Height);
+                }
+            }
+        }
     }
 }

@@ -1442,8 +1442,8 @@ namespace TELRIVIA.MLV5.Common.Print
 
 		/// <summary>
 		/// The data an object prints for a record: "@NOT_PRINT_ITEM@" for an object not printed,
-		/// the value of its variable for a symbol whose data is a variable, else empty. False when
-		/// the variable is not in the layout.
+		/// the value of its variable for a symbol or a text whose data is a variable and for an
+		/// input graphic, else empty. False when the variable is not in the layout.
 		/// </summary>
 		private bool GetObjectData(int nLayoutType, DesignObject oDesignObject, string[] oRecord, out string sData)
 		{
@@ -1464,6 +1464,16 @@ namespace TELRIVIA.MLV5.Common.Print
 			{
 				eVariableReference = ((CompositeSymbol)oDesignObject).VariableReference1;
 				oVariableNumber = ((CompositeSymbol)oDesignObject).VariableNumber1;
+			}
+			else if (oDesignObject is Text && ((Text)oDesignObject).DataType == EnumDataType.Variable)
+			{
+				eVariableReference = ((Text)oDesignObject).VariableReference1;
+				oVariableNumber = ((Text)oDesignObject).VariableNumber1;
+			}
+			else if (oDesignObject is Graphic && ((Graphic)oDesignObject).GraphicType == EnumGraphicType.Input)
+			{
+				eVariableReference = ((Graphic)oDesignObject).VariableReference1;
+				oVariableNumber = ((Graphic)oDesignObject).VariableNumber1;
 			}
 			else
 			{
