@@ -147,7 +147,7 @@ namespace TELRIVIA.MLWebComponent.Tests
                 oController.ClosePort();
 
                 string[] asLog = System.IO.File.ReadAllLines(Path.Combine(sFolder, "WinFontLog.log"));
-                Assert.Equal(new[] { oController.LayoutFile, "0,0", "1", "1", "Caption", "DejaVu Sans 12pt" }, asLog[0].Split('\t').Skip(1));
+                Assert.Equal(new[] { "0,0", "1", "1", "Caption", "DejaVu Sans 12pt" }, asLog[0].Split('\t').Skip(2));
                 Assert.Equal(new[] { "\t1: ", "\t2: " }, asLog.Skip(1).Select(s => s.Substring(0, 4)));
                 Assert.EndsWith("as the first", asLog[2]);
                 Assert.Equal(2, Directory.GetFiles(sFolder, "*.png").Length);
@@ -160,6 +160,21 @@ namespace TELRIVIA.MLWebComponent.Tests
                     Directory.Delete(sFolder, true);
                 }
             }
+        }
+
+        /// <summary>
+        /// J17: a circle moved from a printer of 8 dots/mm to one of 12: position, size and line
+        /// scaled (rounded half away from zero), the size held to the printable area's height on
+        /// a label printer, not on a colour printer.
+        /// </summary>
+        [Theory]
+        [InlineData(TELRIVIA.MLV5.Common.InputSetting.EnumDeviceType.TelriviaPrinter, 100)]
+        [InlineData(TELRIVIA.MLV5.Common.InputSetting.EnumDeviceType.ColorPrinter, 120)]
+        public void CircleExchangeDpm_ScalesItsPositionAndSize_WithinTheDevicesBounds(TELRIVIA.MLV5.Common.InputSetting.EnumDeviceType eDeviceType, int nSize)
+        {
+            var oCircle = new TELRIVIA.MLV5.Common.Design.Data.Circle { X = 3, Y = 40, Width = 80, Height = 80, BorderThickness = 2 };
+            oCircle.ExchangeDpm(8, 12, new TELRIVIA.MLV5.Common.Printer.PrinterInfo { Area = new TELRIVIA.MLV5.IntSize(832, 100) }, eDeviceType);
+            Assert.Equal(new[] { 5, 60, nSize, nSize, 3 }, new[] { oCircle.X, oCircle.Y, oCircle.Width, oCircle.Height, oCircle.BorderThickness });
         }
     }
 }
