@@ -23,22 +23,18 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         /// What the designer may do with the object, and the text it shows for its data; the
         /// kinds that allow more (Circle) say so.
         /// </summary>
-        [XmlIgnore]
         public virtual bool CanEditPos
         {
             get { return false; }
         }
-        [XmlIgnore]
         public virtual string DataString
         {
             get { return string.Empty; }
         }
-        [XmlIgnore]
         public virtual bool CanCompactSetting
         {
             get { return false; }
         }
-        [XmlIgnore]
         public virtual bool CanBasicSetting
         {
             get { return false; }
@@ -76,7 +72,6 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         /// and prints under the data of each label); only the kinds whose print does not change
         /// from label to label say so (Circle).
         /// </summary>
-        [XmlIgnore]
         public virtual bool CanFormOverLay
         {
             get { return false; }
