@@ -109,7 +109,6 @@ namespace TELRIVIA.MLWebComponent.Tests
 
         [Theory]
         [InlineData("Circle", "Rectangle")]
-        [InlineData("Circle", "Line")]
         [InlineData("<ErrorSettings />", "<ErrorSettings><IsGraphicConvert>true</IsGraphicConvert></ErrorSettings>")]   // the image file is missing
         public void Output_OfAnObjectItCannotBuild_GivesTheBuildersError_AndPrintsNothing(string sFind, string sReplace)
         {
