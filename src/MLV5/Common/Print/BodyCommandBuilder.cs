@@ -234,7 +234,14 @@ namespace TELRIVIA.MLV5.Common.Print
 		{
 			return Encoding.UTF8.GetByteCount(sData);
 		}
-		public TELRIVIA.MLV5.Common.Print.SequencePrinterInfo GetSequencePrinterInfo(EnumVariableReference? p0, VariableNumber p1) { throw new NotImplementedException(); }
+
+		/// <summary>
+		/// The printer's sequence that an object's variable is, or null.
+		/// </summary>
+		public TELRIVIA.MLV5.Common.Print.SequencePrinterInfo GetSequencePrinterInfo(EnumVariableReference? eReference, VariableNumber oNumber)
+		{
+			return this.m_oSequencePrinterInfos.FirstOrDefault(oInfo => oInfo.Reference == eReference && oInfo.Number.Equals(oNumber));
+		}
 
 		/// <summary>
 		/// The sub key of a symbol's template: the settings that choose it, those given, joined by

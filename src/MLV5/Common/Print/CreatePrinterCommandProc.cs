@@ -1249,9 +1249,10 @@ namespace TELRIVIA.MLV5.Common.Print
 		/// Makes the printer commands of the print file that CreatePrintFile wrote (a record of 13
 		/// head fields and the variable values from field 13 for each row of print data), into
 		/// MLComponentPrintInfo.CommandInfos, one block per label job; or, on a DRVX port, prints
-		/// the document. In order: the print settings, the layouts printed with this one, each
-		/// record's variable values (SetVariableData), the records' quantities, cuts, head and
-		/// tail labels (EditRecord), each record's object data (SetObjectData), the commands.
+		/// the document. In order: the print settings, the layouts printed with this one, the
+		/// records' cut quantities (SetCutQty), their quantities, cuts, head and tail labels and
+		/// sequences (EditRecord), each record's variable values (SetVariableData) and object data
+		/// (SetObjectData), the commands.
 		/// A failure gives Error with its key last in PrintErrorCorection.
 		/// </summary>
 		public EnumResult Run()
@@ -1278,7 +1279,7 @@ namespace TELRIVIA.MLV5.Common.Print
 				this.LoadRelatedLayoutFiles();
 
 				int nRecordCount;
-				EnumResult eResult = this.RewriteRecords(this.SetVariableData, out nRecordCount);
+				EnumResult eResult = this.RewriteRecords(this.SetCutQty, out nRecordCount);
 				if (eResult != EnumResult.OK)
 				{
 					return eResult;
@@ -1292,12 +1293,19 @@ namespace TELRIVIA.MLV5.Common.Print
 				{
 					this.m_nEndRecordNumber = this.m_nBeginRecordNumber + nRecordCount;
 				}
+				// A sequence whose first value its digits cannot count stops the print.
+				long nSequenceValue;
+				if (new[] { this.m_oLayoutFile, this.m_oGlobalFile }.Where(oFile => oFile != null).SelectMany(oFile => oFile.Variables).Any(oItem => oItem.Type == EnumVariableType.Sequence && !this.ParseSequenceValue(oItem.SequenceSettings, oItem.SequenceSettings.InitialValue, out nSequenceValue)))
+				{
+					this.ShowError(MLComponentErrorConverter.Const.Error.InvalidSequence, new object[0]);
+					return EnumResult.Error;
+				}
 				eResult = this.EditRecord();
 				if (eResult != EnumResult.OK)
 				{
 					return eResult;
 				}
-				eResult = this.RewriteRecords(this.SetObjectData, out nRecordCount);
+				eResult = this.RewriteRecords(oRecord => this.SetVariableData(ref oRecord) ? this.SetObjectData(oRecord) : null, out nRecordCount);
 				if (eResult != EnumResult.OK)
 				{
 					return eResult;
@@ -1371,42 +1379,212 @@ namespace TELRIVIA.MLV5.Common.Print
 		}
 
 		/// <summary>
-		/// A record's variable values: the cut quantity into its head, the values of the variables
-		/// other than Input, then the passes that calculate and edit them.
+		/// The cut quantity (the labels between two cuts) into a record's head.
 		/// </summary>
-		private string[] SetVariableData(string[] oRecord)
+		private string[] SetCutQty(string[] oRecord)
 		{
 			RecordHead oRecordHead = new RecordHead(oRecord);
 			oRecordHead.CutQty = this.m_oPrintOperationSettings.PrintSettings.PrintNumber;
 			oRecordHead.SetField(oRecord);
-			if (!this.SetDerivedVariableData(ref oRecord)
-				|| !this.SetExpressionData(ref oRecord)
-				|| !this.SetPriceCDData(false, ref oRecord)
-				|| !this.SetEditStringData(ref oRecord)
-				|| !this.SetPriceCDData(true, ref oRecord)
-				|| !this.SetCrossCheckData(ref oRecord)
-				|| !this.SetCDData(ref oRecord)
-				|| !this.SetCopyDataAfterEdit(ref oRecord))
-			{
-				return null;
-			}
 			return oRecord;
 		}
 
 		/// <summary>
-		/// The values of the variables that are neither Input (CreatePrintFile fills those) nor
-		/// edited by the passes of CreatePrinterCommandProc.3.cs: Fix, Copy, Join, DateTime,
-		/// Sequence, System, Condition, Character, AI, and the calculations with their price
-		/// rounding (IsExecutePriceRound), for each record (#6). A layout with only Input variables
-		/// has none.
+		/// A record's variable values: the values of the variables other than Input and Sequence,
+		/// then the passes that calculate and edit them. False (having called ShowError) to stop.
+		/// </summary>
+		private bool SetVariableData(ref string[] oRecord)
+		{
+			return this.SetDerivedVariableData(ref oRecord)
+				&& this.SetExpressionData(ref oRecord)
+				&& this.SetPriceRoundData(false, ref oRecord)
+				&& this.SetPriceCDData(false, ref oRecord)
+				&& this.SetEditStringData(ref oRecord)
+				&& this.SetPriceRoundData(true, ref oRecord)
+				&& this.SetPriceCDData(true, ref oRecord)
+				&& this.SetCrossCheckData(ref oRecord)
+				&& this.SetCDData(ref oRecord)
+				&& this.SetCopyDataAfterEdit(ref oRecord);
+		}
+
+		/// <summary>
+		/// The values of the variables that are neither Input (CreatePrintFile fills those),
+		/// Sequence (EditRecord counts those) nor calculated by the passes of
+		/// CreatePrinterCommandProc.3.cs, for each record: Fix, Copy, Join, Symbol, DateTime,
+		/// System, Condition, Character, AI, in the layout's order, so a variable reads the values
+		/// of those before it.
 		/// </summary>
 		private bool SetDerivedVariableData(ref string[] oVariableData)
 		{
 			foreach (EnumPrintVariableReference eReference in new[] { EnumPrintVariableReference.Layout, EnumPrintVariableReference.Global, EnumPrintVariableReference.Head, EnumPrintVariableReference.Tail })
 			{
-				if (this.GetVariables(eReference) != null && this.GetVariables(eReference).Any(oItem => oItem.Type != EnumVariableType.Input))
+				ArrayOfVariable oVariables = this.GetVariables(eReference);
+				if (oVariables == null)
 				{
-					throw new NotImplementedException();
+					continue;
+				}
+				foreach (VariableItem oVariable in oVariables.Where(oItem => !oItem.IsChild && this.m_oTargetVariableInfos.CanEdit(eReference, oItem.Number)))
+				{
+					string sValue;
+					if (!this.GetDerivedData(eReference, oVariable, oVariables, oVariableData, out sValue))
+					{
+						return false;
+					}
+					if (sValue != null)
+					{
+						this.SetDataToVariableRecord(sValue, EnumVariableEditDataModify.TrimAndPadding, oVariable.IsBinaryData, eReference, oVariable, oVariables, ref oVariableData);
+					}
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// The value of a variable from its kind and settings and the values of the record; null for
+		/// one that keeps the record's value (Input, Sequence, Calculate). A joined variable's value
+		/// is its parts, each in its width (JoinSettings.Alignment); a Symbol's is its parts
+		/// without the spaces around them, e.g. an AI part "\u000701" and a data part. False
+		/// (having called ShowError) when a variable it reads is not in the layout.
+		/// </summary>
+		private bool GetDerivedData(EnumPrintVariableReference eReference, VariableItem oVariable, ArrayOfVariable oVariables, string[] oVariableData, out string sValue)
+		{
+			sValue = null;
+			string sData;
+			switch (oVariable.Type)
+			{
+				case EnumVariableType.Fix:
+					sValue = oVariable.FixedData;
+					break;
+				case EnumVariableType.AI:
+					sValue = "\u0007" + oVariable.FixedData;
+					break;
+				case EnumVariableType.Character:
+					sValue = ((char)oVariable.CharacterCode).ToString();
+					break;
+				case EnumVariableType.Copy:
+					return this.GetReferencedData(eReference, oVariable, oVariable.OriginalVariableNumber, oVariables, oVariableData, out sValue);
+				case EnumVariableType.Join:
+				case EnumVariableType.Symbol:
+					StringBuilder oBuilder = new StringBuilder();
+					foreach (VariableItem oPart in oVariables.GetChildVariables(oVariable.Number))
+					{
+						if (!this.GetDerivedData(eReference, oPart, oVariables, oVariableData, out sData))
+						{
+							return false;
+						}
+						sData = sData ?? this.GetDataFromVariableRecord(eReference, oPart, oVariables, oVariableData);
+						oBuilder.Append(oVariable.Type == EnumVariableType.Join ? this.GetJoinPartData(oPart, sData) : sData.Trim(' '));
+					}
+					sValue = oBuilder.ToString();
+					break;
+				case EnumVariableType.DateTime:
+					DateTimeSettings oDateTimeSettings = oVariable.DateTimeSettings;
+					int nDays = oDateTimeSettings.PassTime;
+					if (oDateTimeSettings.PassTimeType == EnumPassTimeType.Variable)
+					{
+						if (!this.GetReferencedData(eReference, oVariable, oDateTimeSettings.PassTimeVariableNumber, oVariables, oVariableData, out sData))
+						{
+							return false;
+						}
+						int.TryParse(sData.Trim(' '), out nDays);
+					}
+					DateTime dtValue = oDateTimeSettings.IsSystemDateTime ? this.m_dtSystemTime : this.m_dtBaseTime;
+					sValue = dtValue.AddDays(oDateTimeSettings.PastOrFuture == EnumPastOrFuture.Past ? -nDays : nDays).ToString(oDateTimeSettings.Format, System.Globalization.CultureInfo.InvariantCulture);
+					break;
+				case EnumVariableType.System:
+					sValue = oVariable.SystemType == EnumSystemType.PrintNumber ? new RecordHead(oVariableData).PrintQty.ToString() : (oVariable.SystemType == EnumSystemType.TotalPrintNumber ? this.m_oMLComponentPrintInfo.TotalQtyCaption.ToString() : this.m_oMLComponentPrintInfo.LayoutNameCaption);
+					break;
+				case EnumVariableType.Condition:
+					ConditionSettings oConditionSettings = oVariable.ConditionSettings;
+					if (!this.GetReferencedData(eReference, oVariable, oConditionSettings.VariableNumber, oVariables, oVariableData, out sData))
+					{
+						return false;
+					}
+					decimal decValue, decCompareValue;
+					int? nCompare = null;
+					if (oConditionSettings.JudgeCondition == EnumJudgeCondition.Char)
+					{
+						nCompare = string.CompareOrdinal(sData.TrimEnd(' '), oConditionSettings.CompareValue ?? string.Empty);
+					}
+					else if (decimal.TryParse(sData, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out decValue) && decimal.TryParse(oConditionSettings.CompareValue, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out decCompareValue))
+					{
+						nCompare = decValue.CompareTo(decCompareValue);
+					}
+					// The operator holds '<', '=' or '>' for each result of the comparison it takes.
+					sValue = nCompare.HasValue && oConditionSettings.Operator.IndexOf("<=>"[Math.Sign(nCompare.Value) + 1]) >= 0 ? oConditionSettings.TrueData : oConditionSettings.FalseData;
+					break;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// The value of the variable oNumber of the same layout, which oVariable reads; false
+		/// (having called ShowError) when there is none.
+		/// </summary>
+		private bool GetReferencedData(EnumPrintVariableReference eReference, VariableItem oVariable, VariableNumber oNumber, ArrayOfVariable oVariables, string[] oVariableData, out string sValue)
+		{
+			sValue = null;
+			VariableItem oItem = oNumber == null ? null : oVariables.GetVariable(oNumber);
+			if (oItem == null)
+			{
+				this.ShowError(eReference == EnumPrintVariableReference.Global ? MLComponentErrorConverter.Const.Error.FindGlobalVariable : MLComponentErrorConverter.Const.Error.FindLocalVariable, new object[] { oVariable.Name });
+				return false;
+			}
+			sValue = this.GetDataFromVariableRecord(eReference, oItem, oVariables, oVariableData);
+			return true;
+		}
+
+		/// <summary>
+		/// A part's value in the part's width as its JoinSettings.Alignment says.
+		/// </summary>
+		private string GetJoinPartData(VariableItem oPart, string sValue)
+		{
+			string sData = this.m_oMLEdit.GetLengthString(sValue, oPart.Length);
+			if (oPart.JoinSettings.Alignment != EnumJoinAlignment.Cut)
+			{
+				this.m_oMLEdit.JustifyString(sData, (EnumAlignment)Enum.Parse(typeof(EnumAlignment), oPart.JoinSettings.Alignment.ToString()), out sData);
+			}
+			return sData;
+		}
+
+		/// <summary>
+		/// Price round variables take the price of their variable rounded as their settings say,
+		/// before the tax edits (bIsTaxAfter false) or after them; a price that is no number goes
+		/// by the error setting of calculations.
+		/// </summary>
+		private bool SetPriceRoundData(bool bIsTaxAfter, ref string[] oVariableData)
+		{
+			foreach (EnumPrintVariableReference eReference in new[] { EnumPrintVariableReference.Layout, EnumPrintVariableReference.Global, EnumPrintVariableReference.Head, EnumPrintVariableReference.Tail })
+			{
+				ArrayOfVariable oVariables = this.GetVariables(eReference);
+				if (oVariables == null)
+				{
+					continue;
+				}
+				foreach (VariableItem oPrintVariable in oVariables.Where(oItem => this.IsExecutePriceRound(bIsTaxAfter, oItem) && !oItem.IsChild && this.m_oTargetVariableInfos.CanEdit(eReference, oItem.Number)))
+				{
+					PriceRoundSettings oSettings = oPrintVariable.CalculateSettings.PriceRoundSettings;
+					string sValue;
+					if (!this.GetReferencedData(eReference, oPrintVariable, oSettings.VariableNumber, oVariables, oVariableData, out sValue))
+					{
+						return false;
+					}
+					// A tax of 0 leaves the price as it is and rounds it.
+					if (!this.m_oMLEdit.GetTaxString(sValue, 0, EnumTaxType.TaxIncluded, oSettings.RoundType, oSettings.RoundPoint, out sValue))
+					{
+						if (this.m_oPrintOperationSettings.ErrorSettings.IsNumericalExpression)
+						{
+							this.ShowError("Err06040201", new object[] { oPrintVariable.Name });
+							return false;
+						}
+						this.ShowError("Wrn06040202", new object[] { oPrintVariable.Name });
+						sValue = new string('0', oPrintVariable.Length);
+					}
+					this.SetDataToVariableRecord(sValue, EnumVariableEditDataModify.TrimAndPadding, false, eReference, oPrintVariable, oVariables, ref oVariableData);
+					if (!this.SetReferencedChildData(eReference, oPrintVariable, oVariables, ref oVariableData))
+					{
+						return false;
+					}
 				}
 			}
 			return true;
@@ -1602,14 +1780,20 @@ namespace TELRIVIA.MLV5.Common.Print
 		public bool SearchSortCutItemRecord(int p0, bool p1) { throw new NotImplementedException(); }
 
 		/// <summary>
-		/// Copy variables take the edited value of the variable they copy (#6); a layout without
-		/// them has nothing to copy.
+		/// Copy variables without edits of their own take the edited value of the variable they
+		/// copy; those with edits keep their own edit of its value.
 		/// </summary>
 		private bool SetCopyDataAfterEdit(EnumPrintVariableReference eReference, ref string[] oVariableData)
 		{
-			if (this.GetVariables(eReference).Any(oItem => oItem.Type == EnumVariableType.Copy))
+			ArrayOfVariable oVariables = this.GetVariables(eReference);
+			foreach (VariableItem oPrintVariable in oVariables.Where(oItem => oItem.Type == EnumVariableType.Copy && !oItem.IsChild && oItem.EditParameterType == EnumVariableEditParameterType.None && this.m_oTargetVariableInfos.CanEdit(eReference, oItem.Number)))
 			{
-				throw new NotImplementedException();
+				string sValue;
+				if (!this.GetReferencedData(eReference, oPrintVariable, oPrintVariable.OriginalVariableNumber, oVariables, oVariableData, out sValue))
+				{
+					return false;
+				}
+				this.SetDataToVariableRecord(sValue, EnumVariableEditDataModify.TrimAndPadding, oPrintVariable.IsBinaryData, eReference, oPrintVariable, oVariables, ref oVariableData);
 			}
 			return true;
 		}
@@ -1653,18 +1837,104 @@ namespace TELRIVIA.MLV5.Common.Print
 			oRecordHead.TailLayout = this.m_oMLComponentPrintInfo.PrintType == MLPrintType.Tail ? 1 : 0;
 			return true;
 		}
-		private bool SetReferencedChildData(EnumPrintVariableReference p0, VariableItem p1, ArrayOfVariable p2, ref string[] p3) { throw new NotImplementedException(); }
 
 		/// <summary>
-		/// Counts a sequence variable on from record to record (#6); other variables keep their
-		/// values.
+		/// A variable's new value goes into the joined variables that hold a copy of it as a part:
+		/// they are joined again.
+		/// </summary>
+		private bool SetReferencedChildData(EnumPrintVariableReference eReference, VariableItem oVariable, ArrayOfVariable oVariables, ref string[] oVariableData)
+		{
+			foreach (VariableItem oParent in oVariables.Where(oItem => !oItem.IsChild && oVariables.GetChildVariables(oItem.Number).Any(oPart => oPart.Type == EnumVariableType.Copy && oVariable.Number.Equals(oPart.OriginalVariableNumber))).ToList())
+			{
+				string sValue;
+				if (!this.GetDerivedData(eReference, oParent, oVariables, oVariableData, out sValue))
+				{
+					return false;
+				}
+				if (sValue != null)
+				{
+					this.SetDataToVariableRecord(sValue, EnumVariableEditDataModify.TrimAndPadding, oParent.IsBinaryData, eReference, oParent, oVariables, ref oVariableData);
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// A sequence variable's value for a record: its first value (SequenceSettings) in the
+		/// first record of the print, then counted on from the record before: by Increment, or for
+		/// a Printer sequence, whose labels the printer counts, by Increment for each label of the
+		/// record before. Other variables keep their values.
 		/// </summary>
 		public void SetSequenceValueOfRecord(bool bIsRecordHead, int nStartField, bool bIsLocal, VariableItem oVariable, ArrayOfVariable oVariables, string[] oRecord)
 		{
-			if (oVariable.Type == EnumVariableType.Sequence)
+			if (oVariable.Type != EnumVariableType.Sequence)
 			{
-				throw new NotImplementedException();
+				return;
 			}
+			long nValue;
+			if (bIsRecordHead || !this.m_oSequenceValues.TryGetValue(oVariable, out nValue))
+			{
+				this.ParseSequenceValue(oVariable.SequenceSettings, oVariable.SequenceSettings.InitialValue, out nValue);
+			}
+			this.SetDataToVariableRecord(this.FormatSequenceValue(oVariable, nValue), EnumVariableEditDataModify.TrimAndPadding, false, bIsLocal ? EnumPrintVariableReference.Layout : EnumPrintVariableReference.Global, oVariable, oVariables, ref oRecord);
+			this.m_oSequenceValues[oVariable] = nValue + (long)oVariable.SequenceSettings.Increment * (oVariable.SequenceSettings.SequenceType == EnumSequenceType.Printer ? new RecordHead(oRecord).PrintQty : 1);
+		}
+
+		/// <summary>
+		/// The digits a sequence counts in, lowest first.
+		/// </summary>
+		private string GetSequenceDigits(SequenceSettings oSettings)
+		{
+			const string DIGITS = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+			if (oSettings.BaseType == EnumSequenceBaseType.Other)
+			{
+				return oSettings.Characters ?? string.Empty;
+			}
+			return DIGITS.Substring(0, oSettings.BaseType == EnumSequenceBaseType.Base16 ? 16 : (oSettings.BaseType == EnumSequenceBaseType.Base36 ? 36 : 10));
+		}
+
+		/// <summary>
+		/// The number a sequence value stands for; false when the value has a character that is
+		/// none of the sequence's digits, or the sequence has fewer than two digits.
+		/// </summary>
+		private bool ParseSequenceValue(SequenceSettings oSettings, string sValue, out long nValue)
+		{
+			nValue = 0;
+			string sDigits = this.GetSequenceDigits(oSettings);
+			if (sDigits.Length < 2)
+			{
+				return false;
+			}
+			foreach (char cDigit in (sValue ?? string.Empty).Trim(' '))
+			{
+				if (sDigits.IndexOf(cDigit) < 0 || nValue > long.MaxValue / sDigits.Length - sDigits.Length)
+				{
+					return false;
+				}
+				nValue = nValue * sDigits.Length + sDigits.IndexOf(cDigit);
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// A sequence value in the variable's length, counted round within what that length holds.
+		/// </summary>
+		private string FormatSequenceValue(VariableItem oVariable, long nValue)
+		{
+			string sDigits = this.GetSequenceDigits(oVariable.SequenceSettings);
+			long nModulus = 1;
+			for (int i = 0; i < oVariable.Length && nModulus <= long.MaxValue / sDigits.Length; i++)
+			{
+				nModulus *= sDigits.Length;
+			}
+			nValue = (nValue % nModulus + nModulus) % nModulus;
+			StringBuilder oBuilder = new StringBuilder();
+			for (int i = 0; i < oVariable.Length; i++)
+			{
+				oBuilder.Insert(0, sDigits[(int)(nValue % sDigits.Length)]);
+				nValue /= sDigits.Length;
+			}
+			return oBuilder.ToString();
 		}
 
 		/// <summary>
@@ -1675,7 +1945,19 @@ namespace TELRIVIA.MLV5.Common.Print
 		{
 			this.PrintErrorCorection.Add(sKey);
 		}
-		public void UpdateSequenceValue(VariableItem p0, ArrayOfVariable p1) { throw new NotImplementedException(); }
+
+		/// <summary>
+		/// Keeps a sequence's count for the next print: the value after the last one printed
+		/// becomes its first value.
+		/// </summary>
+		public void UpdateSequenceValue(VariableItem oVariable, ArrayOfVariable oVariables)
+		{
+			long nValue;
+			if (this.m_oSequenceValues.TryGetValue(oVariable, out nValue))
+			{
+				oVariable.SequenceSettings.InitialValue = this.FormatSequenceValue(oVariable, nValue);
+			}
+		}
 		public bool HasPrintHistoryHandler
 		{
 			get { return this.PrintHistoryHandler != null; }
@@ -1732,6 +2014,8 @@ namespace TELRIVIA.MLV5.Common.Print
 		private MLEncoding m_oMLEncoding;
 		private PrintOperationSettings m_oPrintOperationSettings;
 		private TELRIVIA.MLV5.Common.Printer.Printer m_oPrinter;
+		/// <summary>The value of each sequence for the next record.</summary>
+		private Dictionary<VariableItem, long> m_oSequenceValues = new Dictionary<VariableItem, long>();
 		private PrinterManager m_oPrinterManager;
 		public string[] m_oRemainderOnCreateCommand;
 		private StringBuilder m_oStringBuilder;

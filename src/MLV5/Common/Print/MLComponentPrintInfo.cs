@@ -39,7 +39,17 @@ namespace TELRIVIA.MLV5.Common.Print
             this.GlobalCheckTableFileInfos = oGlobalCheckTableFileInfos;
             this.CommandInfos = new List<PrintCommandInfo>();
         }
-        public bool GetUserTax(int p0, out decimal p1) { throw new NotImplementedException(); }
+
+        /// <summary>
+        /// The user tax rate of that index (from 0) in TaxRate, the rates given to the print in
+        /// percent and parted by commas ("8" or "8,10"); false when there is no such number.
+        /// </summary>
+        public bool GetUserTax(int nIndex, out decimal decTaxRate)
+        {
+            decTaxRate = 0;
+            string[] asRates = (this.TaxRate ?? string.Empty).Split(',');
+            return nIndex >= 0 && nIndex < asRates.Length && decimal.TryParse(asRates[nIndex], System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out decTaxRate);
+        }
         public string AlternativeFont { get; set; }
         public List<PrintCommandInfo> CommandInfos { get; set; }
         public CommonSettings CommonSettings { get; set; }
