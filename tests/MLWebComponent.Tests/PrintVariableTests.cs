@@ -95,7 +95,7 @@ namespace TELRIVIA.MLWebComponent.Tests
         [InlineData(16, "2000|1000|100 ")]                                        // price round up to hundreds
         [InlineData(17, "2178|1078|110 ")]                                        // tax at the user rate (TaxRate 10)
         [InlineData(18, "2138|1058|108 ")]                                        // tax at the common settings' second rate (8)
-        [InlineData(19, "$1,980  |$980    |$100    ")]                            // edits: commas and price symbol
+        [InlineData(19, "  $1,980|    $980|    $100")]                            // edits: commas, price symbol, on the right
         [InlineData(20, "XAB|1AB|1AB")]                                           // cross check: the join "2AB" equals the fix "2AB"
         [InlineData(22, "\u000701490123456789     |\u000701123456789012     |\u000701000000000000     ")]   // Symbol: the AI 01 and Code
         public void Output_PrintsEachKindOfVariable_AsItsSettingsSay(int nVariable, string sValues)

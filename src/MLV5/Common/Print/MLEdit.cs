@@ -228,8 +228,8 @@ namespace TELRIVIA.MLV5.Common.Print
         }
 
         /// <summary>
-        /// カンマ編集: a number with a comma every three digits and without leading zeros;
-        /// " 0001980" gives "1,980", "-12345.5" gives "-12,345.5".
+        /// カンマ編集: a number with a comma every three digits and without leading zeros, in the
+        /// value's width (KeepWidth); " 0001980" gives "1,980   ", "-12345.5" gives "-12,345.5".
         /// </summary>
         /// <param name="sValue">値</param>
         /// <param name="bCutLeft">true: a minus sign is cut off the left and reported in bIsMinusSign, for the price symbol to place</param>
@@ -262,13 +262,13 @@ namespace TELRIVIA.MLV5.Common.Print
             }
 
             bIsMinusSign = bCutLeft && oMatch.Groups[1].Length > 0;
-            sResult = (bIsMinusSign ? string.Empty : oMatch.Groups[1].Value) + oBuilder.ToString() + oMatch.Groups[3].Value;
+            sResult = this.KeepWidth((bIsMinusSign ? string.Empty : oMatch.Groups[1].Value) + oBuilder.ToString() + oMatch.Groups[3].Value, sValue);
             return true;
         }
 
         /// <summary>
-        /// 記号付加: the price symbol before the price, after its minus sign: "1,980" gives "¥1,980",
-        /// "-500" (or "500" with bIsMinusSign) gives "-¥500".
+        /// 記号付加: the price symbol before the price, after its minus sign, in the value's width
+        /// (KeepWidth): "1,980" gives "¥1,980", "-500" (or "500" with bIsMinusSign) gives "-¥500".
         /// </summary>
         /// <param name="bIsMinusSign">the price is negative, its sign already cut off</param>
         /// <param name="sValue">価格（カンマ付きも可）</param>
@@ -295,8 +295,17 @@ namespace TELRIVIA.MLV5.Common.Print
             {
                 return true;
             }
-            sResult = (bIsMinus ? "-" : string.Empty) + sPriceSymbol + sPrice;
+            sResult = this.KeepWidth((bIsMinus ? "-" : string.Empty) + sPriceSymbol + sPrice, sValue);
             return true;
+        }
+
+        /// <summary>
+        /// An edited value with spaces on the right up to the width in bytes of the value it was
+        /// made from, so that the alignment after the edit has that width to move it in.
+        /// </summary>
+        private string KeepWidth(string sResult, string sValue)
+        {
+            return sResult + new string(' ', Math.Max(0, m_oMLEncoding.Encoding.GetByteCount(sValue) - m_oMLEncoding.Encoding.GetByteCount(sResult)));
         }
 
         #endregion
