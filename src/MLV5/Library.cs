@@ -81,12 +81,11 @@ namespace TELRIVIA.MLV5
             }
         }
         /// <summary>
-        /// Whether the symbol is a GS1 DataBar other than Expanded; none of EnumSymbolTypes is a
-        /// GS1 DataBar.
+        /// Whether the symbol is a GS1 DataBar other than Expanded.
         /// </summary>
         public static bool IsGs1DataBarNotExpanded(EnumSymbolTypes eSymbolType)
         {
-            return false;
+            return eSymbolType.ToString().StartsWith("Gs1_DataBar_") && eSymbolType != EnumSymbolTypes.Gs1_DataBar_Expanded;
         }
         /// <summary>
         /// Millimetres to printer dots at dDpm dots per millimetre, rounded to the nearest dot.

@@ -1,5 +1,9 @@
 namespace TELRIVIA.MLV5.Common.Design
 {
+    /// <summary>
+    /// The kinds of 2D codes, then the kinds of composite symbols (GS1 DataBar, with an optional
+    /// 2D component).
+    /// </summary>
     public enum EnumSymbolTypes
     {
         MaxiCode,
@@ -11,6 +15,12 @@ namespace TELRIVIA.MLV5.Common.Design
         QrCode_Model2,
         SecurityQr,
         MicroQr,
-        Gs1_QrCode
+        Gs1_QrCode,
+        Gs1_DataBar_Omnidirectional,
+        Gs1_DataBar_Truncated,
+        Gs1_DataBar_Stacked,
+        Gs1_DataBar_StackedOmnidirectional,
+        Gs1_DataBar_Limited,
+        Gs1_DataBar_Expanded
     }
 }

@@ -301,11 +301,12 @@ namespace TELRIVIA.MLV5.Common.Print
 
 		/// <summary>
 		/// The sub key of a symbol's template: the settings that choose it, those given, joined by
-		/// commas, with "Version" when the printer takes a QR code's version (e.g. "Auto,Version").
+		/// commas, with "Version" for a QR code when the printer takes its version (e.g.
+		/// "Auto,Version").
 		/// </summary>
 		private string GetSumbolSubKey(string sSymbolType, object oSetting1, object oSetting2, EnumMicroPDFMode? eMicroPDFMode, EnumInputMode? eInputMode, bool? bQRCodeVersionSupport)
 		{
-			object[] aoParts = { oSetting1, oSetting2, eMicroPDFMode, eInputMode, bQRCodeVersionSupport == true ? "Version" : null };
+			object[] aoParts = { oSetting1, oSetting2, eMicroPDFMode, eInputMode, bQRCodeVersionSupport == true && sSymbolType.Contains("Qr") ? "Version" : null };
 			return string.Join(",", aoParts.Where(oPart => oPart != null));
 		}
 		/// <summary>
@@ -339,7 +340,9 @@ namespace TELRIVIA.MLV5.Common.Print
 		/// Puts the values of a placeholder into the command through its replace format: the
 		/// format whose sub key is the first value's name (an enum member, True, False), else the
 		/// one without a sub key, else the first value as it is. With an encoding, a text value
-		/// counts as its length in bytes in it ([DataLength]).
+		/// counts as its length in bytes in it ([DataLength]). A DataMatrix's data and its
+		/// AutoNullCount count as the bytes of its [Data]: the data padded with nulls to the count
+		/// (GS1: to 2 less).
 		/// </summary>
 		private void ReplaceBodyParam(string sKey, ref string sCommand, object[] aoValues, Encoding oEncoding)
 		{
@@ -348,6 +351,10 @@ namespace TELRIVIA.MLV5.Common.Print
 				return;
 			}
 			object[] aoArgs = aoValues.Select(oValue => oEncoding != null && oValue is string ? oEncoding.GetByteCount((string)oValue) : oValue).ToArray();
+			if (sKey == "[DataLengthDataMatrix]" || sKey == "[DataLengthGS1DataMatrix]")
+			{
+				aoArgs = new object[] { Math.Max(this.GetDataLength((string)aoValues[0]), (int)aoValues[1] - (sKey == "[DataLengthGS1DataMatrix]" ? 2 : 0)) };
+			}
 			BodyCommandFormat oFormat = this.m_oReplaceFormatList.Find(sKey, Convert.ToString(aoArgs[0], CultureInfo.InvariantCulture));
 			string sValue = oFormat == null ? Convert.ToString(aoArgs[0], CultureInfo.InvariantCulture) : string.Format(CultureInfo.InvariantCulture, oFormat.Format, aoArgs);
 			sCommand = sCommand.Replace(sKey, sValue);
@@ -357,7 +364,18 @@ namespace TELRIVIA.MLV5.Common.Print
 		{
 			return abCommand.Take(nPos).Concat(abData).Concat(abCommand.Skip(nPos + nLength)).ToArray();
 		}
-		private void ReplaceCounterCommand(SequencePrinterInfo p0, ref string p1) { throw new NotImplementedException(); }
+
+		/// <summary>
+		/// Puts a Printer sequence's count into the counter part of a command: its step for each
+		/// label ([CounterStep], its printer settings' Increment), the characters right of it that
+		/// it leaves as they are ([CounterMask], MaskLeftLength) and its digits ([CounterLength]).
+		/// </summary>
+		private void ReplaceCounterCommand(SequencePrinterInfo oSequencePrinterInfo, ref string sCommand)
+		{
+			this.ReplaceBodyParam("[CounterStep]", ref sCommand, new object[] { oSequencePrinterInfo.SequencePrinterSettings.Increment }, null);
+			this.ReplaceBodyParam("[CounterMask]", ref sCommand, new object[] { oSequencePrinterInfo.MaskLeftLength }, null);
+			this.ReplaceBodyParam("[CounterLength]", ref sCommand, new object[] { oSequencePrinterInfo.Length }, null);
+		}
 
 		/// <summary>
 		/// Puts the rotation ([Rotation]) and the position in dots ([PosH], [PosV]) into the command;

@@ -10,7 +10,7 @@ namespace TELRIVIA.MLV5.Common.Print
     /// </summary>
     public class SequencePrinterInfo
     {
-        public SequencePrinterInfo(VariableNumber oNumber, EnumVariableReference eReference, int nLength, int nMaskLeftLength, object oSequencePrinterSettings)
+        public SequencePrinterInfo(VariableNumber oNumber, EnumVariableReference eReference, int nLength, int nMaskLeftLength, SequencePrinterSettings oSequencePrinterSettings)
         {
             this.Number = oNumber;
             this.Reference = eReference;
@@ -22,6 +22,6 @@ namespace TELRIVIA.MLV5.Common.Print
         public int MaskLeftLength { get; set; }
         public VariableNumber Number { get; set; }
         public EnumVariableReference Reference { get; set; }
-        public object SequencePrinterSettings { get; set; }
+        public SequencePrinterSettings SequencePrinterSettings { get; set; }
     }
 }

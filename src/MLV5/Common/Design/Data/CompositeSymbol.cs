@@ -12,11 +12,11 @@ namespace TELRIVIA.MLV5.Common.Design.Data
         {
         }
 
-        public object /*?*/ CompositeHeight { get; set; }
+        public int CompositeHeight { get; set; }
         public EnumSymbolTypes CompositeType { get; set; }
         public EnumDataType DataType { get; set; }
-        public object /*?*/ Magnification { get; set; }
-        public object /*?*/ Segment { get; set; }
+        public int Magnification { get; set; }
+        public int Segment { get; set; }
         public VariableNumber VariableNumber1 { get; set; }
         public EnumVariableReference? VariableReference1 { get; set; }
     }

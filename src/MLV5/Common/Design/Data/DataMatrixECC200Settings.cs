@@ -1,14 +1,16 @@
 using System;
+using System.Xml.Serialization;
 
 namespace TELRIVIA.MLV5.Common.Design.Data
 {
     [Serializable]
+    [XmlType(Namespace = "TELRIVIA.MLV5.Common.Design.Data")]
     public class DataMatrixECC200Settings : TwoDimensionCodeSettingsBase
     {
         public int AutoNullCount { get; set; }
-        public object /*?*/ CellParLine { get; set; }
-        public object /*?*/ CellSizeH { get; set; }
-        public object /*?*/ CellSizeV { get; set; }
-        public object /*?*/ LineCount { get; set; }
+        public int CellParLine { get; set; }
+        public int CellSizeH { get; set; }
+        public int CellSizeV { get; set; }
+        public int LineCount { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace TELRIVIA.MLV5.Common.Variable.Data
         /// <summary>The first value; the next print's first value when the count is kept (SaveMethod).</summary>
         public string InitialValue { get; set; }
         public EnumSequenceSaveMethod SaveMethod { get; set; }
-        public object /*?*/ SequencePrinterSettings { get; set; }
+        public SequencePrinterSettings SequencePrinterSettings { get; set; } = new SequencePrinterSettings();
         public EnumSequenceType SequenceType { get; set; }
     }
 }
