@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using PrinterStandIn;
 using TELRIVIA.MLV5.Common.Component;
@@ -163,6 +164,46 @@ namespace TELRIVIA.MLWebComponent.Tests
             {
                 oPrinter.Stop();
                 System.IO.File.Delete(sCapture);
+            }
+        }
+
+        /// <summary>
+        /// Layouts/Symbols.mllayx, its 2D code (of "Code") switched to each kind with its settings,
+        /// printed with "AB|12" twice: the code's command, then the composite symbol (GS1 DataBar
+        /// Expanded) of a Printer sequence from 0098 that the printer counts on by 2.
+        /// </summary>
+        [Theory]
+        [InlineData("Pdf417", "PDF417Settings", "<MinModuleWidth>3</MinModuleWidth><MinModulePitch>9</MinModulePitch><SecurityLevel>2</SecurityLevel><IsAutoDataCodeWord>true</IsAutoDataCodeWord><SymbolLineCount>12</SymbolLineCount><IsTruncationPrint>true</IsTruncationPrint>", "^2D10,03,09,2,00,12,1^DN0005,AB|12")]
+        [InlineData("MicroPdf", "MicroPDFSettings", "<Mode>Binary</Mode><MinModuleWidth>2</MinModuleWidth><MinModulePitch>6</MinModulePitch><DataCodeWord>3</DataCodeWord><SymbolLineCount>10</SymbolLineCount>", "^2D12,02,06,03,10^DN0005,AB|12")]
+        [InlineData("MaxiCode", "MAXICodeSettings", "<Mode>Delivery_AlphaNumeric</Mode><ServiceClass>1</ServiceClass><CountryCode>392</CountryCode><PostCode>A1</PostCode>", "^2D20,3,001,392,A1    ^DN0005,AB|12")]
+        [InlineData("MaxiCode", "MAXICodeSettings", "<Mode>Standard</Mode><ServiceClass>1</ServiceClass>", "^2D20,4^DN0005,AB|12")]
+        [InlineData("DataMatrix", "DataMatrixECC200Settings", "<CellSizeH>4</CellSizeH><CellSizeV>5</CellSizeV><CellParLine>16</CellParLine><AutoNullCount>8</AutoNullCount>", "^2D50,04,05,016,000^DN0008,AB|12\0\0\0")]
+        [InlineData("Gs1_DataMatrix", "GS1DataMatrixSettings", "<CellSizeH>4</CellSizeH><CellSizeV>4</CellSizeV><LineCount>16</LineCount><AutoNullCount>8</AutoNullCount>", "^2D51,04,04,000,016^DN0006,AB|12\0")]
+        [InlineData("QrCode_Model1", "QRModelOneSettings", "<InputMode>Binary</InputMode><CellSize>4</CellSize><ErrorCorrectionLevel>H</ErrorCorrectionLevel><Version>3</Version>", "^2D31,H,04,0,0,03^DN0005,AB|12")]
+        [InlineData("MicroQr", "MicroQRSettings", "<CellSize>3</CellSize><ErrorCorrectionLevel>L</ErrorCorrectionLevel><Version>2</Version>", "^2D32,L,03,1,02^DS2,AB|12")]
+        [InlineData("Gs1_QrCode", "GS1QRSettings", "<DataEncoding>UTF8</DataEncoding><CellSize>5</CellSize><ErrorCorrectionLevel>Q</ErrorCorrectionLevel>", "^2D33,Q,05,00^DN0005,AB|12")]
+        [InlineData("SecurityQr", "SecurityQRSettings", "<InputMode>Binary</InputMode><CellSize>5</CellSize><ErrorCorrectionLevel>M</ErrorCorrectionLevel><EncryptionKey>K1</EncryptionKey><SeparatorSymbol>|</SeparatorSymbol>", "^2D34,M,05,0,K1^DC0,0002,AB^DN0002,12")]
+        [InlineData("SecurityQr", "SecurityQRSettings", "<CellSize>5</CellSize><ErrorCorrectionLevel>M</ErrorCorrectionLevel><EncryptionKey>K1</EncryptionKey><SeparatorSymbol>|</SeparatorSymbol>", "^2D34,M,05,1,K1^DC1,AB^DS2,12")]
+        public void Output_PrintsEachKindOf2DCode_AndACompositeSymbolCountedByThePrinter(string sKind, string sSettingsType, string sSettings, string sCommand)
+        {
+            string sFile = Path.GetTempFileName();
+            string sLayout = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mllayx");
+            try
+            {
+                string sSymbol = "<TwoDimensionCodeType>" + sKind + "</TwoDimensionCodeType><TwoDimensionCodeSettings xsi:type=\"" + sSettingsType + "\">" + sSettings + "</TwoDimensionCodeSettings>";
+                System.IO.File.WriteAllText(sLayout, Regex.Replace(System.IO.File.ReadAllText(Path.Combine(LayoutFolder, "Symbols.mllayx")), "<TwoDimensionCodeType>.*</TwoDimensionCodeSettings>", sSymbol, RegexOptions.Singleline));
+                var oController = Controller("FILE:" + sFile + ",0");
+                oController.LayoutFile = sLayout;
+                oController.PrnData = "AB|12\t2";
+                Assert.Equal(0, oController.OpenPort(1));
+                Assert.Equal(0, oController.Output());
+                oController.ClosePort();
+                Assert.Equal(Bytes("{^A" + Header + "^%0^V0024^H0040" + sCommand + "^%0^V0200^H0040^F001+0002,00,04^BR6,03,0100,04,0098^Q2^Z}"), System.IO.File.ReadAllBytes(sFile));
+            }
+            finally
+            {
+                System.IO.File.Delete(sFile);
+                System.IO.File.Delete(sLayout);
             }
         }
 
