@@ -3,6 +3,8 @@ using System.IO;
 using TELRIVIA.MLV5.Common.Component;
 using Xunit;
 
+using static TELRIVIA.MLWebComponent.Tests.TestProgram;
+
 namespace TELRIVIA.MLWebComponent.Tests
 {
     /// <summary>
@@ -12,8 +14,6 @@ namespace TELRIVIA.MLWebComponent.Tests
     [Collection("SettingsFile")]
     public class DocumentTests
     {
-        private static readonly string LayoutFolder = Path.Combine(Path.GetDirectoryName(new Uri(typeof(DocumentTests).Assembly.EscapedCodeBase).LocalPath), "Layouts");
-
         [Theory]
         [InlineData(0, 151)]    // PrinterTypeIncompatibleForPrintLayout
         [InlineData(1, 152)]    // ... ForOutputHeader
@@ -23,9 +23,7 @@ namespace TELRIVIA.MLWebComponent.Tests
             string sFile = Path.GetTempFileName();
             try
             {
-                new MLWebComponent();   // loads the process's common settings
-                var oController = new ComponentController(EnumComponentType.MLComponent, new MLComponentSettings(), new ComponentException());
-                oController.Setting = "FILE:" + sFile + ",0";
+                var oController = Controller("FILE:" + sFile + ",0");
                 Assert.Equal(0, oController.OpenPort(1));
                 oController.LayoutFile = Path.Combine(LayoutFolder, "Color.mllayx");
                 oController.PrnData = "";

@@ -3,6 +3,8 @@ using System.IO;
 using TELRIVIA.MLV5.Common.Component;
 using Xunit;
 
+using static TELRIVIA.MLWebComponent.Tests.TestProgram;
+
 namespace TELRIVIA.MLWebComponent.Tests
 {
     /// <summary>
@@ -12,7 +14,6 @@ namespace TELRIVIA.MLWebComponent.Tests
     [Collection("SettingsFile")]
     public class LayoutTests
     {
-        private static readonly string LayoutFolder = Path.Combine(Path.GetDirectoryName(new Uri(typeof(LayoutTests).Assembly.EscapedCodeBase).LocalPath), "Layouts");
 
         private static string Layout(string sName)
         {

@@ -11,6 +11,8 @@ using TELRIVIA.MLV5.Common.InputSetting;
 using TELRIVIA.MLWebComponent;
 using Xunit;
 
+using static TELRIVIA.MLWebComponent.Tests.TestProgram;
+
 namespace TELRIVIA.MLWebComponent.Tests
 {
     /// <summary>
@@ -21,27 +23,6 @@ namespace TELRIVIA.MLWebComponent.Tests
     {
         private const int Hex = (int)EnumInputDataType.Hex, Ascii = (int)EnumInputDataType.Ascii, Bytes = 2;
         private const string Job = "\u0002\u001bA\u001bID07\u001bWKLABEL01\u001bQ1\u001bZ\u0003";
-        private static readonly Encoding ShiftJis = Encoding.GetEncoding("Shift_JIS");
-
-        static PortTests()
-        {
-            new MLWebComponent();   // loads the process's common settings
-        }
-
-        private static ComponentController Controller(string sSetting, Protocols eProtocol = Protocols.Status3)
-        {
-            var oController = new ComponentController(EnumComponentType.MLComponent, new MLComponentSettings(), new ComponentException());
-            oController.Setting = sSetting;
-            oController.Protocol = eProtocol;
-            oController.Timeout = 1;
-            return oController;
-        }
-
-        private static string Lan(Printer oPrinter)
-        {
-            return "LAN:127.0.0.1," + string.Join(",", oPrinter.Ports);
-        }
-
         [Theory]
         [InlineData(Protocols.Status3, "07A000000")]
         [InlineData(Protocols.Status4, "07A000000LABEL01         ")]

@@ -7,6 +7,8 @@ using TELRIVIA.MLV5.Common.Component;
 using TELRIVIA.MLV5.Common.Print;
 using Xunit;
 
+using static TELRIVIA.MLWebComponent.Tests.TestProgram;
+
 namespace TELRIVIA.MLWebComponent.Tests
 {
     /// <summary>
@@ -18,8 +20,6 @@ namespace TELRIVIA.MLWebComponent.Tests
     /// </summary>
     public class PrintJobTests
     {
-        private static readonly string LayoutFolder = Path.Combine(Path.GetDirectoryName(new Uri(typeof(PrintJobTests).Assembly.EscapedCodeBase).LocalPath), "Layouts");
-        private static readonly Encoding ShiftJis = Encoding.GetEncoding("Shift_JIS");
         private const string Header = "{^A^A3V+000H+000^A102400400";
         /// <summary>The circle of JobsOverlay by its command: its centre, radius 40, line 2.</summary>
         private const string Ring = "^%0^V0160^H0340^FC040,002,0,0";
@@ -31,9 +31,7 @@ namespace TELRIVIA.MLWebComponent.Tests
 
         private static ComponentController Controller(string sSetting, string sLayout, MLComponentSettings oSettings = null)
         {
-            var oController = new ComponentController(EnumComponentType.MLComponent, oSettings ?? new MLComponentSettings(), new ComponentException());
-            oController.Setting = sSetting;
-            oController.Timeout = 1;
+            var oController = TestProgram.Controller(sSetting, Protocols.Status3, oSettings);
             oController.LayoutFile = Path.Combine(LayoutFolder, sLayout);
             return oController;
         }

@@ -6,6 +6,8 @@ using PrinterStandIn;
 using TELRIVIA.MLV5.Common.Component;
 using Xunit;
 
+using static TELRIVIA.MLWebComponent.Tests.TestProgram;
+
 namespace TELRIVIA.MLWebComponent.Tests
 {
     /// <summary>
@@ -17,29 +19,15 @@ namespace TELRIVIA.MLWebComponent.Tests
     /// </summary>
     public class PrintObjectTests
     {
-        private static readonly string LayoutFolder = Path.Combine(Path.GetDirectoryName(new Uri(typeof(PrintObjectTests).Assembly.EscapedCodeBase).LocalPath), "Layouts");
-        private static readonly Encoding ShiftJis = Encoding.GetEncoding("Shift_JIS");
         private const string Header = "{^A^A3V+000H+000^A102400400^ID00";
         /// <summary>The circle: its centre 40 dots right of and above X, Y; radius 40, line 2, section 1.</summary>
         private const string Ring = "^%1^V0080^H0340^FC040,002,1,0";
 
-        static PrintObjectTests()
-        {
-            new MLWebComponent();   // loads the process's common settings
-        }
-
         private static ComponentController Controller(string sSetting, string sLayout, MLComponentSettings oSettings = null)
         {
-            var oController = new ComponentController(EnumComponentType.MLComponent, oSettings ?? new MLComponentSettings(), new ComponentException());
-            oController.Setting = sSetting;
-            oController.Timeout = 1;
+            var oController = TestProgram.Controller(sSetting, Protocols.Status3, oSettings);
             oController.LayoutFile = sLayout;
             return oController;
-        }
-
-        private static byte[] Bytes(string sCommand)
-        {
-            return ShiftJis.GetBytes(sCommand.Replace('^', '\u001b').Replace('{', '\u0002').Replace('}', '\u0003'));
         }
 
         /// <summary>

@@ -9,6 +9,8 @@ using TELRIVIA.MLV5.Common.Component;
 using TELRIVIA.MLWebComponent;
 using Xunit;
 
+using static TELRIVIA.MLWebComponent.Tests.TestProgram;
+
 namespace TELRIVIA.MLWebComponent.Tests
 {
     /// <summary>
@@ -19,36 +21,20 @@ namespace TELRIVIA.MLWebComponent.Tests
     /// </summary>
     public class PrintTests
     {
-        private static readonly string LayoutFolder = Path.Combine(Path.GetDirectoryName(new Uri(typeof(PrintTests).Assembly.EscapedCodeBase).LocalPath), "Layouts");
-        private static readonly Encoding ShiftJis = Encoding.GetEncoding("Shift_JIS");
         private static readonly byte[] Logo = Convert.FromBase64String("8A8P8PAPD/DwDw/w8A8P8PAPD/DwDw/w8A8P8PAPD/A=");
         private const string Header = "^A3V+000H+000^A102400400^ID00";
 
-        static PrintTests()
-        {
-            new MLWebComponent();   // loads the process's common settings
-        }
-
         private static ComponentController Controller(string sSetting, Protocols eProtocol = Protocols.Status3)
         {
-            return Setup(new ComponentController(EnumComponentType.MLComponent, new MLComponentSettings(), new ComponentException()), sSetting, eProtocol);
-        }
-
-        private static ComponentController Setup(ComponentController oController, string sSetting, Protocols eProtocol = Protocols.Status3)
-        {
-            oController.Setting = sSetting;
-            oController.Protocol = eProtocol;
-            oController.Timeout = 1;
+            ComponentController oController = TestProgram.Controller(sSetting, eProtocol);
             oController.LayoutFile = Path.Combine(LayoutFolder, "QrGraphic.mllayx");
             return oController;
         }
 
-        /// <summary>
-        /// Command text with ^, { and } for ESC, STX and ETX, in the printer's encoding.
-        /// </summary>
-        private static byte[] Bytes(string sCommand)
+        private static ComponentController Setup(ComponentController oController, string sSetting, Protocols eProtocol = Protocols.Status3)
         {
-            return ShiftJis.GetBytes(sCommand.Replace('^', '\u001b').Replace('{', '\u0002').Replace('}', '\u0003'));
+            TestProgram.Setup(oController, sSetting, eProtocol).LayoutFile = Path.Combine(LayoutFolder, "QrGraphic.mllayx");
+            return oController;
         }
 
         /// <summary>
@@ -58,11 +44,6 @@ namespace TELRIVIA.MLWebComponent.Tests
         private static byte[] LabelJob(string sHeader, string sCode, string sFooter)
         {
             return Bytes("{^A" + sHeader + "^%0^V0024^H0040^2D30,M,05,1,0,00^DS2," + sCode + "^%1^V0032^H0240^GB002002").Concat(Logo).Concat(Bytes(sFooter + "^Z}")).ToArray();
-        }
-
-        private static string Lan(Printer oPrinter)
-        {
-            return "LAN:127.0.0.1," + string.Join(",", oPrinter.Ports);
         }
 
         [Fact]
