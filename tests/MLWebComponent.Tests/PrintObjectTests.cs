@@ -95,6 +95,29 @@ namespace TELRIVIA.MLWebComponent.Tests
             }
         }
 
+        /// <summary>
+        /// Body.mllayx holds a circle among its input objects too: only the input fields take
+        /// columns of the print data (Price, Item, Print quantity).
+        /// </summary>
+        [Fact]
+        public void Output_OfALayoutWithAFigureOnItsInputScreen_PrintsTheRowsQuantity()
+        {
+            string sFile = Path.GetTempFileName();
+            try
+            {
+                var oController = Controller("FILE:" + sFile + ",0", Path.Combine(LayoutFolder, "Body.mllayx"));
+                Assert.Equal(0, oController.OpenPort(1));
+                oController.PrnData = "100\tABC\t2";
+                Assert.Equal(0, oController.Output());
+                oController.ClosePort();
+                Assert.Equal(Bytes(Header + "^%0^V0080^H0360^FC040,002,0,0^Q2^Z}"), System.IO.File.ReadAllBytes(sFile));
+            }
+            finally
+            {
+                System.IO.File.Delete(sFile);
+            }
+        }
+
         [Theory]
         [InlineData("Circle", "Rectangle")]
         [InlineData("<ErrorSettings />", "<ErrorSettings><IsGraphicConvert>true</IsGraphicConvert></ErrorSettings>")]   // the image file is missing
