@@ -108,6 +108,10 @@ namespace TELRIVIA.MLWebComponent.Tests
             Assert.Equal("", oComponent.GetInputFields(3));
             Assert.Equal("", oComponent.GetInputFields(-1));
 
+            oComponent.LayoutFile = Layout("QrGraphic.mllayx");     // its inputs leave out their settings
+            Assert.Equal(2, oComponent.GetInputCount());
+            Assert.Equal("Code,0,Y0X0H0W0,40,2,0,0,0,0,P0N,0,", oComponent.GetInputFields(0));
+
             oComponent.LayoutFile = Layout("None.mllayx");
             Assert.Equal(0, oComponent.GetInputCount());
             Assert.Equal("", oComponent.GetInputFields(0));

@@ -10,9 +10,9 @@ namespace TELRIVIA.MLV5.Common.Input.Data
         public bool CanDisplay { get; set; }
         public bool CanInput { get; set; }
         public int Height { get; set; }
-        public InitialValueSettings InitialValueSettings { get; set; }
-        public InputCheckSettings InputCheckSettings { get; set; }
-        public InputFontSettings InputFontSettings { get; set; }
+        public InitialValueSettings InitialValueSettings { get; set; } = new InitialValueSettings();
+        public InputCheckSettings InputCheckSettings { get; set; } = new InputCheckSettings();
+        public InputFontSettings InputFontSettings { get; set; } = new InputFontSettings();
         public int InputHeight { get; set; }
         public int InputLength { get; set; }
         public int InputWidth { get; set; }
