@@ -99,7 +99,8 @@ namespace TELRIVIA.MLV5.Common.Printer
 
         /// <summary>
         /// The installed Windows printers with an enabled driver. They print the label as a
-        /// document, so they take no sort mark and no form overlay; their dots are the driver's.
+        /// document, so they take no sort mark and no form overlay; their dots are the driver's;
+        /// their text is counted in Shift_JIS, as the component's.
         /// </summary>
         private PrinterCollection GetDriverPrinters()
         {
@@ -114,6 +115,7 @@ namespace TELRIVIA.MLV5.Common.Printer
                         if (HasEnablePrinterDriver(oPrinter["DriverName"] as string))
                         {
                             Printer oDriverPrinter = new Printer();
+                            oDriverPrinter.BasicInfo = new PrinterBasicInfo() { EncodingName = "Shift_JIS" };
                             oDriverPrinter.PrinterInfo = new PrinterInfo();
                             oDriverPrinter.PrinterInfo.Device = new PrinterInfo.DeviceInfo() { Dpm = Convert.ToDouble(oPrinter["HorizontalResolution"]) / 25.4 };
                             oDriverPrinter.PrinterInfo.Print = new PrinterInfo.PrintInfo();
