@@ -7,6 +7,7 @@ using Xunit;
 
 namespace TELRIVIA.MLWebComponent.Tests
 {
+    // xunit runs this collection alone, after every other one: nothing else reads the settings file it writes.
     [CollectionDefinition("SettingsFile", DisableParallelization = true)]
     public class SettingsFileCollection { }
 
