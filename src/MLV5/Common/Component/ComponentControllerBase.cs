@@ -232,7 +232,7 @@ namespace TELRIVIA.MLV5.Common.Component
             var oColumns = new Dictionary<string, int>();
             foreach (InputObjectBase oInput in oLayoutFile.InputSettings.InputObjects)
             {
-                if (oInput.InputObjectType == EnumInputObjectType.Input && oFieldInfos.Fields.ContainsKey(oInput.ObjectID) && !oColumns.ContainsKey(oInput.Name))
+                if (oInput.InputObjectType == EnumInputObjectType.Input && !oColumns.ContainsKey(oInput.Name))
                 {
                     oColumns.Add(oInput.Name, oFieldInfos.Fields[oInput.ObjectID]);
                 }
