@@ -176,22 +176,22 @@ namespace TELRIVIA.MLV5
 		public IntRect( double nX, double nY, double nWidth, double nHeight, bool bExpand )
 		{
 			m_bEmpty = false;
-			// Expand floors the origin and ceils the size, while the other branch does the
-			// opposite. Width is rounded on its own, not from the far edge, so for X=0.5, W=1.0
-			// expand gives X=0, W=1, ending at 1 while the source ends at 1.5.
+			// Expand floors the origin and ceils the far edge, while the other branch does the
+			// opposite. The size is taken from the far edge, so for X=0.5, W=1.0 expand gives
+			// X=0, W=2, ending at 2 while the source ends at 1.5.
 			if( bExpand )
 			{
 				m_nX = (int)Math.Floor(   nX );
 				m_nY = (int)Math.Floor(   nY );
-				m_nWidth =  (int)Math.Ceiling( nWidth );
-				m_nHeight = (int)Math.Ceiling( nHeight );
+				m_nWidth =  (int)Math.Ceiling( nX + nWidth ) - m_nX;
+				m_nHeight = (int)Math.Ceiling( nY + nHeight ) - m_nY;
 			}
 			else
 			{
 				m_nX = (int)Math.Ceiling( nX );
 				m_nY = (int)Math.Ceiling( nY );
-				m_nWidth =  (int)Math.Floor(   nWidth );
-				m_nHeight = (int)Math.Floor(   nHeight );
+				m_nWidth =  (int)Math.Floor(   nX + nWidth ) - m_nX;
+				m_nHeight = (int)Math.Floor(   nY + nHeight ) - m_nY;
 			}
 		}
 
@@ -218,15 +218,15 @@ namespace TELRIVIA.MLV5
 			{
 				m_nX = (int)Math.Floor(   oRect.X );
 				m_nY = (int)Math.Floor(   oRect.Y );
-				m_nWidth =  (int)Math.Ceiling( oRect.Width );
-				m_nHeight = (int)Math.Ceiling( oRect.Height );
+				m_nWidth =  (int)Math.Ceiling( oRect.Right ) - m_nX;
+				m_nHeight = (int)Math.Ceiling( oRect.Bottom ) - m_nY;
 			}
 			else
 			{
 				m_nX = (int)Math.Ceiling( oRect.X );
 				m_nY = (int)Math.Ceiling( oRect.Y );
-				m_nWidth =  (int)Math.Floor(   oRect.Width );
-				m_nHeight = (int)Math.Floor(   oRect.Height );
+				m_nWidth =  (int)Math.Floor(   oRect.Right ) - m_nX;
+				m_nHeight = (int)Math.Floor(   oRect.Bottom ) - m_nY;
 			}
 		}
 
@@ -384,11 +384,11 @@ namespace TELRIVIA.MLV5
 
 		/// <summary>矩形の中心のX座標を取得します。</summary>
 		/// <value>矩形の中心のX座標。</value>
-		public double CenterX{ get{ return m_nX + m_nWidth / 2; } }
+		public double CenterX{ get{ return m_nX + m_nWidth / 2.0; } }
 
 		/// <summary>矩形の中心のY座標を取得します。</summary>
 		/// <value>矩形の中心のY座標。</value>
-		public double CenterY{ get{ return m_nY + m_nHeight / 2; } }
+		public double CenterY{ get{ return m_nY + m_nHeight / 2.0; } }
 		
 		/// <summary>矩形の中心の座標を表す構造体を取得します。</summary>
 		/// <value>矩形の中心の座標を表す構造体。</value>
@@ -569,7 +569,12 @@ namespace TELRIVIA.MLV5
 		/// <returns>矩形の共通領域。</returns>
 		public static IntRect Intersect( IntRect oRect1, IntRect oRect2 )
 		{
-			// Disjoint rectangles give WPF Rect.Empty, which maps to an IntRect with IsEmpty true.
+			// Disjoint rectangles give WPF Rect.Empty, which maps to an IntRect with IsEmpty true;
+			// an empty one has no area to share (ToRect drops its flag).
+			if( oRect1.IsEmpty || oRect2.IsEmpty )
+			{
+				return Empty;
+			}
 			return new IntRect( System.Windows.Rect.Intersect( oRect1.ToRect(), oRect2.ToRect() ) );
 		}
 
@@ -626,7 +631,11 @@ namespace TELRIVIA.MLV5
 		/// <param name="oRect">矩形に含める矩形。</param>
 		public void Union( IntRect oRect )
 		{
-			// An empty target takes the other rectangle whole, even when that one is also empty.
+			// An empty argument adds nothing; an empty target takes the other rectangle whole.
+			if( oRect.IsEmpty )
+			{
+				return;
+			}
 			if( m_bEmpty )
 			{
 				m_nX = oRect.X;
@@ -637,8 +646,6 @@ namespace TELRIVIA.MLV5
 			}
 			else
 			{
-				// The argument's IsEmpty is not checked, so an empty argument still adds its
-				// coordinates to the union.
 				int nLeft = Math.Min( Left, oRect.Left );
 				int nRight = Math.Max( Right, oRect.Right );
 				m_nX = nLeft;

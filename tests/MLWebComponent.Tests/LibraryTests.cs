@@ -67,7 +67,7 @@ namespace TELRIVIA.MLWebComponent.Tests
         }
 
         [Fact]
-        public void IntRect_CornersVectorsAndUnion()
+        public void IntRect_CornersVectorsUnionAndRounding()
         {
             Assert.Equal("2,3,3,5", new IntRect(new IntPoint(5, 8), new IntPoint(2, 3)).ToString());
             Assert.Equal("6,10,4,6", new IntRect(new IntPoint(10, 10), new IntVector { X = -4, Y = 6 }).ToString());
@@ -80,6 +80,11 @@ namespace TELRIVIA.MLWebComponent.Tests
             IntRect oEmpty = IntRect.Empty;
             oEmpty.Union(new IntPoint(3, 4));
             Assert.Equal("3,4,0,0", oEmpty.ToString());
+            Assert.True(IntRect.Intersect(IntRect.Empty, oRect).IsEmpty);
+            oRect.Union(IntRect.Intersect(new IntRect(0, 0, 1, 1), new IntRect(3, 3, 1, 1)));
+            Assert.Equal("-5,0,15,22", oRect.ToString());
+            Assert.Equal("0,0,2,2", new IntRect(0.5, 0.5, 1.0, 1.0, true).ToString());
+            Assert.Equal("1,1,0,0", new IntRect(0.5, 0.5, 1.0, 1.0, false).ToString());
         }
 
         /// <summary>
