@@ -174,8 +174,8 @@ namespace TELRIVIA.MLWebComponent.Tests
 
         /// <summary>
         /// J17: a circle moved from a printer of 8 dots/mm to one of 12: position, size and line
-        /// scaled (rounded half away from zero), the size held to the printable area's height on
-        /// a label printer, not on a colour printer.
+        /// scaled (rounded half away from zero), the height held to the printable area's height
+        /// and the width to its width on a label printer, not on a colour printer.
         /// </summary>
         [Theory]
         [InlineData(TELRIVIA.MLV5.Common.InputSetting.EnumDeviceType.TelriviaPrinter, 100)]
@@ -184,7 +184,7 @@ namespace TELRIVIA.MLWebComponent.Tests
         {
             var oCircle = new TELRIVIA.MLV5.Common.Design.Data.Circle { X = 3, Y = 40, Width = 80, Height = 80, BorderThickness = 2 };
             oCircle.ExchangeDpm(8, 12, new TELRIVIA.MLV5.Common.Printer.PrinterInfo { Area = new TELRIVIA.MLV5.IntSize(832, 100) }, eDeviceType);
-            Assert.Equal(new[] { 5, 60, nSize, nSize, 3 }, new[] { oCircle.X, oCircle.Y, oCircle.Width, oCircle.Height, oCircle.BorderThickness });
+            Assert.Equal(new[] { 5, 60, 120, nSize, 3 }, new[] { oCircle.X, oCircle.Y, oCircle.Width, oCircle.Height, oCircle.BorderThickness });
         }
     }
 }

@@ -439,8 +439,8 @@ namespace TELRIVIA.MLV5.Common.Design.Data
             this.Width = Library.ExchangeDpm(this.Width, nOldDpm, nNewDpm);
             if (oDeviceType == EnumDeviceType.TelriviaPrinter)
             {
-                // Width is also capped by Area.Height, not by the area width.
-                this.Width = Library.RoundRange(this.Width, Const.Width.Min, oNewPrinterInfo.Area.Height);
+                // Width is capped by the printer's printable area width.
+                this.Width = Library.RoundRange(this.Width, Const.Width.Min, oNewPrinterInfo.Area.Width);
             }
             else
             {
