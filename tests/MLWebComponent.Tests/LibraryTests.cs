@@ -11,6 +11,7 @@ using TELRIVIA.MLV5.Common.File;
 using TELRIVIA.MLV5.Common.Input;
 using TELRIVIA.MLV5.Common.Input.Data;
 using TELRIVIA.MLV5.Common.Sort.Data;
+using TELRIVIA.MLV5.Common.Variable.Data;
 using TELRIVIA.MLV5.Functions;
 using Xunit;
 
@@ -131,6 +132,25 @@ namespace TELRIVIA.MLWebComponent.Tests
             oGroups.Add(oCopy, true);
             Assert.Equal(1, nEvents);
             Assert.Equal(new[] { "c", "a", "b" }, oGroups.GetGroupAllItems(3));
+        }
+
+        /// <summary>
+        /// An AI's variable whose number is unchanged and that copies no other variable keeps its
+        /// child number; the AI's own variable, at child 0, gets the first free one.
+        /// </summary>
+        [Fact]
+        public void ArrayOfEditAIItem_SetVariableNumber_KeepsTheChildNumbersAndGivesFreeOnes()
+        {
+            var oItem = new EditAIItem
+            {
+                ValueType = TELRIVIA.MLV5.Common.Variable.EnumAIValueType.Variable,
+                AISetting = new VariableItem { Number = new VariableNumber { Number = 2 } },
+                Variable = new VariableItem { Number = new VariableNumber { Number = 2, Child = 1 } },
+                OrgDataVariable = new VariableItem { Number = new VariableNumber { Number = 2, Child = 1 } },
+            };
+            Assert.True(new ArrayOfEditAIItem { oItem }.SetVariableNumber(new VariableNumber { Number = 7 }));
+            Assert.Equal(new[] { 7, 2, 7, 1 }, new[] { oItem.AISetting.Number.Number, oItem.AISetting.Number.Child, oItem.Variable.Number.Number, oItem.Variable.Number.Child });
+            Assert.Null(oItem.Variable.OriginalVariableNumber);
         }
 
         [Theory]

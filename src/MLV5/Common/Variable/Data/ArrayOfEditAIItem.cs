@@ -68,12 +68,12 @@ namespace TELRIVIA.MLV5.Common.Variable.Data
 					case EnumAIValueType.Variable:
 						if (oItem.OrgDataVariable != null)
 						{
-							// When the number is unchanged, the original's own source number is
-							// carried over; otherwise the number being replaced is recorded as the
+							// When the number is unchanged, the original's own source number (none
+							// for most variables) is carried over; otherwise the number being replaced is recorded as the
 							// original.
 							if (oItem.OrgDataVariable.Number.Equals(oItem.Variable.Number) == true)
 							{
-								oItem.Variable.OriginalVariableNumber = oItem.OrgDataVariable.OriginalVariableNumber.Clone() as VariableNumber;
+								oItem.Variable.OriginalVariableNumber = oItem.OrgDataVariable.OriginalVariableNumber == null ? null : oItem.OrgDataVariable.OriginalVariableNumber.Clone() as VariableNumber;
 							}
 							else
 							{
