@@ -286,7 +286,11 @@ namespace TELRIVIA.MLV5.Common.Print
             }
             
             
-            int nSheetHeightDot = Library.MmToDot(this.m_oPrinter.PrinterInfo.Device.Dpm, m_oLayoutFile.DesignSettings.SheetSettings.SheetHeight);
+            // A print document's sheet holds what CreateFixedDocument counts: the layout's
+            // PrinterDpm, the top and bottom margins taken off.
+            int nSheetHeightDot = this.m_oMLComponentPrintInfo.PortType == "DRVX"
+                ? Library.MmToDot(this.m_oLayoutFile.DesignSettings.PrinterDpm, (this.m_oLayoutFile.DesignSettings.SheetSettings.SheetHeight - this.m_oLayoutFile.DesignSettings.PrintDetailSettings.MarginTop - this.m_oLayoutFile.DesignSettings.PrintDetailSettings.MarginBottom))
+                : Library.MmToDot(this.m_oPrinter.PrinterInfo.Device.Dpm, m_oLayoutFile.DesignSettings.SheetSettings.SheetHeight);
             int nMultipleSheetMaxCount = m_oLayoutFile.DesignSettings.MultipleSettings.GetSheetAll(nSheetHeightDot);
             // All records that go on one sheet must share the same MultiSheetNumber. The first
             // record taken, whether the carried-over one or a newly read one, fixes that number
