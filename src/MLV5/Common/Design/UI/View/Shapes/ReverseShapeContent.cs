@@ -248,9 +248,8 @@ namespace TELRIVIA.MLV5.Common.Design.UI.View.Shapes
                 }
             }
 
-            // Height is converted with GetPixelX, not GetPixelY.
             Width = oMySelfShape.GetPixelX(oMySelfShape.DotRect.Width);
-            Height = oMySelfShape.GetPixelX(oMySelfShape.DotRect.Height);
+            Height = oMySelfShape.GetPixelY(oMySelfShape.DotRect.Height);
             // マージンを求めて移動させる
             TransformGroup oWholeGroup = new TransformGroup();
 
