@@ -255,9 +255,9 @@ namespace TELRIVIA.MLV5.Common.Input.Data
             ButtonImageSettings io_NewButtonImageSettings = new ButtonImageSettings();
 
             io_NewButtonImageSettings.FileName = this.FileName;
-            if (this.ImageByte != null)
+            if (this.m_oImageByte != null)
             {
-                io_NewButtonImageSettings.ImageByte = this.ImageByte.Clone() as byte[];
+                io_NewButtonImageSettings.ImageByte = this.m_oImageByte.Clone() as byte[];
             }
             else
             {
