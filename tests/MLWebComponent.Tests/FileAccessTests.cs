@@ -125,10 +125,14 @@ namespace TELRIVIA.MLWebComponent.Tests
             Assert.Equal(1011, m_oFile.MovePrevious());
             Assert.Equal(1011, m_oFile.Move(-1));
             Assert.Throws<ArgumentOutOfRangeException>(() => m_oFile.RowPosition = 1);
-            // From before the first row, a move reads from the file's start.
+            // From before the first row (moved or stepped to), a move reads from the file's start.
             m_oFile.CacheSize = 1;
             Assert.Equal(0, m_oFile.Move(3));
             At(2, "r2\tv2");
+            Assert.Equal(0, m_oFile.MoveFirst());
+            Assert.Equal(0, m_oFile.MovePrevious());
+            Assert.Equal(0, m_oFile.Move(2));
+            At(1, "r1\tv1");
         }
 
         [Fact]
