@@ -20,18 +20,26 @@ namespace TELRIVIA.MLWebComponent
         // Constants
         //
         const Int32 S_OK = 0;
+        const UInt32 E_FAIL = 0x80004005;
         // Implements the IObjectSafety interface
         const int INTERFACESAFE_FOR_UNTRUSTED_CALLER = 0x00000001;
         const int INTERFACESAFE_FOR_UNTRUSTED_DATA = 0x00000002;
+        // The options the host has enabled through SetInterfaceSafetyOptions; none until it asks.
+        private Int32 m_nEnabledOptions = 0;
         public UInt32 GetInterfaceSafetyOptions(ref Guid riid, ref Int32 pdwSupportedOptions, ref Int32 pdwEnabledOptions)
         {
             pdwSupportedOptions = INTERFACESAFE_FOR_UNTRUSTED_CALLER | INTERFACESAFE_FOR_UNTRUSTED_DATA;
-            pdwEnabledOptions = INTERFACESAFE_FOR_UNTRUSTED_CALLER | INTERFACESAFE_FOR_UNTRUSTED_DATA;
+            pdwEnabledOptions = m_nEnabledOptions;
             return S_OK;
         }
 
         public UInt32 SetInterfaceSafetyOptions(ref Guid riid, Int32 dwOptionSetMask, Int32 dwEnabledOptions)
         {
+            if ((dwOptionSetMask & ~(INTERFACESAFE_FOR_UNTRUSTED_CALLER | INTERFACESAFE_FOR_UNTRUSTED_DATA)) != 0)
+            {
+                return E_FAIL;
+            }
+            m_nEnabledOptions = (m_nEnabledOptions & ~dwOptionSetMask) | (dwEnabledOptions & dwOptionSetMask);
             return S_OK;
         }
         #endregion

@@ -27,6 +27,21 @@ namespace TELRIVIA.MLWebComponent.Tests
         }
 
         [Fact]
+        public void SafetyOptions_AreTheOnesTheHostEnabled_AndAnUnknownOneIsRefused()
+        {
+            Guid riid = new Guid("00020400-0000-0000-C000-000000000046");   // IDispatch
+            foreach (IObjectSafety oSafety in new IObjectSafety[] { new MLWebComponent(), new FileAccessComponent() })
+            {
+                int nSupported = 0, nEnabled = -1;
+                Assert.Equal(0x80004005, oSafety.SetInterfaceSafetyOptions(ref riid, 4, 4));
+                Assert.Equal(0u, oSafety.SetInterfaceSafetyOptions(ref riid, 1, 1));
+                Assert.Equal(0u, oSafety.GetInterfaceSafetyOptions(ref riid, ref nSupported, ref nEnabled));
+                Assert.Equal(3, nSupported);
+                Assert.Equal(1, nEnabled);
+            }
+        }
+
+        [Fact]
         public void SettingsFile_IsLogWritesEachCallIntoTheLogFolder_AndABadFileFallsBackToDefaults()
         {
             string sSettingsFile = Path.Combine(ComponentFolder, "MLWebComponentSettings.xml");
