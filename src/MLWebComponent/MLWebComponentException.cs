@@ -14,6 +14,11 @@ namespace TELRIVIA.MLWebComponent
         const Int32 INTERFACESAFE_FOR_UNTRUSTED_DATA=0x00000002;
 
         const Int32 S_OK=0;
+        const UInt32 E_FAIL=0x80004005;
+
+        // The options the host has enabled through SetInterfaceSafetyOptions; none until it asks.
+        private Int32 m_nEnabledOptions=0;
+
         public MLWebComponentException(Int32 nHResult, String sMessage)
             : base(sMessage)
         {
@@ -30,8 +35,7 @@ namespace TELRIVIA.MLWebComponent
         {
             pdwSupportedOptions = INTERFACESAFE_FOR_UNTRUSTED_CALLER |
                 INTERFACESAFE_FOR_UNTRUSTED_DATA;
-            pdwEnabledOptions = INTERFACESAFE_FOR_UNTRUSTED_CALLER |
-                INTERFACESAFE_FOR_UNTRUSTED_DATA;
+            pdwEnabledOptions = m_nEnabledOptions;
 
             return S_OK;
         }
@@ -39,6 +43,12 @@ namespace TELRIVIA.MLWebComponent
         public UInt32 SetInterfaceSafetyOptions(ref System.Guid riid,
             Int32 dwOptionSetMask, Int32 dwEnabledOptions)
         {
+            if ((dwOptionSetMask & ~(INTERFACESAFE_FOR_UNTRUSTED_CALLER |
+                INTERFACESAFE_FOR_UNTRUSTED_DATA)) != 0)
+            {
+                return E_FAIL;
+            }
+            m_nEnabledOptions = (m_nEnabledOptions & ~dwOptionSetMask) | (dwEnabledOptions & dwOptionSetMask);
             return S_OK;
         }
     }

@@ -30,7 +30,7 @@ namespace TELRIVIA.MLWebComponent.Tests
         public void SafetyOptions_AreTheOnesTheHostEnabled_AndAnUnknownOneIsRefused()
         {
             Guid riid = new Guid("00020400-0000-0000-C000-000000000046");   // IDispatch
-            foreach (IObjectSafety oSafety in new IObjectSafety[] { new MLWebComponent(), new FileAccessComponent() })
+            foreach (IObjectSafety oSafety in new IObjectSafety[] { new MLWebComponent(), new FileAccessComponent(), new MLWebComponentException(0, "") })
             {
                 int nSupported = 0, nEnabled = -1;
                 Assert.Equal(0x80004005, oSafety.SetInterfaceSafetyOptions(ref riid, 4, 4));
