@@ -31,9 +31,9 @@ namespace TELRIVIA.MLWebComponent.Tests
         }
 
         [Theory]
-        [InlineData("Body.mllayx", "MODEL-203", false, "1,50\t30,1,{0}Global.mlgix")]
-        [InlineData("Tail.mllayx", "MODEL-203", false, "5,52\t30,2,")]          // 2 across: the 2nd row does not fit in 30 mm
-        [InlineData("Color.mllayx", "Colour Label Driver", true, "-1,50\t30,1,")]
+        [InlineData("Body.mllayx", "MODEL-203", false, "1,50,30,1,{0}Global.mlgix")]
+        [InlineData("Tail.mllayx", "MODEL-203", false, "5,52,30,2,")]          // 2 across: the 2nd row does not fit in 30 mm
+        [InlineData("Color.mllayx", "Colour Label Driver", true, "-1,50,30,1,")]
         [InlineData("None.mllayx", "", false, "")]
         public void LayoutQueries_GivePrinterColourAndSheet(string sLayout, string sPrinter, bool bIsColor, string sProperty)
         {

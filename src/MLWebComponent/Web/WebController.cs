@@ -446,7 +446,7 @@ namespace TELRIVIA.MLWebComponent.Web
                             }
 
                             // Format Type Sensor,Width,Length,Across,GIF
-                            sRecipe = string.Format("{0},{1}\t{2},{3},{4}",
+                            sRecipe = string.Format("{0},{1},{2},{3},{4}",
                                 nLabelSensor,
                                 Math.Round(oMLFile.DesignSettings.SheetSettings.SheetWidth, 1),
                                 Math.Round(oMLFile.DesignSettings.SheetSettings.SheetHeight, 1),
