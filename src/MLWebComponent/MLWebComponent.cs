@@ -737,32 +737,50 @@ namespace TELRIVIA.MLWebComponent
 
         void m_oComponentController_OutputStatus(int StatusID, string JobName, int Result)
         {
-            this.OutputStatus(StatusID, JobName, Result);
+            if (this.OutputStatus != null)
+            {
+                this.OutputStatus(StatusID, JobName, Result);
+            }
         }
 
         void m_oComponentController_ExOutputStatus(int Result)
         {
-            this.ExOutputStatus(Result);
+            if (this.ExOutputStatus != null)
+            {
+                this.ExOutputStatus(Result);
+            }
         }
 
         void m_oComponentController_SendDataStatus(int Result, object InputData)
         {
-            this.SendDataStatus(Result, InputData);
+            if (this.SendDataStatus != null)
+            {
+                this.SendDataStatus(Result, InputData);
+            }
         }
 
         void m_oComponentController_RecvStatus(string Status, int Result)
         {
-            this.RecvStatus(Status, Result);
+            if (this.RecvStatus != null)
+            {
+                this.RecvStatus(Status, Result);
+            }
         }
 
         void m_oComponentController_CutStatus(int Result)
         {
-            this.CutStatus(Result);
+            if (this.CutStatus != null)
+            {
+                this.CutStatus(Result);
+            }
         }
 
         void m_oComponentController_CancelStatus(int Result)
         {
-            this.CancelStatus(Result);
+            if (this.CancelStatus != null)
+            {
+                this.CancelStatus(Result);
+            }
         }
         #endregion
     }
