@@ -110,7 +110,7 @@ namespace TELRIVIA.MLWebComponent.Web
 
                 // Cabinetファイルの個々の展開
                 case (uint)SetupIterateCabinetAction.Extract:
-                    string sTargetName = MakeExtractFileName(oFileInfo.NameInCabinet);
+                    string sTargetName = MakeExtractFileName(Marshal.PtrToStringAuto(oFileInfo.NameInCabinet));
                     // Entries whose resolved path falls outside the cabinet's folder are skipped
                     // and never written.
                     if (sTargetName == null)
@@ -120,9 +120,9 @@ namespace TELRIVIA.MLWebComponent.Web
                         break;
                     }
                     oFileInfo.FullTargetName = sTargetName;
-                    // fDeleteOld true frees the native string that the original marshal left in
-                    // the structure.
-                    Marshal.StructureToPtr(oFileInfo, param1, true);
+                    // NameInCabinet goes back as the setup API's own pointer, which is neither
+                    // freed nor replaced here.
+                    Marshal.StructureToPtr(oFileInfo, param1, false);
                     nResult = (uint)FILEOP.FILEOP_DOIT;
                     break;
             }
@@ -149,7 +149,7 @@ namespace TELRIVIA.MLWebComponent.Web
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
         private class FILE_IN_CABINET_INFO
         {
-            public string NameInCabinet;
+            public IntPtr NameInCabinet;
             public UInt32 FileSize;
             public UInt32 Win32Error;
             public UInt16 DosDate, DosTime, DosAttribs;
