@@ -308,7 +308,7 @@ namespace TELRIVIA.MLWebComponent.Web
 
             // Creates any subfolders the entry needs before extraction.
             string sPath = System.IO.Path.GetDirectoryName(sOutPath);
-            if (!System.IO.Directory.Exists(sPath))
+            if (!string.IsNullOrEmpty(sPath) && !System.IO.Directory.Exists(sPath))
             {
                 System.IO.Directory.CreateDirectory(sPath);
             }
