@@ -1331,12 +1331,20 @@ namespace TELRIVIA.MLV5.Common.Component {
                         return nRes;
                     }
 
+                    // Queued requests not yet taken by the worker are not run: they are dropped
+                    // here, and the worker exits when it finds nothing to do and cancellation is
+                    // pending.
+                    lock ( this.m_oCanQueue ) {
+                        this.m_oCanQueue.Clear();
+                    }
+                    lock ( this.m_oOutQueue ) {
+                        this.m_oOutQueue.Clear();
+                    }
+
                     // ポートを閉じる　閉じられない場合もある
                     if ( !this.m_oCommunication.Close() )
                         nRes = (Int32)EnumMLComponentError.FailCloseCommunicationPort;
 
-                    // Queued requests not yet taken by the worker are not run: the worker exits
-                    // when it finds nothing to do and cancellation is pending.
                     if ( !this.m_bSync && this.m_oWorker != null && this.m_oWorker.IsBusy ) {
                         this.m_bStop = false;
                         this.m_oWorker.CancelAsync();
