@@ -201,11 +201,47 @@ namespace TELRIVIA.MLWebComponent.Tests
 
                 Assert.Equal(0, oController.ClosePort());
                 Assert.Equal(1004, oController.ExOutput(Job));
+
+                // As on a page's busy thread: the worker's events and its end wait for Pump.
+                var oPage = new PageThread();
+                SynchronizationContext.SetSynchronizationContext(oPage);
+                long nSent = new FileInfo(sCapture).Length;
+                Assert.Equal(0, oController.OpenPort(0));
+                Assert.Equal(0, oController.ExOutput("plain"));
+                Assert.True(SpinWait.SpinUntil(() => new FileInfo(sCapture).Length > nSent, 5000));   // taken, waits for its ACK
+                Assert.Equal(0, oController.ExOutput("plain"));
+                Assert.Equal(0, oController.ClosePort());                // drops the request still queued
+                Assert.Equal(0, oController.OpenPort(0));                // before the last worker's end has come
+                Assert.Equal(0, oController.ExOutput(Job));
+                Assert.True(SpinWait.SpinUntil(() => oController.OutBufferCount == 0, 5000));
+                Assert.Equal(0, oController.ClosePort());
+                oPage.Pump();
+                Assert.Equal(6, oEvents.Count);
+                Assert.Equal("ExOutput 0", oEvents.Last());
             }
             finally
             {
                 oPrinter.Stop();
                 System.IO.File.Delete(sCapture);
+            }
+        }
+
+        private class PageThread : SynchronizationContext
+        {
+            private readonly System.Collections.Concurrent.ConcurrentQueue<Action> m_oPosts = new System.Collections.Concurrent.ConcurrentQueue<Action>();
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                m_oPosts.Enqueue(() => d(state));
+            }
+
+            public void Pump()
+            {
+                Action oPost;
+                while (m_oPosts.TryDequeue(out oPost))
+                {
+                    oPost();
+                }
             }
         }
     }

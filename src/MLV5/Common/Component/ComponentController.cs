@@ -1284,8 +1284,19 @@ namespace TELRIVIA.MLV5.Common.Component {
 
                     this.m_bSync = (SyncMode != 0);
                     // The worker starts only in async mode; sync calls never touch the queue.
-                    if ( !this.m_bSync )
+                    // The last worker counts as busy until its end has reached the thread that
+                    // started it, which may be this very call's thread: a new one takes over.
+                    if ( !this.m_bSync ) {
+                        if ( this.m_oWorker.IsBusy ) {
+                            this.m_oWorker = new BackgroundWorker();
+                            this.m_oWorker.WorkerReportsProgress = true;
+                            this.m_oWorker.WorkerSupportsCancellation = true;
+                            this.m_oWorker.DoWork += new DoWorkEventHandler( this.DoWork );
+                            this.m_oWorker.ProgressChanged += new ProgressChangedEventHandler( this.ProgressChanged );
+                            this.m_oWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler( this.RunWorkerCompleted );
+                        }
                         this.m_oWorker.RunWorkerAsync();
+                    }
 
                     return nRes;
 
