@@ -212,12 +212,14 @@ namespace TELRIVIA.MLWebComponent.Tests
                 Assert.Equal(0, oController.ExOutput("plain"));
                 Assert.Equal(0, oController.ClosePort());                // drops the request still queued
                 Assert.Equal(0, oController.OpenPort(0));                // before the last worker's end has come
-                Assert.Equal(0, oController.ExOutput(Job));
+                Assert.Equal(0, oController.ExOutput("plain"));
+                byte[] abJob = ShiftJis.GetBytes(Job);
+                Assert.Equal("", oController.SendRawData(Hex, ref abJob, 1, null));
+                abJob[1] = 0;                                            // the caller's array, changed while its request waits
                 Assert.True(SpinWait.SpinUntil(() => oController.OutBufferCount == 0, 5000));
                 Assert.Equal(0, oController.ClosePort());
                 oPage.Pump();
-                Assert.Equal(6, oEvents.Count);
-                Assert.Equal("ExOutput 0", oEvents.Last());
+                Assert.Equal(new[] { "ExOutput 1017", "SendData 0 06" }, oEvents.Skip(5));
             }
             finally
             {

@@ -1767,12 +1767,12 @@ namespace TELRIVIA.MLV5.Common.Component {
                                 if ( nRes == (Int32)EnumMLComponentError.InvalidInputData )
                                     nRes = (Int32)EnumMLComponentError.InvalidInputData2;
                             } else {
-                                // Unlike ExOutputB, the raw command is queued without a copy, so
-                                // later changes to the caller's array can change what is sent.
+                                // As in ExOutputB, the raw command is queued as a copy, so the
+                                // caller can reuse its array.
                                 var oOutParam = new OutParam {
                                     MethodType = MethodTypes.SendRawData,
                                     InputDataType = Type,
-                                    ByteCommand = Command,
+                                    ByteCommand = Command != null ? Command.Clone() as Byte[] : null,
                                     Length = Length,
                                     EndChar = EndChar
                                 };
