@@ -3042,11 +3042,22 @@ namespace TELRIVIA.MLV5.Common.Component {
         /// </summary>
         private void CreatePrintThread( object oArgs ) {
                 if ( this.m_oCommunication is CommunicationDocument ) {
-                    m_oPrintThread = new Thread(new ParameterizedThreadStart(DoworkPrintThread));
+                    // An exception on the print thread is taken there and thrown again here,
+                    // so it reaches OutputPrc's catch as it does on the other ports.
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo oThreadException = null;
+                    m_oPrintThread = new Thread( oArg => {
+                        try {
+                            this.DoworkPrintThread( oArg );
+                        } catch ( System.Exception exc ) {
+                            oThreadException = System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture( exc );
+                        }
+                    } );
                     m_oPrintThread.IsBackground = true;
                     m_oPrintThread.SetApartmentState( ApartmentState.STA );
                     m_oPrintThread.Start( oArgs );
                     m_oPrintThread.Join();
+                    if ( oThreadException != null )
+                        oThreadException.Throw();
                 } else {
                     this.DoworkPrintThread( oArgs );
                 }
