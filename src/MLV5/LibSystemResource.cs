@@ -132,6 +132,7 @@ namespace TELRIVIA.MLV5
             {
                 pro = Process.GetCurrentProcess();
                 MemoryBeforeGccollect = pro.WorkingSet64 / 1024 / 1024;
+                pro.Dispose();
                 if (MemoryBeforeGccollect < LibSystemResource.GcCollectForcedThreshold)
                 {
                     return;
