@@ -175,7 +175,8 @@ namespace TELRIVIA.MLV5.Common.Component
 
             // DIGCF_PRESENT limits the list to devices currently attached.
             IntPtr hwndDevInfoSet = SetupDiGetClassDevs(ref guid, null, IntPtr.Zero, (DIGCF_DEVICEINTERFACE | DIGCF_PRESENT));
-            if (hwndDevInfoSet.ToInt64() == 0)
+            // SetupDiGetClassDevs gives INVALID_HANDLE_VALUE (-1) on failure.
+            if (hwndDevInfoSet.ToInt64() == 0 || hwndDevInfoSet.ToInt64() == -1)
             {
                 throw new Win32Exception(Marshal.GetLastWin32Error());
             }
