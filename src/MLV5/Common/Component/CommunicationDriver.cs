@@ -219,9 +219,8 @@ namespace TELRIVIA.MLV5.Common.Component
                             // write resends only the remainder. For example, 1000 bytes with 600
                             // written continues at 600 with 400 left.
                             IntPtr pDataInner = new IntPtr(pData + iPos);
-                            bReturn = WinSpool.WritePrinter(m_hPrinter, pDataInner,
-                                                    iLength - iPos, out uByteWritten);
-                            if (!bReturn)
+                            if (!WinSpool.WritePrinter(m_hPrinter, pDataInner,
+                                                    iLength - iPos, out uByteWritten))
                             {
                                 int iErrorCode = Marshal.GetLastWin32Error();
                                 throw new Win32Exception(iErrorCode);
@@ -239,8 +238,8 @@ namespace TELRIVIA.MLV5.Common.Component
             }
             finally
             {
-                // The page is ended only when the last spooler call succeeded, so a failed
-                // StartPagePrinter or WritePrinter leaves the page unended.
+                // bReturn holds the result of StartPagePrinter: a page that was started is
+                // ended, also when a later WritePrinter failed.
                 if (bReturn != false)
                 {
                     WinSpool.EndPagePrinter(m_hPrinter);
