@@ -1138,7 +1138,8 @@ namespace TELRIVIA.MLV5.Common.Component
 						recvTotalSize += nReceiveBytes;
 
 						// 読み込みサイズが要求サイズより小さい場合、SELECT、RECVの実行を終了する。(無通信状態)
-						if (nReceiveBytes < currentReceiveSizeToRequest)
+						// A peek leaves the bytes waiting, so it reads only once.
+						if (nReceiveBytes < currentReceiveSizeToRequest || (nFlags & MSG_PEEK) != 0)
 						{
 							break;
 						}
