@@ -304,8 +304,8 @@ namespace TELRIVIA.MLV5.Common.Component
             try
             {
                 WSAData wsaData;
-                // Every successful Open is paired with WSACleanup inside Close, which is called
-                // only after closesocket succeeds.
+                // Every successful WSAStartup is paired with WSACleanup inside Close, once a
+                // socket was asked for.
                 int error = WSAStartup(2, out wsaData);
                 if (error != 0)
                 {
@@ -893,18 +893,17 @@ namespace TELRIVIA.MLV5.Common.Component
 
 				// ソケット・クローズ
                 int nError = closesocket(oSocket);
-				// WSACleanup runs only when closesocket succeeds, which keeps each WSAStartup
-				// paired with one cleanup.
 				if (nError == SOCKET_OK)
 				{
-					// 終了
-					WSACleanup();
 					ret = true;
 				}
 				else
 				{
 					nError = Marshal.GetLastWin32Error();
 				}
+				// 終了: also when closesocket failed (an invalid socket from a failed Open), so
+				// each WSAStartup is paired with one cleanup.
+				WSACleanup();
 			}
 			catch(Exception)
 			{
