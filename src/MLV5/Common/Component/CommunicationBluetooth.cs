@@ -745,6 +745,10 @@ namespace TELRIVIA.MLV5.Common.Component
                     return nRet;
                 }
                 nRet = SendData(byteArray);
+                if (nRet != 0)
+                {
+                    return nRet == WSAETIMEDOUT ? -20 : -2;
+                }
             }
             catch (Exception)
             {
@@ -754,8 +758,6 @@ namespace TELRIVIA.MLV5.Common.Component
 			// 送信ベリファイON
 			if (OutputAckCheck)
 			{
-				// The result of SendData is overwritten when verification is on, so a send error
-				// is reported only through the ACK check.
 				nRet = StatusOfOutput();
 			}
 			return nRet;
