@@ -354,7 +354,7 @@ namespace TELRIVIA.MLV5.Common.Component
                 Close();
                 throw new CommunicationException(ex.Message, -1);
             }
-            catch (ArgumentException ex)
+            catch (Exception ex) when (ex is ArgumentException || ex is FormatException)
             {
                 Close();
                 throw new CommunicationException(ex.Message, -2);
