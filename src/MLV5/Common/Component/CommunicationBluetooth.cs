@@ -983,11 +983,12 @@ namespace TELRIVIA.MLV5.Common.Component
 					}
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
-				// If any exception is thrown, the list is emptied and nError stays unchanged, so
-				// callers see success with no devices.
+				// If any exception is thrown, the list is emptied and nError takes its HResult,
+				// so callers see a search error.
 				retList.Clear();
+				nError = ex.HResult;
 			}
 
 			return retList;
