@@ -304,8 +304,8 @@ namespace TELRIVIA.MLV5.Common.Component
             try
             {
                 WSAData wsaData;
-                // Every successful Open is paired with WSACleanup inside Close, which is called
-                // only after closesocket succeeds.
+                // Every successful WSAStartup is paired with WSACleanup inside Close, once a
+                // socket was asked for.
                 int error = WSAStartup(2, out wsaData);
                 if (error != 0)
                 {
@@ -354,7 +354,7 @@ namespace TELRIVIA.MLV5.Common.Component
                 Close();
                 throw new CommunicationException(ex.Message, -1);
             }
-            catch (ArgumentException ex)
+            catch (Exception ex) when (ex is ArgumentException || ex is FormatException)
             {
                 Close();
                 throw new CommunicationException(ex.Message, -2);
@@ -745,6 +745,10 @@ namespace TELRIVIA.MLV5.Common.Component
                     return nRet;
                 }
                 nRet = SendData(byteArray);
+                if (nRet != 0)
+                {
+                    return nRet == WSAETIMEDOUT ? -20 : -2;
+                }
             }
             catch (Exception)
             {
@@ -754,8 +758,6 @@ namespace TELRIVIA.MLV5.Common.Component
 			// 送信ベリファイON
 			if (OutputAckCheck)
 			{
-				// The result of SendData is overwritten when verification is on, so a send error
-				// is reported only through the ACK check.
 				nRet = StatusOfOutput();
 			}
 			return nRet;
@@ -893,18 +895,17 @@ namespace TELRIVIA.MLV5.Common.Component
 
 				// ソケット・クローズ
                 int nError = closesocket(oSocket);
-				// WSACleanup runs only when closesocket succeeds, which keeps each WSAStartup
-				// paired with one cleanup.
 				if (nError == SOCKET_OK)
 				{
-					// 終了
-					WSACleanup();
 					ret = true;
 				}
 				else
 				{
 					nError = Marshal.GetLastWin32Error();
 				}
+				// 終了: also when closesocket failed (an invalid socket from a failed Open), so
+				// each WSAStartup is paired with one cleanup.
+				WSACleanup();
 			}
 			catch(Exception)
 			{
@@ -982,11 +983,12 @@ namespace TELRIVIA.MLV5.Common.Component
 					}
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
-				// If any exception is thrown, the list is emptied and nError stays unchanged, so
-				// callers see success with no devices.
+				// If any exception is thrown, the list is emptied and nError takes its HResult,
+				// so callers see a search error.
 				retList.Clear();
+				nError = ex.HResult;
 			}
 
 			return retList;
@@ -1138,7 +1140,8 @@ namespace TELRIVIA.MLV5.Common.Component
 						recvTotalSize += nReceiveBytes;
 
 						// 読み込みサイズが要求サイズより小さい場合、SELECT、RECVの実行を終了する。(無通信状態)
-						if (nReceiveBytes < currentReceiveSizeToRequest)
+						// A peek leaves the bytes waiting, so it reads only once.
+						if (nReceiveBytes < currentReceiveSizeToRequest || (nFlags & MSG_PEEK) != 0)
 						{
 							break;
 						}

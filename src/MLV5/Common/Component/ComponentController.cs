@@ -1284,8 +1284,19 @@ namespace TELRIVIA.MLV5.Common.Component {
 
                     this.m_bSync = (SyncMode != 0);
                     // The worker starts only in async mode; sync calls never touch the queue.
-                    if ( !this.m_bSync )
+                    // The last worker counts as busy until its end has reached the thread that
+                    // started it, which may be this very call's thread: a new one takes over.
+                    if ( !this.m_bSync ) {
+                        if ( this.m_oWorker.IsBusy ) {
+                            this.m_oWorker = new BackgroundWorker();
+                            this.m_oWorker.WorkerReportsProgress = true;
+                            this.m_oWorker.WorkerSupportsCancellation = true;
+                            this.m_oWorker.DoWork += new DoWorkEventHandler( this.DoWork );
+                            this.m_oWorker.ProgressChanged += new ProgressChangedEventHandler( this.ProgressChanged );
+                            this.m_oWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler( this.RunWorkerCompleted );
+                        }
                         this.m_oWorker.RunWorkerAsync();
+                    }
 
                     return nRes;
 
@@ -1331,12 +1342,20 @@ namespace TELRIVIA.MLV5.Common.Component {
                         return nRes;
                     }
 
+                    // Queued requests not yet taken by the worker are not run: they are dropped
+                    // here, and the worker exits when it finds nothing to do and cancellation is
+                    // pending.
+                    lock ( this.m_oCanQueue ) {
+                        this.m_oCanQueue.Clear();
+                    }
+                    lock ( this.m_oOutQueue ) {
+                        this.m_oOutQueue.Clear();
+                    }
+
                     // ポートを閉じる　閉じられない場合もある
                     if ( !this.m_oCommunication.Close() )
                         nRes = (Int32)EnumMLComponentError.FailCloseCommunicationPort;
 
-                    // Queued requests not yet taken by the worker are not run: the worker exits
-                    // when it finds nothing to do and cancellation is pending.
                     if ( !this.m_bSync && this.m_oWorker != null && this.m_oWorker.IsBusy ) {
                         this.m_bStop = false;
                         this.m_oWorker.CancelAsync();
@@ -1748,12 +1767,12 @@ namespace TELRIVIA.MLV5.Common.Component {
                                 if ( nRes == (Int32)EnumMLComponentError.InvalidInputData )
                                     nRes = (Int32)EnumMLComponentError.InvalidInputData2;
                             } else {
-                                // Unlike ExOutputB, the raw command is queued without a copy, so
-                                // later changes to the caller's array can change what is sent.
+                                // As in ExOutputB, the raw command is queued as a copy, so the
+                                // caller can reuse its array.
                                 var oOutParam = new OutParam {
                                     MethodType = MethodTypes.SendRawData,
                                     InputDataType = Type,
-                                    ByteCommand = Command,
+                                    ByteCommand = Command != null ? Command.Clone() as Byte[] : null,
                                     Length = Length,
                                     EndChar = EndChar
                                 };
@@ -3023,11 +3042,22 @@ namespace TELRIVIA.MLV5.Common.Component {
         /// </summary>
         private void CreatePrintThread( object oArgs ) {
                 if ( this.m_oCommunication is CommunicationDocument ) {
-                    m_oPrintThread = new Thread(new ParameterizedThreadStart(DoworkPrintThread));
+                    // An exception on the print thread is taken there and thrown again here,
+                    // so it reaches OutputPrc's catch as it does on the other ports.
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo oThreadException = null;
+                    m_oPrintThread = new Thread( oArg => {
+                        try {
+                            this.DoworkPrintThread( oArg );
+                        } catch ( System.Exception exc ) {
+                            oThreadException = System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture( exc );
+                        }
+                    } );
                     m_oPrintThread.IsBackground = true;
                     m_oPrintThread.SetApartmentState( ApartmentState.STA );
                     m_oPrintThread.Start( oArgs );
                     m_oPrintThread.Join();
+                    if ( oThreadException != null )
+                        oThreadException.Throw();
                 } else {
                     this.DoworkPrintThread( oArgs );
                 }
