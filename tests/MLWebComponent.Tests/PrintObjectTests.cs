@@ -149,7 +149,7 @@ namespace TELRIVIA.MLWebComponent.Tests
             string sFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             try
             {
-                var oSettings = new MLComponentSettings { IsWindowsFontTraceLog = true, WindowsFontTraceLogFolder = Path.Combine(sFolder, "WinFont"), WindowsFontDrawingNumberOfTimes = 2 };
+                var oSettings = new MLComponentSettings { IsWindowsFontTraceLog = true, WindowsFontTraceLogFolder = sFolder, WindowsFontDrawingNumberOfTimes = 2 };
                 var oController = Controller("FILE:" + sFile + ",0", Path.Combine(LayoutFolder, "ObjectsCircleText.mllayx"), oSettings);
                 Assert.Equal(0, oController.OpenPort(1));
                 oController.PrnData = "Hello";

@@ -1135,7 +1135,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                         this.m_bIsWindowsFontLog = false;
                         this.m_sWindowsFontLogFolder = String.Empty;
                     } else
-                        this.m_sWindowsFontLogFolder = System.IO.Path.GetDirectoryName( this.m_oMLComponentSettings.WindowsFontTraceLogFolder );
+                        this.m_sWindowsFontLogFolder = this.m_oMLComponentSettings.WindowsFontTraceLogFolder;
 
                     this.m_bStop = false;
                     this.m_bAsyncRun = false;
