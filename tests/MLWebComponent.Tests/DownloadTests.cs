@@ -12,6 +12,7 @@ using System.Threading;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
 using Xunit;
@@ -227,7 +228,16 @@ namespace TELRIVIA.MLWebComponent.Tests
         {
             var oGenerator = new RsaKeyPairGenerator();
             oGenerator.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-            AsymmetricCipherKeyPair oKeys = oGenerator.GenerateKeyPair();
+            AsymmetricCipherKeyPair oKeys;
+            RsaPrivateCrtKeyParameters oKey;
+            do
+            {
+                oKeys = oGenerator.GenerateKeyPair();
+                oKey = (RsaPrivateCrtKeyParameters)oKeys.Private;
+            }
+            // Mono's certificate store loses a private key whose D or CRT numbers are shorter
+            // than their full byte length (their exported arrays start with a zero byte).
+            while (oKey.Exponent.BitLength <= 2040 || oKey.DP.BitLength <= 1016 || oKey.DQ.BitLength <= 1016 || oKey.QInv.BitLength <= 1016);
             var oCertificate = new BcCertificateGenerator();
             oCertificate.SetSerialNumber(new BcBigInteger(62, new SecureRandom()));
             oCertificate.SetSubjectDN(new BcName("CN=" + sName));
