@@ -1139,12 +1139,7 @@ namespace TELRIVIA.MLV5.Common.Component {
 
                     this.m_bStop = false;
                     this.m_bAsyncRun = false;
-                    this.m_oWorker = new BackgroundWorker();
-                    this.m_oWorker.WorkerReportsProgress = true;
-                    this.m_oWorker.WorkerSupportsCancellation = true;
-                    this.m_oWorker.DoWork += new DoWorkEventHandler( this.DoWork );
-                    this.m_oWorker.ProgressChanged += new ProgressChangedEventHandler( this.ProgressChanged );
-                    this.m_oWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler( this.RunWorkerCompleted );
+                    this.CreateWorker();
                     this.m_oCanQueue = new Queue<CanParam>();
                     this.m_oOutQueue = new Queue<OutParam>();
 
@@ -1287,14 +1282,8 @@ namespace TELRIVIA.MLV5.Common.Component {
                     // The last worker counts as busy until its end has reached the thread that
                     // started it, which may be this very call's thread: a new one takes over.
                     if ( !this.m_bSync ) {
-                        if ( this.m_oWorker.IsBusy ) {
-                            this.m_oWorker = new BackgroundWorker();
-                            this.m_oWorker.WorkerReportsProgress = true;
-                            this.m_oWorker.WorkerSupportsCancellation = true;
-                            this.m_oWorker.DoWork += new DoWorkEventHandler( this.DoWork );
-                            this.m_oWorker.ProgressChanged += new ProgressChangedEventHandler( this.ProgressChanged );
-                            this.m_oWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler( this.RunWorkerCompleted );
-                        }
+                        if ( this.m_oWorker.IsBusy )
+                            this.CreateWorker();
                         this.m_oWorker.RunWorkerAsync();
                     }
 
@@ -3809,6 +3798,18 @@ namespace TELRIVIA.MLV5.Common.Component {
 
         private Queue<CanParam> m_oCanQueue;
         private Queue<OutParam> m_oOutQueue;
+
+        /// <summary>
+        /// The worker that runs the queued requests in async mode and raises their events.
+        /// </summary>
+        private void CreateWorker() {
+            this.m_oWorker = new BackgroundWorker();
+            this.m_oWorker.WorkerReportsProgress = true;
+            this.m_oWorker.WorkerSupportsCancellation = true;
+            this.m_oWorker.DoWork += new DoWorkEventHandler( this.DoWork );
+            this.m_oWorker.ProgressChanged += new ProgressChangedEventHandler( this.ProgressChanged );
+            this.m_oWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler( this.RunWorkerCompleted );
+        }
 
         /// <summary>
         /// Background loop. Each pass handles one pending cancel first, clearing every queued
