@@ -286,10 +286,9 @@ namespace TELRIVIA.MLV5.Common.Print
             }
             
             
-            // A print document's sheet holds what CreateFixedDocument counts: the layout's
-            // PrinterDpm, the top and bottom margins taken off.
+            // A print document's sheet holds what CreateFixedDocument counts.
             int nSheetHeightDot = this.m_oMLComponentPrintInfo.PortType == "DRVX"
-                ? Library.MmToDot(this.m_oLayoutFile.DesignSettings.PrinterDpm, (this.m_oLayoutFile.DesignSettings.SheetSettings.SheetHeight - this.m_oLayoutFile.DesignSettings.PrintDetailSettings.MarginTop - this.m_oLayoutFile.DesignSettings.PrintDetailSettings.MarginBottom))
+                ? this.GetDocumentSheetHeightDot()
                 : Library.MmToDot(this.m_oPrinter.PrinterInfo.Device.Dpm, m_oLayoutFile.DesignSettings.SheetSettings.SheetHeight);
             int nMultipleSheetMaxCount = m_oLayoutFile.DesignSettings.MultipleSettings.GetSheetAll(nSheetHeightDot);
             // All records that go on one sheet must share the same MultiSheetNumber. The first
@@ -954,6 +953,15 @@ namespace TELRIVIA.MLV5.Common.Print
         }
 
         /// <summary>
+        /// The printable height of a print document's sheet in dots: the sheet height minus the
+        /// top and bottom margins. Unlike the command path, it uses the layout's PrinterDpm.
+        /// </summary>
+        private int GetDocumentSheetHeightDot()
+        {
+            return Library.MmToDot(this.m_oLayoutFile.DesignSettings.PrinterDpm, (this.m_oLayoutFile.DesignSettings.SheetSettings.SheetHeight - this.m_oLayoutFile.DesignSettings.PrintDetailSettings.MarginTop - this.m_oLayoutFile.DesignSettings.PrintDetailSettings.MarginBottom));
+        }
+
+        /// <summary>
         /// ラベルの印刷ドキュメントを作成する
         /// </summary>
         /// <param name="oDesignViewModel">印刷に使用するデザイン情報</param>
@@ -989,9 +997,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 int nMultipleSheetMaxCount = 1;
                 if (m_oLayoutFile.DesignSettings.MultipleSettings.IsMultiple)
                 {
-                    // The printable height is the sheet height minus the top and bottom margins.
-                    // Unlike the command path, it uses the layout's PrinterDpm.
-                    int nSheetHeightDot = Library.MmToDot(this.m_oLayoutFile.DesignSettings.PrinterDpm, (this.m_oLayoutFile.DesignSettings.SheetSettings.SheetHeight - this.m_oLayoutFile.DesignSettings.PrintDetailSettings.MarginTop - this.m_oLayoutFile.DesignSettings.PrintDetailSettings.MarginBottom));
+                    int nSheetHeightDot = this.GetDocumentSheetHeightDot();
                     nMultipleSheetMaxCount = m_oLayoutFile.DesignSettings.MultipleSettings.GetSheetAll(nSheetHeightDot);
                     if (m_oLayoutFile.DesignSettings.MultipleSettings.Orientation == EnumOrientation.Vertical)
                     {
