@@ -212,22 +212,9 @@ namespace TELRIVIA.MLV5
 		/// <param name="oRect">値をコピーする矩形。</param>
 		/// <param name="bExpand">拡張するかどうかを示す値。</param>
 		public IntRect( System.Windows.Rect oRect, bool bExpand )
+			: this( oRect.X, oRect.Y, oRect.Width, oRect.Height, bExpand )
 		{
 			m_bEmpty = oRect.IsEmpty;
-			if( bExpand )
-			{
-				m_nX = (int)Math.Floor(   oRect.X );
-				m_nY = (int)Math.Floor(   oRect.Y );
-				m_nWidth =  (int)Math.Ceiling( oRect.Right ) - m_nX;
-				m_nHeight = (int)Math.Ceiling( oRect.Bottom ) - m_nY;
-			}
-			else
-			{
-				m_nX = (int)Math.Ceiling( oRect.X );
-				m_nY = (int)Math.Ceiling( oRect.Y );
-				m_nWidth =  (int)Math.Floor(   oRect.Right ) - m_nX;
-				m_nHeight = (int)Math.Floor(   oRect.Bottom ) - m_nY;
-			}
 		}
 
 		/// <summary>結果の矩形を作ります</summary>
