@@ -56,8 +56,7 @@ namespace TELRIVIA.MLV5.Common.Print
 				}
 				else if (this.m_oMLComponentPrintInfo.PrintType == MLPrintType.Normal)
 				{
-					bool flag4 = (this.m_oMLComponentPrintInfo.PortType == "DRV" || this.MLComponentPrintInfo.PortType == "DRVX" || this.m_oMLComponentPrintInfo.PortType == "FILE") && this.m_oMLComponentPrintInfo.HeaderTailSetting && (this.m_oHeadFile != null || this.m_oTailFile != null);
-					if (flag4)
+					if ((this.m_oMLComponentPrintInfo.PortType == "DRV" || this.MLComponentPrintInfo.PortType == "DRVX" || this.m_oMLComponentPrintInfo.PortType == "FILE") && this.m_oMLComponentPrintInfo.HeaderTailSetting && (this.m_oHeadFile != null || this.m_oTailFile != null))
 					{
 						flag3 = true;
 					}
@@ -102,8 +101,7 @@ namespace TELRIVIA.MLV5.Common.Print
 							int num6 = 13;
 							foreach (VariableItem item in this.m_oLayoutFile.Variables)
 							{
-								bool flag5 = this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Layout, item.Number);
-								if (flag5)
+								if (this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Layout, item.Number))
 								{
 									this.SetSequenceValueOfRecord(isRecordHead, num6, true, item, this.m_oLayoutFile.Variables, array);
 								}
@@ -113,8 +111,7 @@ namespace TELRIVIA.MLV5.Common.Print
 								num6 = 13 + this.LocalVariableCount;
 								foreach (VariableItem item2 in this.m_oGlobalFile.Variables)
 								{
-									bool flag6 = this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Global, item2.Number);
-									if (flag6)
+									if (this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Global, item2.Number))
 									{
 										this.SetSequenceValueOfRecord(isRecordHead, num6, false, item2, this.m_oGlobalFile.Variables, array);
 									}
@@ -138,8 +135,7 @@ namespace TELRIVIA.MLV5.Common.Print
 								// PrintNumber with a print number of 0, or a record quantity of 0,
 								// falls back to Disable. Splitting such a record would write no
 								// line.
-								bool flag7 = this.m_oPrintOperationSettings.PrintSettings.PrintNumber == 0 || recordHead.PrintQty == 0;
-								if (flag7)
+								if (this.m_oPrintOperationSettings.PrintSettings.PrintNumber == 0 || recordHead.PrintQty == 0)
 								{
 									enumSortingMarkCutType = EnumSortingMarkCutType.Disable;
 								}
@@ -147,13 +143,11 @@ namespace TELRIVIA.MLV5.Common.Print
 							bool flag8 = flag3;
 							// The printer's SortMark capability is consulted only when flag3 is
 							// false. It enables the batch path only for the PrintNumber type.
-							bool flag9 = this.m_oPrinter.PrinterInfo.Print.SortMark && (!this.IsMLComponent || flag2) && !flag8;
-							if (flag9)
+							if (this.m_oPrinter.PrinterInfo.Print.SortMark && (!this.IsMLComponent || flag2) && !flag8)
 							{
 								flag8 = (enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber);
 							}
-							bool flag10 = enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber && flag8;
-							if (flag10)
+							if (enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber && flag8)
 							{
 								RecordHead recordHead2 = new RecordHead(array);
 								num += recordHead2.PrintQty;
@@ -182,14 +176,12 @@ namespace TELRIVIA.MLV5.Common.Print
 									// When SetMLComponetHeadTail returns true it has set the
 									// header and trailer itself, and the timing rules below are
 									// skipped.
-									bool flag11 = !this.SetMLComponetHeadTail(ref recordHead2);
-									if (flag11)
+									if (!this.SetMLComponetHeadTail(ref recordHead2))
 									{
 										// With SortingCut timing every batch gets its own header
 										// number. Header and trailer numbers count up separately,
 										// and 0 means none.
-										bool flag12 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut;
-										if (flag12)
+										if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut)
 										{
 											recordHead2.HeadLayout = num4;
 											num4++;
@@ -199,32 +191,28 @@ namespace TELRIVIA.MLV5.Common.Print
 											// For a split record only the first batch (num7 == 0)
 											// can start a header. The Record timing also needs the
 											// first record of the range.
-											bool flag13 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead && num7 == 0;
-											if (flag13)
+											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead && num7 == 0)
 											{
 												recordHead2.HeadLayout = num4;
 												num4++;
 											}
 											else
 											{
-												bool flag14 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row && num7 == 0;
-												if (flag14)
+												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row && num7 == 0)
 												{
 													recordHead2.HeadLayout = num4;
 													num4++;
 												}
 												else
 												{
-													bool flag15 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && num7 == 0 && this.SearchNewPageRecord(recordHead2.RecordNum, true);
-													if (flag15)
+													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && num7 == 0 && this.SearchNewPageRecord(recordHead2.RecordNum, true))
 													{
 														recordHead2.HeadLayout = num4;
 														num4++;
 													}
 													else
 													{
-														bool flag16 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && num7 == 0 && this.SearchSortCutItemRecord(recordHead2.RecordNum, true);
-														if (flag16)
+														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && num7 == 0 && this.SearchSortCutItemRecord(recordHead2.RecordNum, true))
 														{
 															recordHead2.HeadLayout = num4;
 															num4++;
@@ -237,8 +225,7 @@ namespace TELRIVIA.MLV5.Common.Print
 												}
 											}
 										}
-										bool flag17 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut;
-										if (flag17)
+										if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut)
 										{
 											recordHead2.TailLayout = num5;
 											num5++;
@@ -248,16 +235,14 @@ namespace TELRIVIA.MLV5.Common.Print
 											// For a split record a trailer can only go on the last
 											// batch, after i2 has reached 0, so a record's batches
 											// are never separated by a trailer.
-											bool flag18 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd && i2 <= 0;
-											if (flag18)
+											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd && i2 <= 0)
 											{
 												recordHead2.TailLayout = num5;
 												num5++;
 											}
 											else
 											{
-												bool flag19 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row && i2 <= 0;
-												if (flag19)
+												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row && i2 <= 0)
 												{
 													recordHead2.TailLayout = num5;
 													num5++;
@@ -267,8 +252,7 @@ namespace TELRIVIA.MLV5.Common.Print
 													// A page trailer also goes on the last record when
 													// this is the final page file, or when the range end
 													// is treated as a page end.
-													bool flag20 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && i2 <= 0 && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead2.RecordNum, false));
-													if (flag20)
+													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && i2 <= 0 && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead2.RecordNum, false)))
 													{
 														recordHead2.TailLayout = num5;
 														num5++;
@@ -278,8 +262,7 @@ namespace TELRIVIA.MLV5.Common.Print
 														// An item-value trailer also goes on the last record
 														// when this is the final page file, or when the
 														// range end is treated as the next sort cut.
-														bool flag21 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && i2 <= 0 && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead2.RecordNum, false));
-														if (flag21)
+														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && i2 <= 0 && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead2.RecordNum, false)))
 														{
 															recordHead2.TailLayout = num5;
 															num5++;
@@ -297,11 +280,9 @@ namespace TELRIVIA.MLV5.Common.Print
 									// line written in the whole job carries a sort mark. Without
 									// the sort mark no line does. This overrides any SortType set
 									// above.
-									bool flag22 = this.IsMLComponent && !flag2;
-									if (flag22)
+									if (this.IsMLComponent && !flag2)
 									{
-										bool flag23 = this.m_oMLComponentPrintInfo.SortMark;
-										if (flag23)
+										if (this.m_oMLComponentPrintInfo.SortMark)
 										{
 											if (!flag)
 											{
@@ -332,8 +313,7 @@ namespace TELRIVIA.MLV5.Common.Print
 									// lines written so far, which is the last line of the group,
 									// and the group's quantity. The running sum then restarts for
 									// the next group.
-									bool flag24 = recordHead2.TailLayout > 0;
-									if (flag24)
+									if (recordHead2.TailLayout > 0)
 									{
 										list.Add(new TotalQtyInfo(num3, num2));
 										num2 = 0;
@@ -352,35 +332,30 @@ namespace TELRIVIA.MLV5.Common.Print
 								{
 									recordHead3.SortType = 2;
 									recordHead3.CutType = 2;
-									bool flag25 = !this.SetMLComponetHeadTail(ref recordHead3);
-									if (flag25)
+									if (!this.SetMLComponetHeadTail(ref recordHead3))
 									{
-										bool flag26 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead;
-										if (flag26)
+										if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 										{
 											recordHead3.HeadLayout = num4;
 											num4++;
 										}
 										else
 										{
-											bool flag27 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row;
-											if (flag27)
+											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 											{
 												recordHead3.HeadLayout = num4;
 												num4++;
 											}
 											else
 											{
-												bool flag28 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true);
-												if (flag28)
+												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
 												{
 													recordHead3.HeadLayout = num4;
 													num4++;
 												}
 												else
 												{
-													bool flag29 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true);
-													if (flag29)
+													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
 													{
 														recordHead3.HeadLayout = num4;
 														num4++;
@@ -392,32 +367,28 @@ namespace TELRIVIA.MLV5.Common.Print
 												}
 											}
 										}
-										bool flag30 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd;
-										if (flag30)
+										if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 										{
 											recordHead3.TailLayout = num5;
 											num5++;
 										}
 										else
 										{
-											bool flag31 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row;
-											if (flag31)
+											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 											{
 												recordHead3.TailLayout = num5;
 												num5++;
 											}
 											else
 											{
-												bool flag32 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false));
-												if (flag32)
+												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
 												{
 													recordHead3.TailLayout = num5;
 													num5++;
 												}
 												else
 												{
-													bool flag33 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false));
-													if (flag33)
+													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
 													{
 														recordHead3.TailLayout = num5;
 														num5++;
@@ -439,8 +410,7 @@ namespace TELRIVIA.MLV5.Common.Print
 									{
 										recordHead3.SortType = 0;
 										recordHead3.CutType = 0;
-										bool disableHeadTail = !this.SetMLComponetHeadTail(ref recordHead3);
-										if (disableHeadTail)
+										if (!this.SetMLComponetHeadTail(ref recordHead3))
 										{
 											bool headOnRecord = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead;
 											if (headOnRecord)
@@ -522,43 +492,37 @@ namespace TELRIVIA.MLV5.Common.Print
 									{
 										recordHead3.SortType = 1;
 										recordHead3.CutType = 1;
-										bool flag34 = !this.SetMLComponetHeadTail(ref recordHead3);
-										if (flag34)
+										if (!this.SetMLComponetHeadTail(ref recordHead3))
 										{
-											bool flag35 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead;
-											if (flag35)
+											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 											{
 												recordHead3.HeadLayout = num4;
 												num4++;
 											}
 											else
 											{
-												bool flag36 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut;
-												if (flag36)
+												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut)
 												{
 													recordHead3.HeadLayout = num4;
 													num4++;
 												}
 												else
 												{
-													bool flag37 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row;
-													if (flag37)
+													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 													{
 														recordHead3.HeadLayout = num4;
 														num4++;
 													}
 													else
 													{
-														bool flag38 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true);
-														if (flag38)
+														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
 														{
 															recordHead3.HeadLayout = num4;
 															num4++;
 														}
 														else
 														{
-															bool flag39 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true);
-															if (flag39)
+															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
 															{
 																recordHead3.HeadLayout = num4;
 																num4++;
@@ -571,40 +535,35 @@ namespace TELRIVIA.MLV5.Common.Print
 													}
 												}
 											}
-											bool flag40 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd;
-											if (flag40)
+											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 											{
 												recordHead3.TailLayout = num5;
 												num5++;
 											}
 											else
 											{
-												bool flag41 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut;
-												if (flag41)
+												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut)
 												{
 													recordHead3.TailLayout = num5;
 													num5++;
 												}
 												else
 												{
-													bool flag42 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row;
-													if (flag42)
+													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 													{
 														recordHead3.TailLayout = num5;
 														num5++;
 													}
 													else
 													{
-														bool flag43 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false));
-														if (flag43)
+														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
 														{
 															recordHead3.TailLayout = num5;
 															num5++;
 														}
 														else
 														{
-															bool flag44 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false));
-															if (flag44)
+															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
 															{
 																recordHead3.TailLayout = num5;
 																num5++;
@@ -634,9 +593,8 @@ namespace TELRIVIA.MLV5.Common.Print
 										{
 											recordHead3.SortType = 0;
 										}
-										bool flag46 = this.SearchNewPageRecord(recordHead3.RecordNum, false) || (this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd);
 										bool flag47;
-										if (flag46)
+										if (this.SearchNewPageRecord(recordHead3.RecordNum, false) || (this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd))
 										{
 											flag47 = true;
 											recordHead3.CutType = 1;
@@ -648,51 +606,44 @@ namespace TELRIVIA.MLV5.Common.Print
 										}
 										// When flag2 is set, sort and cut are forced on and the
 										// SortingCut header and trailer follow them.
-										bool flag48 = flag2;
-										if (flag48)
+										if (flag2)
 										{
 											recordHead3.SortType = 1;
 											recordHead3.CutType = 1;
 											flag45 = true;
 											flag47 = true;
 										}
-										bool flag49 = !this.SetMLComponetHeadTail(ref recordHead3);
-										if (flag49)
+										if (!this.SetMLComponetHeadTail(ref recordHead3))
 										{
-											bool flag50 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead;
-											if (flag50)
+											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 											{
 												recordHead3.HeadLayout = num4;
 												num4++;
 											}
 											else
 											{
-												bool flag51 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && flag45;
-												if (flag51)
+												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && flag45)
 												{
 													recordHead3.HeadLayout = num4;
 													num4++;
 												}
 												else
 												{
-													bool flag52 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row;
-													if (flag52)
+													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 													{
 														recordHead3.HeadLayout = num4;
 														num4++;
 													}
 													else
 													{
-														bool flag53 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true);
-														if (flag53)
+														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
 														{
 															recordHead3.HeadLayout = num4;
 															num4++;
 														}
 														else
 														{
-															bool flag54 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true);
-															if (flag54)
+															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
 															{
 																recordHead3.HeadLayout = num4;
 																num4++;
@@ -705,40 +656,35 @@ namespace TELRIVIA.MLV5.Common.Print
 													}
 												}
 											}
-											bool flag55 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd;
-											if (flag55)
+											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 											{
 												recordHead3.TailLayout = num5;
 												num5++;
 											}
 											else
 											{
-												bool flag56 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && flag47;
-												if (flag56)
+												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && flag47)
 												{
 													recordHead3.TailLayout = num5;
 													num5++;
 												}
 												else
 												{
-													bool flag57 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row;
-													if (flag57)
+													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 													{
 														recordHead3.TailLayout = num5;
 														num5++;
 													}
 													else
 													{
-														bool flag58 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false));
-														if (flag58)
+														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
 														{
 															recordHead3.TailLayout = num5;
 															num5++;
 														}
 														else
 														{
-															bool flag59 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false));
-															if (flag59)
+															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
 															{
 																recordHead3.TailLayout = num5;
 																num5++;
@@ -768,9 +714,8 @@ namespace TELRIVIA.MLV5.Common.Print
 										{
 											recordHead3.SortType = 0;
 										}
-										bool flag61 = this.SearchSortCutItemRecord(recordHead3.RecordNum, false) || (this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd);
 										bool flag62;
-										if (flag61)
+										if (this.SearchSortCutItemRecord(recordHead3.RecordNum, false) || (this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd))
 										{
 											flag62 = true;
 											recordHead3.CutType = 1;
@@ -780,51 +725,44 @@ namespace TELRIVIA.MLV5.Common.Print
 											flag62 = false;
 											recordHead3.CutType = 0;
 										}
-										bool flag63 = flag2;
-										if (flag63)
+										if (flag2)
 										{
 											recordHead3.SortType = 1;
 											recordHead3.CutType = 1;
 											flag60 = true;
 											flag62 = true;
 										}
-										bool flag64 = !this.SetMLComponetHeadTail(ref recordHead3);
-										if (flag64)
+										if (!this.SetMLComponetHeadTail(ref recordHead3))
 										{
-											bool flag65 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead;
-											if (flag65)
+											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 											{
 												recordHead3.HeadLayout = num4;
 												num4++;
 											}
 											else
 											{
-												bool flag66 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && flag60;
-												if (flag66)
+												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && flag60)
 												{
 													recordHead3.HeadLayout = num4;
 													num4++;
 												}
 												else
 												{
-													bool flag67 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row;
-													if (flag67)
+													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 													{
 														recordHead3.HeadLayout = num4;
 														num4++;
 													}
 													else
 													{
-														bool flag68 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true);
-														if (flag68)
+														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
 														{
 															recordHead3.HeadLayout = num4;
 															num4++;
 														}
 														else
 														{
-															bool flag69 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true);
-															if (flag69)
+															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
 															{
 																recordHead3.HeadLayout = num4;
 																num4++;
@@ -837,40 +775,35 @@ namespace TELRIVIA.MLV5.Common.Print
 													}
 												}
 											}
-											bool flag70 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd;
-											if (flag70)
+											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 											{
 												recordHead3.TailLayout = num5;
 												num5++;
 											}
 											else
 											{
-												bool flag71 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && flag62;
-												if (flag71)
+												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && flag62)
 												{
 													recordHead3.TailLayout = num5;
 													num5++;
 												}
 												else
 												{
-													bool flag72 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row;
-													if (flag72)
+													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 													{
 														recordHead3.TailLayout = num5;
 														num5++;
 													}
 													else
 													{
-														bool flag73 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false));
-														if (flag73)
+														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
 														{
 															recordHead3.TailLayout = num5;
 															num5++;
 														}
 														else
 														{
-															bool flag74 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false));
-															if (flag74)
+															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
 															{
 																recordHead3.TailLayout = num5;
 																num5++;
@@ -908,51 +841,44 @@ namespace TELRIVIA.MLV5.Common.Print
 										{
 											recordHead3.CutType = 0;
 										}
-										bool flag77 = flag2;
-										if (flag77)
+										if (flag2)
 										{
 											recordHead3.SortType = 1;
 											recordHead3.CutType = 1;
 											flag75 = true;
 											flag76 = true;
 										}
-										bool flag78 = !this.SetMLComponetHeadTail(ref recordHead3);
-										if (flag78)
+										if (!this.SetMLComponetHeadTail(ref recordHead3))
 										{
-											bool flag79 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead;
-											if (flag79)
+											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 											{
 												recordHead3.HeadLayout = num4;
 												num4++;
 											}
 											else
 											{
-												bool flag80 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && flag75;
-												if (flag80)
+												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && flag75)
 												{
 													recordHead3.HeadLayout = num4;
 													num4++;
 												}
 												else
 												{
-													bool flag81 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row;
-													if (flag81)
+													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 													{
 														recordHead3.HeadLayout = num4;
 														num4++;
 													}
 													else
 													{
-														bool flag82 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true);
-														if (flag82)
+														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
 														{
 															recordHead3.HeadLayout = num4;
 															num4++;
 														}
 														else
 														{
-															bool flag83 = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true);
-															if (flag83)
+															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
 															{
 																recordHead3.HeadLayout = num4;
 																num4++;
@@ -965,40 +891,35 @@ namespace TELRIVIA.MLV5.Common.Print
 													}
 												}
 											}
-											bool flag84 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd;
-											if (flag84)
+											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 											{
 												recordHead3.TailLayout = num5;
 												num5++;
 											}
 											else
 											{
-												bool flag85 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && flag76;
-												if (flag85)
+												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && flag76)
 												{
 													recordHead3.TailLayout = num5;
 													num5++;
 												}
 												else
 												{
-													bool flag86 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row;
-													if (flag86)
+													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 													{
 														recordHead3.TailLayout = num5;
 														num5++;
 													}
 													else
 													{
-														bool flag87 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false));
-														if (flag87)
+														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
 														{
 															recordHead3.TailLayout = num5;
 															num5++;
 														}
 														else
 														{
-															bool flag88 = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false));
-															if (flag88)
+															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
 															{
 																recordHead3.TailLayout = num5;
 																num5++;
@@ -1018,19 +939,16 @@ namespace TELRIVIA.MLV5.Common.Print
 										// Here PrintNumber is reached only when the batch path was
 										// not taken. The record is marked once as a whole, without
 										// headers, trailers or splitting.
-										bool flag89 = enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber;
-										if (flag89)
+										if (enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber)
 										{
 											recordHead3.SortType = 1;
 											recordHead3.CutType = 1;
 										}
 									}
 								}
-								bool flag90 = this.IsMLComponent && !flag2;
-								if (flag90)
+								if (this.IsMLComponent && !flag2)
 								{
-									bool flag91 = this.m_oMLComponentPrintInfo.SortMark;
-									if (flag91)
+									if (this.m_oMLComponentPrintInfo.SortMark)
 									{
 										if (!flag)
 										{
@@ -1051,8 +969,7 @@ namespace TELRIVIA.MLV5.Common.Print
 								string val2 = LibString.MakeSeparatorText<string>(array, ',', '"', true, true);
 								MemoryMappedStreamController.WriteLine(ref memoryMappedFile, ref stream, val2);
 								num3++;
-								bool flag92 = recordHead3.TailLayout > 0;
-								if (flag92)
+								if (recordHead3.TailLayout > 0)
 								{
 									list.Add(new TotalQtyInfo(num3, num2));
 									num2 = 0;
@@ -1075,8 +992,7 @@ namespace TELRIVIA.MLV5.Common.Print
 						}
 						// Quantity left after the last trailer, or every line when no trailer was
 						// set, forms a final group that ends at the last written line.
-						bool flag94 = num2 > 0;
-						if (flag94)
+						if (num2 > 0)
 						{
 							list.Add(new TotalQtyInfo(num3, num2));
 							num2 = 0;
@@ -1089,8 +1005,7 @@ namespace TELRIVIA.MLV5.Common.Print
 					{
 						stream.Dispose();
 					}
-					bool flag95 = this.m_oCurrentMappedFile != null;
-					if (flag95)
+					if (this.m_oCurrentMappedFile != null)
 					{
 						this.m_oCurrentMappedFile.Dispose();
 					}
@@ -1103,26 +1018,21 @@ namespace TELRIVIA.MLV5.Common.Print
 				// the whole first pass has written its records.
 				foreach (VariableItem variableItem in this.m_oLayoutFile.Variables)
 				{
-					bool flag96 = this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Layout, variableItem.Number);
-					if (flag96)
+					if (this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Layout, variableItem.Number))
 					{
-						bool flag97 = variableItem.IsRecordSequenceItem();
-						if (flag97)
+						if (variableItem.IsRecordSequenceItem())
 						{
 							this.UpdateSequenceValue(variableItem, this.m_oLayoutFile.Variables);
 						}
 					}
 				}
-				bool flag98 = this.m_oGlobalFile != null;
-				if (flag98)
+				if (this.m_oGlobalFile != null)
 				{
 					foreach (VariableItem variableItem2 in this.m_oGlobalFile.Variables)
 					{
-						bool flag99 = this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Global, variableItem2.Number);
-						if (flag99)
+						if (this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Global, variableItem2.Number))
 						{
-							bool flag100 = variableItem2.IsRecordSequenceItem();
-							if (flag100)
+							if (variableItem2.IsRecordSequenceItem())
 							{
 								this.UpdateSequenceValue(variableItem2, this.m_oGlobalFile.Variables);
 							}
@@ -1190,8 +1100,7 @@ namespace TELRIVIA.MLV5.Common.Print
 					{
 						stream.Dispose();
 					}
-					bool flag102 = this.m_oCurrentMappedFile != null;
-					if (flag102)
+					if (this.m_oCurrentMappedFile != null)
 					{
 						this.m_oCurrentMappedFile.Dispose();
 					}
