@@ -34,8 +34,8 @@ namespace TELRIVIA.MLV5.Common.Print
 				int num = 0;
 				int num2 = 0;
 				int num3 = this.m_nBeginRecordNumber;
-				int num4 = 1;
-				int num5 = 1;
+				int headLayoutNumber = 1;
+				int tailLayoutNumber = 1;
 				bool flag = false;
 				bool flag2 = false;
 				List<TotalQtyInfo> list = new List<TotalQtyInfo>();
@@ -183,8 +183,8 @@ namespace TELRIVIA.MLV5.Common.Print
 										// and 0 means none.
 										if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut)
 										{
-											recordHead2.HeadLayout = num4;
-											num4++;
+											recordHead2.HeadLayout = headLayoutNumber;
+											headLayoutNumber++;
 										}
 										else
 										{
@@ -193,29 +193,29 @@ namespace TELRIVIA.MLV5.Common.Print
 											// first record of the range.
 											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead && num7 == 0)
 											{
-												recordHead2.HeadLayout = num4;
-												num4++;
+												recordHead2.HeadLayout = headLayoutNumber;
+												headLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row && num7 == 0)
 												{
-													recordHead2.HeadLayout = num4;
-													num4++;
+													recordHead2.HeadLayout = headLayoutNumber;
+													headLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && num7 == 0 && this.SearchNewPageRecord(recordHead2.RecordNum, true))
 													{
-														recordHead2.HeadLayout = num4;
-														num4++;
+														recordHead2.HeadLayout = headLayoutNumber;
+														headLayoutNumber++;
 													}
 													else
 													{
 														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && num7 == 0 && this.SearchSortCutItemRecord(recordHead2.RecordNum, true))
 														{
-															recordHead2.HeadLayout = num4;
-															num4++;
+															recordHead2.HeadLayout = headLayoutNumber;
+															headLayoutNumber++;
 														}
 														else
 														{
@@ -227,8 +227,8 @@ namespace TELRIVIA.MLV5.Common.Print
 										}
 										if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut)
 										{
-											recordHead2.TailLayout = num5;
-											num5++;
+											recordHead2.TailLayout = tailLayoutNumber;
+											tailLayoutNumber++;
 										}
 										else
 										{
@@ -237,15 +237,15 @@ namespace TELRIVIA.MLV5.Common.Print
 											// are never separated by a trailer.
 											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd && i2 <= 0)
 											{
-												recordHead2.TailLayout = num5;
-												num5++;
+												recordHead2.TailLayout = tailLayoutNumber;
+												tailLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row && i2 <= 0)
 												{
-													recordHead2.TailLayout = num5;
-													num5++;
+													recordHead2.TailLayout = tailLayoutNumber;
+													tailLayoutNumber++;
 												}
 												else
 												{
@@ -254,8 +254,8 @@ namespace TELRIVIA.MLV5.Common.Print
 													// is treated as a page end.
 													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && i2 <= 0 && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead2.RecordNum, false)))
 													{
-														recordHead2.TailLayout = num5;
-														num5++;
+														recordHead2.TailLayout = tailLayoutNumber;
+														tailLayoutNumber++;
 													}
 													else
 													{
@@ -264,8 +264,8 @@ namespace TELRIVIA.MLV5.Common.Print
 														// range end is treated as the next sort cut.
 														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && i2 <= 0 && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead2.RecordNum, false)))
 														{
-															recordHead2.TailLayout = num5;
-															num5++;
+															recordHead2.TailLayout = tailLayoutNumber;
+															tailLayoutNumber++;
 														}
 														else
 														{
@@ -336,29 +336,29 @@ namespace TELRIVIA.MLV5.Common.Print
 									{
 										if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 										{
-											recordHead3.HeadLayout = num4;
-											num4++;
+											recordHead3.HeadLayout = headLayoutNumber;
+											headLayoutNumber++;
 										}
 										else
 										{
 											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 											{
-												recordHead3.HeadLayout = num4;
-												num4++;
+												recordHead3.HeadLayout = headLayoutNumber;
+												headLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
 												{
-													recordHead3.HeadLayout = num4;
-													num4++;
+													recordHead3.HeadLayout = headLayoutNumber;
+													headLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
 													{
-														recordHead3.HeadLayout = num4;
-														num4++;
+														recordHead3.HeadLayout = headLayoutNumber;
+														headLayoutNumber++;
 													}
 													else
 													{
@@ -369,29 +369,29 @@ namespace TELRIVIA.MLV5.Common.Print
 										}
 										if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 										{
-											recordHead3.TailLayout = num5;
-											num5++;
+											recordHead3.TailLayout = tailLayoutNumber;
+											tailLayoutNumber++;
 										}
 										else
 										{
 											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 											{
-												recordHead3.TailLayout = num5;
-												num5++;
+												recordHead3.TailLayout = tailLayoutNumber;
+												tailLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
 												{
-													recordHead3.TailLayout = num5;
-													num5++;
+													recordHead3.TailLayout = tailLayoutNumber;
+													tailLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
 													{
-														recordHead3.TailLayout = num5;
-														num5++;
+														recordHead3.TailLayout = tailLayoutNumber;
+														tailLayoutNumber++;
 													}
 													else
 													{
@@ -415,32 +415,32 @@ namespace TELRIVIA.MLV5.Common.Print
 											bool headOnRecord = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead;
 											if (headOnRecord)
 											{
-												recordHead3.HeadLayout = num4;
-												num4++;
+												recordHead3.HeadLayout = headLayoutNumber;
+												headLayoutNumber++;
 											}
 											else
 											{
 												bool headOnRow = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row;
 												if (headOnRow)
 												{
-													recordHead3.HeadLayout = num4;
-													num4++;
+													recordHead3.HeadLayout = headLayoutNumber;
+													headLayoutNumber++;
 												}
 												else
 												{
 													bool headOnPage = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true);
 													if (headOnPage)
 													{
-														recordHead3.HeadLayout = num4;
-														num4++;
+														recordHead3.HeadLayout = headLayoutNumber;
+														headLayoutNumber++;
 													}
 													else
 													{
 														bool headOnItemValue = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true);
 														if (headOnItemValue)
 														{
-															recordHead3.HeadLayout = num4;
-															num4++;
+															recordHead3.HeadLayout = headLayoutNumber;
+															headLayoutNumber++;
 														}
 														else
 														{
@@ -452,32 +452,32 @@ namespace TELRIVIA.MLV5.Common.Print
 											bool tailOnRecord = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd;
 											if (tailOnRecord)
 											{
-												recordHead3.TailLayout = num5;
-												num5++;
+												recordHead3.TailLayout = tailLayoutNumber;
+												tailLayoutNumber++;
 											}
 											else
 											{
 												bool tailOnRow = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row;
 												if (tailOnRow)
 												{
-													recordHead3.TailLayout = num5;
-													num5++;
+													recordHead3.TailLayout = tailLayoutNumber;
+													tailLayoutNumber++;
 												}
 												else
 												{
 													bool tailOnPage = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false));
 													if (tailOnPage)
 													{
-														recordHead3.TailLayout = num5;
-														num5++;
+														recordHead3.TailLayout = tailLayoutNumber;
+														tailLayoutNumber++;
 													}
 													else
 													{
 														bool tailOnItemValue = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false));
 														if (tailOnItemValue)
 														{
-															recordHead3.TailLayout = num5;
-															num5++;
+															recordHead3.TailLayout = tailLayoutNumber;
+															tailLayoutNumber++;
 														}
 														else
 														{
@@ -496,36 +496,36 @@ namespace TELRIVIA.MLV5.Common.Print
 										{
 											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 											{
-												recordHead3.HeadLayout = num4;
-												num4++;
+												recordHead3.HeadLayout = headLayoutNumber;
+												headLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut)
 												{
-													recordHead3.HeadLayout = num4;
-													num4++;
+													recordHead3.HeadLayout = headLayoutNumber;
+													headLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 													{
-														recordHead3.HeadLayout = num4;
-														num4++;
+														recordHead3.HeadLayout = headLayoutNumber;
+														headLayoutNumber++;
 													}
 													else
 													{
 														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
 														{
-															recordHead3.HeadLayout = num4;
-															num4++;
+															recordHead3.HeadLayout = headLayoutNumber;
+															headLayoutNumber++;
 														}
 														else
 														{
 															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
 															{
-																recordHead3.HeadLayout = num4;
-																num4++;
+																recordHead3.HeadLayout = headLayoutNumber;
+																headLayoutNumber++;
 															}
 															else
 															{
@@ -537,36 +537,36 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 											{
-												recordHead3.TailLayout = num5;
-												num5++;
+												recordHead3.TailLayout = tailLayoutNumber;
+												tailLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut)
 												{
-													recordHead3.TailLayout = num5;
-													num5++;
+													recordHead3.TailLayout = tailLayoutNumber;
+													tailLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 													{
-														recordHead3.TailLayout = num5;
-														num5++;
+														recordHead3.TailLayout = tailLayoutNumber;
+														tailLayoutNumber++;
 													}
 													else
 													{
 														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
 														{
-															recordHead3.TailLayout = num5;
-															num5++;
+															recordHead3.TailLayout = tailLayoutNumber;
+															tailLayoutNumber++;
 														}
 														else
 														{
 															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
 															{
-																recordHead3.TailLayout = num5;
-																num5++;
+																recordHead3.TailLayout = tailLayoutNumber;
+																tailLayoutNumber++;
 															}
 															else
 															{
@@ -617,36 +617,36 @@ namespace TELRIVIA.MLV5.Common.Print
 										{
 											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 											{
-												recordHead3.HeadLayout = num4;
-												num4++;
+												recordHead3.HeadLayout = headLayoutNumber;
+												headLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && flag45)
 												{
-													recordHead3.HeadLayout = num4;
-													num4++;
+													recordHead3.HeadLayout = headLayoutNumber;
+													headLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 													{
-														recordHead3.HeadLayout = num4;
-														num4++;
+														recordHead3.HeadLayout = headLayoutNumber;
+														headLayoutNumber++;
 													}
 													else
 													{
 														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
 														{
-															recordHead3.HeadLayout = num4;
-															num4++;
+															recordHead3.HeadLayout = headLayoutNumber;
+															headLayoutNumber++;
 														}
 														else
 														{
 															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
 															{
-																recordHead3.HeadLayout = num4;
-																num4++;
+																recordHead3.HeadLayout = headLayoutNumber;
+																headLayoutNumber++;
 															}
 															else
 															{
@@ -658,36 +658,36 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 											{
-												recordHead3.TailLayout = num5;
-												num5++;
+												recordHead3.TailLayout = tailLayoutNumber;
+												tailLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && flag47)
 												{
-													recordHead3.TailLayout = num5;
-													num5++;
+													recordHead3.TailLayout = tailLayoutNumber;
+													tailLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 													{
-														recordHead3.TailLayout = num5;
-														num5++;
+														recordHead3.TailLayout = tailLayoutNumber;
+														tailLayoutNumber++;
 													}
 													else
 													{
 														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
 														{
-															recordHead3.TailLayout = num5;
-															num5++;
+															recordHead3.TailLayout = tailLayoutNumber;
+															tailLayoutNumber++;
 														}
 														else
 														{
 															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
 															{
-																recordHead3.TailLayout = num5;
-																num5++;
+																recordHead3.TailLayout = tailLayoutNumber;
+																tailLayoutNumber++;
 															}
 															else
 															{
@@ -736,36 +736,36 @@ namespace TELRIVIA.MLV5.Common.Print
 										{
 											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 											{
-												recordHead3.HeadLayout = num4;
-												num4++;
+												recordHead3.HeadLayout = headLayoutNumber;
+												headLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && flag60)
 												{
-													recordHead3.HeadLayout = num4;
-													num4++;
+													recordHead3.HeadLayout = headLayoutNumber;
+													headLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 													{
-														recordHead3.HeadLayout = num4;
-														num4++;
+														recordHead3.HeadLayout = headLayoutNumber;
+														headLayoutNumber++;
 													}
 													else
 													{
 														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
 														{
-															recordHead3.HeadLayout = num4;
-															num4++;
+															recordHead3.HeadLayout = headLayoutNumber;
+															headLayoutNumber++;
 														}
 														else
 														{
 															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
 															{
-																recordHead3.HeadLayout = num4;
-																num4++;
+																recordHead3.HeadLayout = headLayoutNumber;
+																headLayoutNumber++;
 															}
 															else
 															{
@@ -777,36 +777,36 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 											{
-												recordHead3.TailLayout = num5;
-												num5++;
+												recordHead3.TailLayout = tailLayoutNumber;
+												tailLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && flag62)
 												{
-													recordHead3.TailLayout = num5;
-													num5++;
+													recordHead3.TailLayout = tailLayoutNumber;
+													tailLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 													{
-														recordHead3.TailLayout = num5;
-														num5++;
+														recordHead3.TailLayout = tailLayoutNumber;
+														tailLayoutNumber++;
 													}
 													else
 													{
 														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
 														{
-															recordHead3.TailLayout = num5;
-															num5++;
+															recordHead3.TailLayout = tailLayoutNumber;
+															tailLayoutNumber++;
 														}
 														else
 														{
 															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
 															{
-																recordHead3.TailLayout = num5;
-																num5++;
+																recordHead3.TailLayout = tailLayoutNumber;
+																tailLayoutNumber++;
 															}
 															else
 															{
@@ -852,36 +852,36 @@ namespace TELRIVIA.MLV5.Common.Print
 										{
 											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 											{
-												recordHead3.HeadLayout = num4;
-												num4++;
+												recordHead3.HeadLayout = headLayoutNumber;
+												headLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && flag75)
 												{
-													recordHead3.HeadLayout = num4;
-													num4++;
+													recordHead3.HeadLayout = headLayoutNumber;
+													headLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 													{
-														recordHead3.HeadLayout = num4;
-														num4++;
+														recordHead3.HeadLayout = headLayoutNumber;
+														headLayoutNumber++;
 													}
 													else
 													{
 														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
 														{
-															recordHead3.HeadLayout = num4;
-															num4++;
+															recordHead3.HeadLayout = headLayoutNumber;
+															headLayoutNumber++;
 														}
 														else
 														{
 															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
 															{
-																recordHead3.HeadLayout = num4;
-																num4++;
+																recordHead3.HeadLayout = headLayoutNumber;
+																headLayoutNumber++;
 															}
 															else
 															{
@@ -893,36 +893,36 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 											{
-												recordHead3.TailLayout = num5;
-												num5++;
+												recordHead3.TailLayout = tailLayoutNumber;
+												tailLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && flag76)
 												{
-													recordHead3.TailLayout = num5;
-													num5++;
+													recordHead3.TailLayout = tailLayoutNumber;
+													tailLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 													{
-														recordHead3.TailLayout = num5;
-														num5++;
+														recordHead3.TailLayout = tailLayoutNumber;
+														tailLayoutNumber++;
 													}
 													else
 													{
 														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
 														{
-															recordHead3.TailLayout = num5;
-															num5++;
+															recordHead3.TailLayout = tailLayoutNumber;
+															tailLayoutNumber++;
 														}
 														else
 														{
 															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
 															{
-																recordHead3.TailLayout = num5;
-																num5++;
+																recordHead3.TailLayout = tailLayoutNumber;
+																tailLayoutNumber++;
 															}
 															else
 															{
