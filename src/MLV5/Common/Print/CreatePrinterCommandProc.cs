@@ -31,39 +31,39 @@ namespace TELRIVIA.MLV5.Common.Print
 			EnumResult result;
 			try
 			{
-				int num = 0;
-				int num2 = 0;
-				int num3 = this.m_nBeginRecordNumber;
+				int totalQty = 0;
+				int groupQty = 0;
+				int writtenLineNumber = this.m_nBeginRecordNumber;
 				int headLayoutNumber = 1;
 				int tailLayoutNumber = 1;
-				bool flag = false;
-				bool flag2 = false;
+				bool isSortMarkWritten = false;
+				bool isSortCutForced = false;
 				List<TotalQtyInfo> list = new List<TotalQtyInfo>();
 				EnumHeaderOutputTiming headerOutputTiming = this.m_oPrintOperationSettings.HeaderTailSettings.HeaderOutputTiming;
 				EnumTailOutputTiming tailOutputTiming = this.m_oPrintOperationSettings.HeaderTailSettings.TailOutputTiming;
-				bool flag3 = false;
-				// When flag3 is true the PrintNumber path always applies. This holds for a record
-				// that can be split, a multiple layout, a non-Normal print type, or a driver or
+				bool isAlwaysBatched = false;
+				// When isAlwaysBatched is true the PrintNumber path always applies. This holds for a
+				// record that can be split, a multiple layout, a non-Normal print type, or a driver or
 				// file port that has header and trailer files. Otherwise it applies only when the
 				// printer reports sort-mark support.
 				if (this.CanDividRecord())
 				{
-					flag3 = true;
+					isAlwaysBatched = true;
 				}
 				else if (this.m_oLayoutFile.DesignSettings.MultipleSettings.IsMultiple)
 				{
-					flag3 = true;
+					isAlwaysBatched = true;
 				}
 				else if (this.m_oMLComponentPrintInfo.PrintType == MLPrintType.Normal)
 				{
 					if ((this.m_oMLComponentPrintInfo.PortType == "DRV" || this.MLComponentPrintInfo.PortType == "DRVX" || this.m_oMLComponentPrintInfo.PortType == "FILE") && this.m_oMLComponentPrintInfo.HeaderTailSetting && (this.m_oHeadFile != null || this.m_oTailFile != null))
 					{
-						flag3 = true;
+						isAlwaysBatched = true;
 					}
 				}
 				else
 				{
-					flag3 = true;
+					isAlwaysBatched = true;
 				}
 				MemoryMappedFile memoryMappedFile = null;
 				MemoryMappedViewStream stream = null;
@@ -98,22 +98,22 @@ namespace TELRIVIA.MLV5.Common.Print
 							string[] array = MemoryMappedStreamController.ReadFields(memoryMappedViewStream);
 							// Layout variable values start at field 13 of each record. Global
 							// variable values follow after LocalVariableCount layout fields.
-							int num6 = 13;
+							int startField = RecordHead.FieldCount;
 							foreach (VariableItem item in this.m_oLayoutFile.Variables)
 							{
 								if (this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Layout, item.Number))
 								{
-									this.SetSequenceValueOfRecord(isRecordHead, num6, true, item, this.m_oLayoutFile.Variables, array);
+									this.SetSequenceValueOfRecord(isRecordHead, startField, true, item, this.m_oLayoutFile.Variables, array);
 								}
 							}
 							if (this.m_oGlobalFile != null)
 							{
-								num6 = 13 + this.LocalVariableCount;
+								startField = RecordHead.FieldCount + this.LocalVariableCount;
 								foreach (VariableItem item2 in this.m_oGlobalFile.Variables)
 								{
 									if (this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Global, item2.Number))
 									{
-										this.SetSequenceValueOfRecord(isRecordHead, num6, false, item2, this.m_oGlobalFile.Variables, array);
+										this.SetSequenceValueOfRecord(isRecordHead, startField, false, item2, this.m_oGlobalFile.Variables, array);
 									}
 								}
 							}
@@ -140,38 +140,38 @@ namespace TELRIVIA.MLV5.Common.Print
 									enumSortingMarkCutType = EnumSortingMarkCutType.Disable;
 								}
 							}
-							bool flag8 = flag3;
-							// The printer's SortMark capability is consulted only when flag3 is
-							// false. It enables the batch path only for the PrintNumber type.
-							if (this.m_oPrinter.PrinterInfo.Print.SortMark && (!this.IsMLComponent || flag2) && !flag8)
+							bool isBatched = isAlwaysBatched;
+							// The printer's SortMark capability is consulted only when isAlwaysBatched
+							// is false. It enables the batch path only for the PrintNumber type.
+							if (this.m_oPrinter.PrinterInfo.Print.SortMark && (!this.IsMLComponent || isSortCutForced) && !isBatched)
 							{
-								flag8 = (enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber);
+								isBatched = (enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber);
 							}
-							if (enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber && flag8)
+							if (enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber && isBatched)
 							{
 								RecordHead recordHead2 = new RecordHead(array);
-								num += recordHead2.PrintQty;
+								totalQty += recordHead2.PrintQty;
 								recordHead2.SortType = 1;
 								recordHead2.CutType = 1;
 								// Splits the quantity into batches of at most CutQty. Example:
 								// PrintQty 10 with CutQty 4 writes three lines of 4, 4 and 2. Each
 								// line adds its own quantity to the running group total.
-								int i2 = recordHead2.PrintQty;
+								int remainingQty = recordHead2.PrintQty;
 								int cutQty = recordHead2.CutQty;
-								int num7 = 0;
-								while (i2 > 0)
+								int batchIndex = 0;
+								while (remainingQty > 0)
 								{
-									if (i2 >= cutQty)
+									if (remainingQty >= cutQty)
 									{
 										recordHead2.PrintQty = cutQty;
-										num2 += cutQty;
-										i2 -= cutQty;
+										groupQty += cutQty;
+										remainingQty -= cutQty;
 									}
 									else
 									{
-										recordHead2.PrintQty = i2;
-										num2 += i2;
-										i2 = 0;
+										recordHead2.PrintQty = remainingQty;
+										groupQty += remainingQty;
+										remainingQty = 0;
 									}
 									// When SetMLComponetHeadTail returns true it has set the
 									// header and trailer itself, and the timing rules below are
@@ -188,31 +188,31 @@ namespace TELRIVIA.MLV5.Common.Print
 										}
 										else
 										{
-											// For a split record only the first batch (num7 == 0)
+											// For a split record only the first batch (batchIndex == 0)
 											// can start a header. The Record timing also needs the
 											// first record of the range.
-											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead && num7 == 0)
+											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead && batchIndex == 0)
 											{
 												recordHead2.HeadLayout = headLayoutNumber;
 												headLayoutNumber++;
 											}
 											else
 											{
-												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row && num7 == 0)
+												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row && batchIndex == 0)
 												{
 													recordHead2.HeadLayout = headLayoutNumber;
 													headLayoutNumber++;
 												}
 												else
 												{
-													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && num7 == 0 && this.SearchNewPageRecord(recordHead2.RecordNum, true))
+													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && batchIndex == 0 && this.SearchNewPageRecord(recordHead2.RecordNum, true))
 													{
 														recordHead2.HeadLayout = headLayoutNumber;
 														headLayoutNumber++;
 													}
 													else
 													{
-														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && num7 == 0 && this.SearchSortCutItemRecord(recordHead2.RecordNum, true))
+														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && batchIndex == 0 && this.SearchSortCutItemRecord(recordHead2.RecordNum, true))
 														{
 															recordHead2.HeadLayout = headLayoutNumber;
 															headLayoutNumber++;
@@ -233,16 +233,16 @@ namespace TELRIVIA.MLV5.Common.Print
 										else
 										{
 											// For a split record a trailer can only go on the last
-											// batch, after i2 has reached 0, so a record's batches
-											// are never separated by a trailer.
-											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd && i2 <= 0)
+											// batch, after remainingQty has reached 0, so a record's
+											// batches are never separated by a trailer.
+											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd && remainingQty <= 0)
 											{
 												recordHead2.TailLayout = tailLayoutNumber;
 												tailLayoutNumber++;
 											}
 											else
 											{
-												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row && i2 <= 0)
+												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row && remainingQty <= 0)
 												{
 													recordHead2.TailLayout = tailLayoutNumber;
 													tailLayoutNumber++;
@@ -252,7 +252,7 @@ namespace TELRIVIA.MLV5.Common.Print
 													// A page trailer also goes on the last record when
 													// this is the final page file, or when the range end
 													// is treated as a page end.
-													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && i2 <= 0 && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead2.RecordNum, false)))
+													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && remainingQty <= 0 && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead2.RecordNum, false)))
 													{
 														recordHead2.TailLayout = tailLayoutNumber;
 														tailLayoutNumber++;
@@ -262,7 +262,7 @@ namespace TELRIVIA.MLV5.Common.Print
 														// An item-value trailer also goes on the last record
 														// when this is the final page file, or when the
 														// range end is treated as the next sort cut.
-														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && i2 <= 0 && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead2.RecordNum, false)))
+														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && remainingQty <= 0 && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead2.RecordNum, false)))
 														{
 															recordHead2.TailLayout = tailLayoutNumber;
 															tailLayoutNumber++;
@@ -280,14 +280,14 @@ namespace TELRIVIA.MLV5.Common.Print
 									// line written in the whole job carries a sort mark. Without
 									// the sort mark no line does. This overrides any SortType set
 									// above.
-									if (this.IsMLComponent && !flag2)
+									if (this.IsMLComponent && !isSortCutForced)
 									{
 										if (this.m_oMLComponentPrintInfo.SortMark)
 										{
-											if (!flag)
+											if (!isSortMarkWritten)
 											{
 												recordHead2.SortType = 1;
-												flag = true;
+												isSortMarkWritten = true;
 											}
 											else
 											{
@@ -304,28 +304,28 @@ namespace TELRIVIA.MLV5.Common.Print
 									// line.
 									recordHead2.SetField(array);
 									string val = LibString.MakeSeparatorText<string>(array, ',', '"', true, true);
-									// num3 counts written lines, not input records. A split record
-									// adds one per batch, and group ends in the list refer to this
-									// count.
+									// writtenLineNumber counts written lines, not input records. A split
+									// record adds one per batch, and group ends in the list refer to
+									// this count.
 									MemoryMappedStreamController.WriteLine(ref memoryMappedFile, ref stream, val);
-									num3++;
+									writtenLineNumber++;
 									// A trailer closes a group. The entry stores the count of
 									// lines written so far, which is the last line of the group,
 									// and the group's quantity. The running sum then restarts for
 									// the next group.
 									if (recordHead2.TailLayout > 0)
 									{
-										list.Add(new TotalQtyInfo(num3, num2));
-										num2 = 0;
+										list.Add(new TotalQtyInfo(writtenLineNumber, groupQty));
+										groupQty = 0;
 									}
-									num7++;
+									batchIndex++;
 								}
 							}
 							else
 							{
 								RecordHead recordHead3 = new RecordHead(array);
-								num += recordHead3.PrintQty;
-								num2 += recordHead3.PrintQty;
+								totalQty += recordHead3.PrintQty;
+								groupQty += recordHead3.PrintQty;
 								// PrinterSetting marks the record with type 2 for both sort and
 								// cut. The printer's own setting decides the break.
 								if (enumSortingMarkCutType == EnumSortingMarkCutType.PrinterSetting)
@@ -584,8 +584,8 @@ namespace TELRIVIA.MLV5.Common.Print
 										// cut where a page ends. The range end also cuts when this
 										// is the final page file or the range end is treated as a
 										// page end.
-										bool flag45 = this.SearchNewPageRecord(recordHead3.RecordNum, true);
-										if (flag45)
+										bool isSort = this.SearchNewPageRecord(recordHead3.RecordNum, true);
+										if (isSort)
 										{
 											recordHead3.SortType = 1;
 										}
@@ -593,25 +593,25 @@ namespace TELRIVIA.MLV5.Common.Print
 										{
 											recordHead3.SortType = 0;
 										}
-										bool flag47;
+										bool isCut;
 										if (this.SearchNewPageRecord(recordHead3.RecordNum, false) || (this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd))
 										{
-											flag47 = true;
+											isCut = true;
 											recordHead3.CutType = 1;
 										}
 										else
 										{
-											flag47 = false;
+											isCut = false;
 											recordHead3.CutType = 0;
 										}
-										// When flag2 is set, sort and cut are forced on and the
-										// SortingCut header and trailer follow them.
-										if (flag2)
+										// When isSortCutForced is set, sort and cut are forced on and
+										// the SortingCut header and trailer follow them.
+										if (isSortCutForced)
 										{
 											recordHead3.SortType = 1;
 											recordHead3.CutType = 1;
-											flag45 = true;
-											flag47 = true;
+											isSort = true;
+											isCut = true;
 										}
 										if (!this.SetMLComponetHeadTail(ref recordHead3))
 										{
@@ -622,7 +622,7 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 											else
 											{
-												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && flag45)
+												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && isSort)
 												{
 													recordHead3.HeadLayout = headLayoutNumber;
 													headLayoutNumber++;
@@ -663,7 +663,7 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 											else
 											{
-												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && flag47)
+												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && isCut)
 												{
 													recordHead3.TailLayout = tailLayoutNumber;
 													tailLayoutNumber++;
@@ -705,8 +705,8 @@ namespace TELRIVIA.MLV5.Common.Print
 										// starts a new group and a cut where it ends one. The
 										// range end also cuts for the final page file or when the
 										// range end is treated as the next sort cut.
-										bool flag60 = this.SearchSortCutItemRecord(recordHead3.RecordNum, true);
-										if (flag60)
+										bool isSort = this.SearchSortCutItemRecord(recordHead3.RecordNum, true);
+										if (isSort)
 										{
 											recordHead3.SortType = 1;
 										}
@@ -714,23 +714,23 @@ namespace TELRIVIA.MLV5.Common.Print
 										{
 											recordHead3.SortType = 0;
 										}
-										bool flag62;
+										bool isCut;
 										if (this.SearchSortCutItemRecord(recordHead3.RecordNum, false) || (this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd))
 										{
-											flag62 = true;
+											isCut = true;
 											recordHead3.CutType = 1;
 										}
 										else
 										{
-											flag62 = false;
+											isCut = false;
 											recordHead3.CutType = 0;
 										}
-										if (flag2)
+										if (isSortCutForced)
 										{
 											recordHead3.SortType = 1;
 											recordHead3.CutType = 1;
-											flag60 = true;
-											flag62 = true;
+											isSort = true;
+											isCut = true;
 										}
 										if (!this.SetMLComponetHeadTail(ref recordHead3))
 										{
@@ -741,7 +741,7 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 											else
 											{
-												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && flag60)
+												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && isSort)
 												{
 													recordHead3.HeadLayout = headLayoutNumber;
 													headLayoutNumber++;
@@ -782,7 +782,7 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 											else
 											{
-												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && flag62)
+												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && isCut)
 												{
 													recordHead3.TailLayout = tailLayoutNumber;
 													tailLayoutNumber++;
@@ -823,8 +823,8 @@ namespace TELRIVIA.MLV5.Common.Print
 										// The Operation type sorts only at the first record of the
 										// first page file and cuts only at the last record of the
 										// final page file.
-										bool flag75 = this.m_bFirstPageFile && isRecordHead;
-										if (flag75)
+										bool isSort = this.m_bFirstPageFile && isRecordHead;
+										if (isSort)
 										{
 											recordHead3.SortType = 1;
 										}
@@ -832,8 +832,8 @@ namespace TELRIVIA.MLV5.Common.Print
 										{
 											recordHead3.SortType = 0;
 										}
-										bool flag76 = this.m_bFinalPageFile && isRecordEnd;
-										if (flag76)
+										bool isCut = this.m_bFinalPageFile && isRecordEnd;
+										if (isCut)
 										{
 											recordHead3.CutType = 1;
 										}
@@ -841,12 +841,12 @@ namespace TELRIVIA.MLV5.Common.Print
 										{
 											recordHead3.CutType = 0;
 										}
-										if (flag2)
+										if (isSortCutForced)
 										{
 											recordHead3.SortType = 1;
 											recordHead3.CutType = 1;
-											flag75 = true;
-											flag76 = true;
+											isSort = true;
+											isCut = true;
 										}
 										if (!this.SetMLComponetHeadTail(ref recordHead3))
 										{
@@ -857,7 +857,7 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 											else
 											{
-												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && flag75)
+												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && isSort)
 												{
 													recordHead3.HeadLayout = headLayoutNumber;
 													headLayoutNumber++;
@@ -898,7 +898,7 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 											else
 											{
-												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && flag76)
+												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && isCut)
 												{
 													recordHead3.TailLayout = tailLayoutNumber;
 													tailLayoutNumber++;
@@ -946,14 +946,14 @@ namespace TELRIVIA.MLV5.Common.Print
 										}
 									}
 								}
-								if (this.IsMLComponent && !flag2)
+								if (this.IsMLComponent && !isSortCutForced)
 								{
 									if (this.m_oMLComponentPrintInfo.SortMark)
 									{
-										if (!flag)
+										if (!isSortMarkWritten)
 										{
 											recordHead3.SortType = 1;
-											flag = true;
+											isSortMarkWritten = true;
 										}
 										else
 										{
@@ -968,11 +968,11 @@ namespace TELRIVIA.MLV5.Common.Print
 								recordHead3.SetField(array);
 								string val2 = LibString.MakeSeparatorText<string>(array, ',', '"', true, true);
 								MemoryMappedStreamController.WriteLine(ref memoryMappedFile, ref stream, val2);
-								num3++;
+								writtenLineNumber++;
 								if (recordHead3.TailLayout > 0)
 								{
-									list.Add(new TotalQtyInfo(num3, num2));
-									num2 = 0;
+									list.Add(new TotalQtyInfo(writtenLineNumber, groupQty));
+									groupQty = 0;
 								}
 							}
 							// Cancellation is checked once per input record, after all of its
@@ -992,10 +992,10 @@ namespace TELRIVIA.MLV5.Common.Print
 						}
 						// Quantity left after the last trailer, or every line when no trailer was
 						// set, forms a final group that ends at the last written line.
-						if (num2 > 0)
+						if (groupQty > 0)
 						{
-							list.Add(new TotalQtyInfo(num3, num2));
-							num2 = 0;
+							list.Add(new TotalQtyInfo(writtenLineNumber, groupQty));
+							groupQty = 0;
 						}
 					}
 				}
@@ -1050,11 +1050,11 @@ namespace TELRIVIA.MLV5.Common.Print
 					stream = memoryMappedFile.CreateViewStream();
 					using (MemoryMappedViewStream memoryMappedViewStream2 = this.m_oCurrentMappedFile.CreateViewStream())
 					{
-						int num10 = this.m_nBeginRecordNumber;
+						int lineNumber = this.m_nBeginRecordNumber;
 						int index = 0;
 						while (!MemoryMappedStreamController.EndOfData(memoryMappedViewStream2))
 						{
-							num10++;
+							lineNumber++;
 							string[] array2 = MemoryMappedStreamController.ReadFields(memoryMappedViewStream2);
 							RecordHead recordHead4 = new RecordHead(array2);
 							int totalPrintQty;
@@ -1062,7 +1062,7 @@ namespace TELRIVIA.MLV5.Common.Print
 							{
 								// With no groups recorded, every line gets the overall quantity of
 								// all records read.
-								totalPrintQty = num;
+								totalPrintQty = totalQty;
 							}
 							else
 							{
@@ -1070,7 +1070,7 @@ namespace TELRIVIA.MLV5.Common.Print
 								// line numbers only grow, so stepping by at most one entry per
 								// line is enough. Example: with a begin number of 0 and group ends
 								// (2, 7) and (5, 3), lines 1-2 get 7 and lines 3-5 get 3.
-								if (num10 > list[index].Rec)
+								if (lineNumber > list[index].Rec)
 								{
 									index++;
 								}
