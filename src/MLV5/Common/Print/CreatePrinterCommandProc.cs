@@ -38,7 +38,7 @@ namespace TELRIVIA.MLV5.Common.Print
 				int tailLayoutNumber = 1;
 				bool isSortMarkWritten = false;
 				bool isSortCutForced = false;
-				List<TotalQtyInfo> list = new List<TotalQtyInfo>();
+				List<TotalQtyInfo> groupTotals = new List<TotalQtyInfo>();
 				EnumHeaderOutputTiming headerOutputTiming = this.m_oPrintOperationSettings.HeaderTailSettings.HeaderOutputTiming;
 				EnumTailOutputTiming tailOutputTiming = this.m_oPrintOperationSettings.HeaderTailSettings.TailOutputTiming;
 				bool isAlwaysBatched = false;
@@ -95,7 +95,7 @@ namespace TELRIVIA.MLV5.Common.Print
 							{
 								isRecordEnd = true;
 							}
-							string[] array = MemoryMappedStreamController.ReadFields(memoryMappedViewStream);
+							string[] fields = MemoryMappedStreamController.ReadFields(memoryMappedViewStream);
 							// Layout variable values start at field 13 of each record. Global
 							// variable values follow after LocalVariableCount layout fields.
 							int startField = RecordHead.FieldCount;
@@ -103,17 +103,17 @@ namespace TELRIVIA.MLV5.Common.Print
 							{
 								if (this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Layout, item.Number))
 								{
-									this.SetSequenceValueOfRecord(isRecordHead, startField, true, item, this.m_oLayoutFile.Variables, array);
+									this.SetSequenceValueOfRecord(isRecordHead, startField, true, item, this.m_oLayoutFile.Variables, fields);
 								}
 							}
 							if (this.m_oGlobalFile != null)
 							{
 								startField = RecordHead.FieldCount + this.LocalVariableCount;
-								foreach (VariableItem item2 in this.m_oGlobalFile.Variables)
+								foreach (VariableItem item in this.m_oGlobalFile.Variables)
 								{
-									if (this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Global, item2.Number))
+									if (this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Global, item.Number))
 									{
-										this.SetSequenceValueOfRecord(isRecordHead, startField, false, item2, this.m_oGlobalFile.Variables, array);
+										this.SetSequenceValueOfRecord(isRecordHead, startField, false, item, this.m_oGlobalFile.Variables, fields);
 									}
 								}
 							}
@@ -131,7 +131,7 @@ namespace TELRIVIA.MLV5.Common.Print
 							}
 							if (enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber)
 							{
-								RecordHead recordHead = new RecordHead(array);
+								RecordHead recordHead = new RecordHead(fields);
 								// PrintNumber with a print number of 0, or a record quantity of 0,
 								// falls back to Disable. Splitting such a record would write no
 								// line.
@@ -149,7 +149,7 @@ namespace TELRIVIA.MLV5.Common.Print
 							}
 							if (enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber && isBatched)
 							{
-								RecordHead recordHead2 = new RecordHead(array);
+								RecordHead recordHead2 = new RecordHead(fields);
 								totalQty += recordHead2.PrintQty;
 								recordHead2.SortType = 1;
 								recordHead2.CutType = 1;
@@ -302,12 +302,12 @@ namespace TELRIVIA.MLV5.Common.Print
 									// The header values are written back into the field array
 									// before the array is joined into one comma-separated, quoted
 									// line.
-									recordHead2.SetField(array);
-									string val = LibString.MakeSeparatorText<string>(array, ',', '"', true, true);
+									recordHead2.SetField(fields);
+									string line = LibString.MakeSeparatorText<string>(fields, ',', '"', true, true);
 									// writtenLineNumber counts written lines, not input records. A split
-									// record adds one per batch, and group ends in the list refer to
+									// record adds one per batch, and group ends in groupTotals refer to
 									// this count.
-									MemoryMappedStreamController.WriteLine(ref memoryMappedFile, ref stream, val);
+									MemoryMappedStreamController.WriteLine(ref memoryMappedFile, ref stream, line);
 									writtenLineNumber++;
 									// A trailer closes a group. The entry stores the count of
 									// lines written so far, which is the last line of the group,
@@ -315,7 +315,7 @@ namespace TELRIVIA.MLV5.Common.Print
 									// the next group.
 									if (recordHead2.TailLayout > 0)
 									{
-										list.Add(new TotalQtyInfo(writtenLineNumber, groupQty));
+										groupTotals.Add(new TotalQtyInfo(writtenLineNumber, groupQty));
 										groupQty = 0;
 									}
 									batchIndex++;
@@ -323,7 +323,7 @@ namespace TELRIVIA.MLV5.Common.Print
 							}
 							else
 							{
-								RecordHead recordHead3 = new RecordHead(array);
+								RecordHead recordHead3 = new RecordHead(fields);
 								totalQty += recordHead3.PrintQty;
 								groupQty += recordHead3.PrintQty;
 								// PrinterSetting marks the record with type 2 for both sort and
@@ -965,13 +965,13 @@ namespace TELRIVIA.MLV5.Common.Print
 										recordHead3.SortType = 0;
 									}
 								}
-								recordHead3.SetField(array);
-								string val2 = LibString.MakeSeparatorText<string>(array, ',', '"', true, true);
-								MemoryMappedStreamController.WriteLine(ref memoryMappedFile, ref stream, val2);
+								recordHead3.SetField(fields);
+								string line = LibString.MakeSeparatorText<string>(fields, ',', '"', true, true);
+								MemoryMappedStreamController.WriteLine(ref memoryMappedFile, ref stream, line);
 								writtenLineNumber++;
 								if (recordHead3.TailLayout > 0)
 								{
-									list.Add(new TotalQtyInfo(writtenLineNumber, groupQty));
+									groupTotals.Add(new TotalQtyInfo(writtenLineNumber, groupQty));
 									groupQty = 0;
 								}
 							}
@@ -994,7 +994,7 @@ namespace TELRIVIA.MLV5.Common.Print
 						// set, forms a final group that ends at the last written line.
 						if (groupQty > 0)
 						{
-							list.Add(new TotalQtyInfo(writtenLineNumber, groupQty));
+							groupTotals.Add(new TotalQtyInfo(writtenLineNumber, groupQty));
 							groupQty = 0;
 						}
 					}
@@ -1028,13 +1028,13 @@ namespace TELRIVIA.MLV5.Common.Print
 				}
 				if (this.m_oGlobalFile != null)
 				{
-					foreach (VariableItem variableItem2 in this.m_oGlobalFile.Variables)
+					foreach (VariableItem variableItem in this.m_oGlobalFile.Variables)
 					{
-						if (this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Global, variableItem2.Number))
+						if (this.m_oTargetVariableInfos.CanEdit(EnumPrintVariableReference.Global, variableItem.Number))
 						{
-							if (variableItem2.IsRecordSequenceItem())
+							if (variableItem.IsRecordSequenceItem())
 							{
-								this.UpdateSequenceValue(variableItem2, this.m_oGlobalFile.Variables);
+								this.UpdateSequenceValue(variableItem, this.m_oGlobalFile.Variables);
 							}
 						}
 					}
@@ -1048,17 +1048,17 @@ namespace TELRIVIA.MLV5.Common.Print
 					// group end counts.
 					memoryMappedFile = MemoryMappedFile.CreateNew(Path.GetRandomFileName(), 1024000L);
 					stream = memoryMappedFile.CreateViewStream();
-					using (MemoryMappedViewStream memoryMappedViewStream2 = this.m_oCurrentMappedFile.CreateViewStream())
+					using (MemoryMappedViewStream memoryMappedViewStream = this.m_oCurrentMappedFile.CreateViewStream())
 					{
 						int lineNumber = this.m_nBeginRecordNumber;
 						int index = 0;
-						while (!MemoryMappedStreamController.EndOfData(memoryMappedViewStream2))
+						while (!MemoryMappedStreamController.EndOfData(memoryMappedViewStream))
 						{
 							lineNumber++;
-							string[] array2 = MemoryMappedStreamController.ReadFields(memoryMappedViewStream2);
-							RecordHead recordHead4 = new RecordHead(array2);
+							string[] fields = MemoryMappedStreamController.ReadFields(memoryMappedViewStream);
+							RecordHead recordHead4 = new RecordHead(fields);
 							int totalPrintQty;
-							if (list.Count == 0)
+							if (groupTotals.Count == 0)
 							{
 								// With no groups recorded, every line gets the overall quantity of
 								// all records read.
@@ -1070,16 +1070,16 @@ namespace TELRIVIA.MLV5.Common.Print
 								// line numbers only grow, so stepping by at most one entry per
 								// line is enough. Example: with a begin number of 0 and group ends
 								// (2, 7) and (5, 3), lines 1-2 get 7 and lines 3-5 get 3.
-								if (lineNumber > list[index].Rec)
+								if (lineNumber > groupTotals[index].Rec)
 								{
 									index++;
 								}
-								totalPrintQty = list[index].TotaltQty;
+								totalPrintQty = groupTotals[index].TotaltQty;
 							}
 							recordHead4.TotalPrintQty = totalPrintQty;
-							recordHead4.SetField(array2);
-							string val3 = LibString.MakeSeparatorText<string>(array2, ',', '"', true, true);
-							MemoryMappedStreamController.WriteLine(ref memoryMappedFile, ref stream, val3);
+							recordHead4.SetField(fields);
+							string line = LibString.MakeSeparatorText<string>(fields, ',', '"', true, true);
+							MemoryMappedStreamController.WriteLine(ref memoryMappedFile, ref stream, line);
 							bool hasValue2 = this.m_oCancelToken.HasValue;
 							if (hasValue2)
 							{
