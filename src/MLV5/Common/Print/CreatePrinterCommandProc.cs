@@ -28,7 +28,6 @@ namespace TELRIVIA.MLV5.Common.Print
 		/// </summary>
 		private EnumResult EditRecord()
 		{
-			EnumResult result;
 			try
 			{
 				int totalQty = 0;
@@ -978,15 +977,12 @@ namespace TELRIVIA.MLV5.Common.Print
 							// Cancellation is checked once per input record, after all of its
 							// batches are written. The partial file still becomes current through
 							// the finally block.
-							bool hasValue = this.m_oCancelToken.HasValue;
-							if (hasValue)
+							if (this.m_oCancelToken.HasValue)
 							{
-								bool isCancellationRequested = this.m_oCancelToken.Value.IsCancellationRequested;
-								if (isCancellationRequested)
+								if (this.m_oCancelToken.Value.IsCancellationRequested)
 								{
 									this.ShowError("Wrn99000001", new object[0]);
-									result = EnumResult.Cancel;
-									return result;
+									return EnumResult.Cancel;
 								}
 							}
 						}
@@ -1080,15 +1076,12 @@ namespace TELRIVIA.MLV5.Common.Print
 							recordHead4.SetField(fields);
 							string line = LibString.MakeSeparatorText<string>(fields, ',', '"', true, true);
 							MemoryMappedStreamController.WriteLine(ref memoryMappedFile, ref stream, line);
-							bool hasValue2 = this.m_oCancelToken.HasValue;
-							if (hasValue2)
+							if (this.m_oCancelToken.HasValue)
 							{
-								bool isCancellationRequested2 = this.m_oCancelToken.Value.IsCancellationRequested;
-								if (isCancellationRequested2)
+								if (this.m_oCancelToken.Value.IsCancellationRequested)
 								{
 									this.ShowError("Wrn99000001", new object[0]);
-									result = EnumResult.Cancel;
-									return result;
+									return EnumResult.Cancel;
 								}
 							}
 						}
@@ -1108,7 +1101,7 @@ namespace TELRIVIA.MLV5.Common.Print
 					// becomes current, and the file from the first pass is disposed.
 					this.m_oCurrentMappedFile = memoryMappedFile;
 				}
-				result = EnumResult.OK;
+				return EnumResult.OK;
 			}
 			catch (Exception ex)
 			{
@@ -1121,7 +1114,6 @@ namespace TELRIVIA.MLV5.Common.Print
 				});
 				return EnumResult.Error;
 			}
-			return result;
 		}
 		/// <summary>
 		/// The component passes empty values for sReserved1, oReserved2, oReserved3, oReserved4 and
