@@ -1,6 +1,0 @@
-namespace TELRIVIA.MLV5.Common.Print.Data
-{
-    internal class __ns
-    {
-    }
-}
