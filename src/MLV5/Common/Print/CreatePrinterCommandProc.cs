@@ -1471,7 +1471,7 @@ namespace TELRIVIA.MLV5.Common.Print
 		/// <summary>
 		/// The values of the variables that are neither Input (CreatePrintFile fills those),
 		/// Sequence (EditRecord counts those) nor calculated by the passes of
-		/// CreatePrinterCommandProc.3.cs, for each record: Fix, Copy, Join, Symbol, DateTime,
+		/// CreatePrinterCommandProc.VariableEdit.cs, for each record: Fix, Copy, Join, Symbol, DateTime,
 		/// System, Condition, Character, AI, in the layout's order, so a variable reads the values
 		/// of those before it.
 		/// </summary>
