@@ -192,11 +192,11 @@ namespace TELRIVIA.MLV5.Common.Print
                     ReplaceBodyParam("[DataMode]", ref sGeneratedCommand, new object[] { oSecurityQRSettings.InputMode }, null);
                     break;
                 case EnumSymbolTypes.MicroQr:
-                    MicroQRSettings SettingsofMicroQRSettings = oTwoDimensionCode.TwoDimensionCodeSettings as MicroQRSettings;
-                    ReplaceBodyParam("[MicroQRErrorCollectionLevel]", ref sGeneratedCommand, new object[] { SettingsofMicroQRSettings.ErrorCorrectionLevel }, null);
-                    ReplaceBodyParam("[CellSize]", ref sGeneratedCommand, new object[] { SettingsofMicroQRSettings.CellSize }, null);
-                    ReplaceBodyParam("[DataMode]", ref sGeneratedCommand, new object[] { SettingsofMicroQRSettings.InputMode }, null);
-                    ReplaceBodyParam("[Version]", ref sGeneratedCommand, new object[] { (int)SettingsofMicroQRSettings.Version }, null);
+                    MicroQRSettings oMicroQRSettings = oTwoDimensionCode.TwoDimensionCodeSettings as MicroQRSettings;
+                    ReplaceBodyParam("[MicroQRErrorCollectionLevel]", ref sGeneratedCommand, new object[] { oMicroQRSettings.ErrorCorrectionLevel }, null);
+                    ReplaceBodyParam("[CellSize]", ref sGeneratedCommand, new object[] { oMicroQRSettings.CellSize }, null);
+                    ReplaceBodyParam("[DataMode]", ref sGeneratedCommand, new object[] { oMicroQRSettings.InputMode }, null);
+                    ReplaceBodyParam("[Version]", ref sGeneratedCommand, new object[] { (int)oMicroQRSettings.Version }, null);
                     break;
                 case EnumSymbolTypes.MaxiCode:
                     MAXICodeSettings oMAXICodeSettings = oTwoDimensionCode.TwoDimensionCodeSettings as MAXICodeSettings;
