@@ -499,7 +499,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 // Fields 0 to 12 of each record are its fixed-length head, which RecordHead reads.
                 // Front object data starts at field 13. Back object data follows right after one
                 // field for each front object.
-                nObjectDataSeek = 13;
+                nObjectDataSeek = RecordHead.FieldCount;
                 oDesignObjects = oLayoutFile.DesignSettings.FrontSettings.DesignObjects;
             }
             else
@@ -508,7 +508,7 @@ namespace TELRIVIA.MLV5.Common.Print
                 // as success.
                 if (oLayoutFile.DesignSettings.BackSettings == null) { return true; }
 
-                nObjectDataSeek = 13 + oLayoutFile.DesignSettings.FrontSettings.DesignObjects.Count;
+                nObjectDataSeek = RecordHead.FieldCount + oLayoutFile.DesignSettings.FrontSettings.DesignObjects.Count;
                 oDesignObjects = oLayoutFile.DesignSettings.BackSettings.DesignObjects;
             }
 
@@ -1135,7 +1135,7 @@ namespace TELRIVIA.MLV5.Common.Print
 
             // As in BuildBodyCommands, the front objects' data start at field 13, one field each.
             TELRIVIA.MLV5.Common.Design.UI.View.Shapes.ArrayOfAreaShape oLabelShapes = new TELRIVIA.MLV5.Common.Design.UI.View.Shapes.ArrayOfAreaShape();
-            int nObjectDataSeek = 13;
+            int nObjectDataSeek = RecordHead.FieldCount;
             foreach (DesignObject oDesignObject in oLayoutFile.DesignSettings.FrontSettings.DesignObjects)
             {
                 string[] values;
