@@ -566,19 +566,17 @@ namespace TELRIVIA.MLV5.Common.Print
             // Graphic command
             int nWidth = 0;
             int nHeight = 0;
-            byte[] oReverseData = null;
-
-            oReverseData = oGraphic.GetGraphicData(false, out nWidth, out nHeight);
+            byte[] oGraphicData = oGraphic.GetGraphicData(false, out nWidth, out nHeight);
 
             // The image must be a whole number of bytes in both directions, with one bit per dot.
             // For example, 16 by 8 dots needs exactly 16 bytes, and its size is passed as 2 by 1
             // blocks of 8.
-            if (nWidth <= 0 || nHeight <= 0 || (nWidth % 8) != 0 || (nHeight % 8) != 0 || oReverseData == null || oReverseData.Length != (nWidth * nHeight / 8))
+            if (nWidth <= 0 || nHeight <= 0 || (nWidth % 8) != 0 || (nHeight % 8) != 0 || oGraphicData == null || oGraphicData.Length != (nWidth * nHeight / 8))
             {
                 throw new CommandBuilder.BodyCommandBuilderException("E_ConvertGraphic");
             }
 
-            byte[] oCommand = ConvertGraphicCommand((nWidth / 8), (nHeight / 8), oReverseData, ref sCommand);
+            byte[] oCommand = ConvertGraphicCommand((nWidth / 8), (nHeight / 8), oGraphicData, ref sCommand);
             this.RegistCommand(oGraphic, oCommand);
 
             // The reverse area uses the object's unshifted position and its design size, not the
