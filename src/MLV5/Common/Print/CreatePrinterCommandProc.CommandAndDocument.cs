@@ -405,10 +405,10 @@ namespace TELRIVIA.MLV5.Common.Print
             }
 
             //帳票書式印刷できるオブジェクトを検索する
-            IEnumerable<DesignObject> oCbmDesigns = m_oLayoutFile.DesignSettings.GetDesignObjects(false).Where(oItem => oItem.CanFormOverLay);
+            IEnumerable<DesignObject> oFormOverlayDesigns = m_oLayoutFile.DesignSettings.GetDesignObjects(false).Where(oItem => oItem.CanFormOverLay);
             // At least one front object must be able to go into the overlay, otherwise there is
             // nothing to save or load.
-            if (oCbmDesigns == null || oCbmDesigns.Count() < 1)
+            if (oFormOverlayDesigns == null || oFormOverlayDesigns.Count() < 1)
             {
                 return false;
             }
