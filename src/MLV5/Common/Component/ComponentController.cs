@@ -2739,10 +2739,8 @@ namespace TELRIVIA.MLV5.Common.Component {
             }
 
             // 不正黒ビットマップのマージを検出するか
-            var bIsDetectBadBitmap = oOutputParam.LayoutFile.InputSettings.PrintOperationSettings.OtherSettings.IsDetectBadBitmap;
-            if (bIsDetectBadBitmap) {
-                var isValidateBitmapBlack = BitmapCheck.IsValidateBitmapBlack();
-                if (isValidateBitmapBlack) {
+            if (oOutputParam.LayoutFile.InputSettings.PrintOperationSettings.OtherSettings.IsDetectBadBitmap) {
+                if (BitmapCheck.IsValidateBitmapBlack()) {
                     return (Int32)EnumMLComponentError.DetectBadBlackBitmap;
                 }
             }
@@ -2919,9 +2917,8 @@ namespace TELRIVIA.MLV5.Common.Component {
                             oOutputParam.GlobalTableFileInfos,
                             oOutputParam.GlobalCheckTableFileInfos
                         );
-                        var asyncResult = AsyncProcess.Run();
 
-                        if ( asyncResult != EnumResult.Success ) {
+                        if ( AsyncProcess.Run() != EnumResult.Success ) {
                             // When Run fails without recording a cause, 202 is returned and the
                             // failure is written to the event log, so the error is still
                             // traceable.
@@ -2957,17 +2954,17 @@ namespace TELRIVIA.MLV5.Common.Component {
                                 this.m_oCommunication.OutputAckCheck = true;
 
                             try {
-                                var MCDelayTime = 0;
+                                var nFrontAckCount = 0;
                                 this.m_oCommunication.StartDoc();
                                 foreach ( var oPrintCommandInfo in AsyncProcess.MLComponentPrintInfo.CommandInfos ) {
                                     // A form overlay clear command is sent before the block that
                                     // asks for it, followed by a 200 ms pause before the next
                                     // block.
                                     if ( oPrintCommandInfo.FormoverlayClear ) {
-                                        var abRet = new Byte[] { 0x02, 0x1B, 0x41, 0x1B, 0x2A, 0x26, 0x1B, 0x5A, 0x03 };
-                                        var nRet3 = this.m_oCommunication.Output( abRet, 1 );
-                                        if ( nRet3 != 0 ) {
-                                            return this.ConvertCommunicationError( nRet3 );
+                                        var abFormoverlayClear = new Byte[] { 0x02, 0x1B, 0x41, 0x1B, 0x2A, 0x26, 0x1B, 0x5A, 0x03 };
+                                        var nRet = this.m_oCommunication.Output( abFormoverlayClear, 1 );
+                                        if ( nRet != 0 ) {
+                                            return this.ConvertCommunicationError( nRet );
                                         }
                                         System.Threading.Thread.Sleep( 200 );
                                     }
@@ -2978,16 +2975,16 @@ namespace TELRIVIA.MLV5.Common.Component {
                                     // together after the back is sent.
                                     if ( oPrintCommandInfo.IsBothSide ) { // 両面プリンター専用
                                         if ( !oPrintCommandInfo.IsBackCommand ) {
-                                            MCDelayTime = oPrintCommandInfo.HeaderAckCount + oPrintCommandInfo.FooterAckCount;
+                                            nFrontAckCount = oPrintCommandInfo.HeaderAckCount + oPrintCommandInfo.FooterAckCount;
                                             var nRet = this.m_oCommunication.Output( oPrintCommandInfo.GetBytes(), 0 );
                                             if ( nRet == 0 ) continue;
                                             return this.ConvertCommunicationError( nRet );
                                         } else {
-                                            var nRet2 = this.m_oCommunication.Output( oPrintCommandInfo.GetBytes(), oPrintCommandInfo.HeaderAckCount + oPrintCommandInfo.FooterAckCount + MCDelayTime );
-                                            if ( nRet2 != 0 ) {
-                                                return this.ConvertCommunicationError( nRet2 );
+                                            var nRet = this.m_oCommunication.Output( oPrintCommandInfo.GetBytes(), oPrintCommandInfo.HeaderAckCount + oPrintCommandInfo.FooterAckCount + nFrontAckCount );
+                                            if ( nRet != 0 ) {
+                                                return this.ConvertCommunicationError( nRet );
                                             }
-                                            MCDelayTime = 0;
+                                            nFrontAckCount = 0;
                                         }
                                     } else {
                                         var nRet = this.m_oCommunication.Output( oPrintCommandInfo.GetBytes(), oPrintCommandInfo.HeaderAckCount + oPrintCommandInfo.FooterAckCount );
