@@ -3165,18 +3165,18 @@ namespace TELRIVIA.MLV5.Common.Component {
                         var nTimeOut = this.m_nTimeout * 1000;
 
                         while ( true ) {
-                            Byte[] abInput2;
+                            Byte[] abInputBuff;
                             // USB reads pass 0 (take whatever is buffered) while the other ports
                             // read one byte at a time, so the end-character scan sees each byte as
                             // it arrives.
                             if ( this.m_oCommunication is CommunicationUsb )
-                                abInput2 = this.m_oCommunication.GetInputData( 0 );
+                                abInputBuff = this.m_oCommunication.GetInputData( 0 );
                             else
-                                abInput2 = this.m_oCommunication.GetInputData( 1 );
-                            if ( abInput2 != null && abInput2.Length > 0 ) {
+                                abInputBuff = this.m_oCommunication.GetInputData( 1 );
+                            if ( abInputBuff != null && abInputBuff.Length > 0 ) {
                                 var nLen = abInput.Length;
-                                Array.Resize<Byte>( ref abInput, abInput.Length + abInput2.Length );
-                                abInput2.CopyTo( abInput, nLen );
+                                Array.Resize<Byte>( ref abInput, abInput.Length + abInputBuff.Length );
+                                abInputBuff.CopyTo( abInput, nLen );
                                 // Reading stops once at least Length bytes have arrived; the
                                 // buffer may hold more than Length bytes if one read returned
                                 // extra.
@@ -3186,7 +3186,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                                 // The match is on any single byte of EndChar, not on the whole
                                 // sequence, and only the newest chunk is scanned.
                                 if ( byEndChar != null ) {
-                                    foreach ( var c in abInput2 ) {
+                                    foreach ( var c in abInputBuff ) {
                                         if ( ( byEndChar.Contains( c ) ) ) {
                                             bFind = true;
                                             break;
