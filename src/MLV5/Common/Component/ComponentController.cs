@@ -2391,8 +2391,7 @@ namespace TELRIVIA.MLV5.Common.Component {
         /// serial][,serial], BT:address. Returns false without changing the port type when the text
         /// is invalid.
         /// </summary>
-        private Boolean AnalyzeSetting(String m_sSetting) {
-            var sSetting = m_sSetting;
+        private Boolean AnalyzeSetting(String sSetting) {
             if ( String.IsNullOrEmpty( sSetting ) )
                 return false;
 
@@ -2501,17 +2500,17 @@ namespace TELRIVIA.MLV5.Common.Component {
                 var sIP = String.Format( "{0}.{1}.{2}.{3}", nIPAddress[0], nIPAddress[1], nIPAddress[2], nIPAddress[3] );
                 // -1 marks a port that was not given; OpenPort picks the constructor from these
                 // markers.
-                var nPort2 = -1;
-                if ( sLANSettings.Length >= 2 && !int.TryParse( sLANSettings[1], out nPort2 ) )
+                var nLanPort1 = -1;
+                if ( sLANSettings.Length >= 2 && !int.TryParse( sLANSettings[1], out nLanPort1 ) )
                     return false;
-                var nPort3 = -1;
-                if ( sLANSettings.Length >= 3 && !int.TryParse( sLANSettings[2], out nPort3 ) )
+                var nLanPort2 = -1;
+                if ( sLANSettings.Length >= 3 && !int.TryParse( sLANSettings[2], out nLanPort2 ) )
                     return false;
 
                 this.m_sPortType = "LAN";
                 this.m_sIpAddress = sIP;
-                this.m_nLanPort1 = nPort2;
-                this.m_nLanPort2 = nPort3;
+                this.m_nLanPort1 = nLanPort1;
+                this.m_nLanPort2 = nLanPort2;
             } else if ( sSetting.Length >= 4 && sSetting.Substring( 0, 4 ) == "DRVX" ) // DRVX
               {
                 sSetting = sSetting.Substring( 4 );
