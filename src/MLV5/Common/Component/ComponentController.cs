@@ -2099,7 +2099,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                         oList.Add( this.GetInputFieldInfo( oInput ) );
 
                     InputCount = oList.Count;
-                    InputStatus = (Object)oList.ToArray();
+                    InputStatus = oList.ToArray();
                 } finally {
                     if ( bChanged ) {
                         this.m_oCultureController.RestoreCurrentThreadCulture();
@@ -2647,7 +2647,7 @@ namespace TELRIVIA.MLV5.Common.Component {
             }
         }
         private OutputParam CreateOutputParam() {
-            var eOutputParam = new OutputParam {
+            return new OutputParam {
                 StatusID = this.m_nStatusID,
                 JobName = this.ConvertNullString( this.m_sJobName ),
                 LayoutPath = GetLayoutFullPath( this.m_sLayoutFile ),
@@ -2675,8 +2675,6 @@ namespace TELRIVIA.MLV5.Common.Component {
                 GlobalTableFileInfos = this.m_oGlobalTableFileInfos,
                 GlobalCheckTableFileInfos = this.m_oGlobalCheckTableFileInfos
             };
-
-            return eOutputParam;
         }
 
         /// <summary>
@@ -3384,19 +3382,13 @@ namespace TELRIVIA.MLV5.Common.Component {
             if ( oInput.IsRow ) {
                 sX = "0";
                 sY = "0";
-                var nW = oInput.InputWidth;
-                sW = nW.ToString();
-                var nH = oInput.InputHeight;
-                sH = nH.ToString();
+                sW = oInput.InputWidth.ToString();
+                sH = oInput.InputHeight.ToString();
             } else {
-                var nX = oInput.X;
-                sX = nX.ToString();
-                var nY = oInput.Y;
-                sY = nY.ToString();
-                var nW = oInput.Width;
-                sW = nW.ToString();
-                var nH = oInput.Height;
-                sH = nH.ToString();
+                sX = oInput.X.ToString();
+                sY = oInput.Y.ToString();
+                sW = oInput.Width.ToString();
+                sH = oInput.Height.ToString();
             }
 
             // The field rectangle is given as Y, X, H and W; row inputs always report position 0,0
@@ -3842,7 +3834,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                     // Results are sent through ReportProgress, so the events are raised on the
                     // thread that started the worker, with the event number standing in for the
                     // percentage.
-                    oWorker.ReportProgress( (Int32)ComponentController.Const.Event.CancelStatus, nRes );
+                    oWorker.ReportProgress( ComponentController.Const.Event.CancelStatus, nRes );
                 }
 
                 OutParam oOutParam = null;
@@ -3874,7 +3866,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                             JobName = oOutParam.OutputParam.JobName,
                             Result = nRes
                         };
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.OutputStatus, oStatusParam );
+                        oWorker.ReportProgress( ComponentController.Const.Event.OutputStatus, oStatusParam );
                     } else if ( oOutParam.MethodType == MethodTypes.OutputHeader ) {
                         var nRes = this.OutputPrc( OutputTypes.Header, oOutParam.OutputParam );
                         if ( this.m_bIsLog ) {
@@ -3893,7 +3885,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                             JobName = oOutParam.OutputParam.JobName,
                             Result = nRes
                         };
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.OutputStatus, oStatusParam );
+                        oWorker.ReportProgress( ComponentController.Const.Event.OutputStatus, oStatusParam );
                     } else if ( oOutParam.MethodType == MethodTypes.OutputTail ) {
                         var nRes = this.OutputPrc( OutputTypes.Tail, oOutParam.OutputParam );
                         if ( this.m_bIsLog ) {
@@ -3912,14 +3904,14 @@ namespace TELRIVIA.MLV5.Common.Component {
                             JobName = oOutParam.OutputParam.JobName,
                             Result = nRes
                         };
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.OutputStatus, oStatusParam );
+                        oWorker.ReportProgress( ComponentController.Const.Event.OutputStatus, oStatusParam );
                     } else if ( oOutParam.MethodType == MethodTypes.ExOutput ) {
                         var nRes = this.ExOutputPrc( oOutParam.StringCommand );
                         if ( this.m_bIsLog ) {
                             var sLogItems = new[] { this.GetNowtimeString(), "ExOutput", nRes.ToString() };
                             this.WriteLogfile( this.m_sLogFile, sLogItems );
                         }
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.ExOutputStatus, nRes );
+                        oWorker.ReportProgress( ComponentController.Const.Event.ExOutputStatus, nRes );
                     } else if ( oOutParam.MethodType == MethodTypes.ExOutputB ) {
                         var nRes = this.ExOutputPrc( oOutParam.ByteCommand );
                         if ( nRes == (Int32)EnumMLComponentError.InvalidInputData )
@@ -3928,7 +3920,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                             var sLogItems = new[] { this.GetNowtimeString(), "ExOutputB", nRes.ToString() };
                             this.WriteLogfile( this.m_sLogFile, sLogItems );
                         }
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.ExOutputStatus, nRes );
+                        oWorker.ReportProgress( ComponentController.Const.Event.ExOutputStatus, nRes );
                     } else if ( oOutParam.MethodType == MethodTypes.SendStringData ) {
                         Byte[] abRecv;
                         var nRes = this.SendDataPrc( oOutParam.StringCommand, oOutParam.Length, oOutParam.EndChar, out abRecv );
@@ -3941,7 +3933,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                             InputDataType = oOutParam.InputDataType,
                             InputData = abRecv
                         };
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.SendDataStatus, sendStatusParam );
+                        oWorker.ReportProgress( ComponentController.Const.Event.SendDataStatus, sendStatusParam );
                     } else if ( oOutParam.MethodType == MethodTypes.SendRawData ) {
                         Byte[] abRecv;
                         var nRes = this.SendDataPrc( oOutParam.ByteCommand, oOutParam.Length, oOutParam.EndChar, out abRecv );
@@ -3956,7 +3948,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                             InputDataType = oOutParam.InputDataType,
                             InputData = abRecv
                         };
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.SendDataStatus, sendStatusParam );
+                        oWorker.ReportProgress( ComponentController.Const.Event.SendDataStatus, sendStatusParam );
                     } else if ( oOutParam.MethodType == MethodTypes.GetStatus ) {
                         String sStatus;
                         var nRes = this.GetStatusPrc( out sStatus );
@@ -3968,14 +3960,14 @@ namespace TELRIVIA.MLV5.Common.Component {
                             Status = sStatus,
                             Result = nRes
                         };
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.RecvStatus, recvStatusParam );
+                        oWorker.ReportProgress( ComponentController.Const.Event.RecvStatus, recvStatusParam );
                     } else if ( oOutParam.MethodType == MethodTypes.Cut ) {
                         var nRes = this.CutPrc( oOutParam.OutputParam );
                         if ( this.m_bIsLog ) {
                             var sLogItems = new[] { this.GetNowtimeString(), "Cut", nRes.ToString() };
                             this.WriteLogfile( this.m_sLogFile, sLogItems );
                         }
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.CutStatus, nRes );
+                        oWorker.ReportProgress( ComponentController.Const.Event.CutStatus, nRes );
                     }
                 }
 
