@@ -3585,9 +3585,9 @@ namespace TELRIVIA.MLV5.Common.Component {
         /// </summary>
         public Int32 ConvertCommunicationError(Int32 nCommunicationError) {
             switch ( nCommunicationError ) {
-                case -99:
+                case CommunicationException.COMMUNICATION_RESULT_NONE:
                     return (Int32)EnumMLComponentError.NotSupport;
-                case -1:
+                case CommunicationException.COMMUNICATION_RESULT_HANDLELESS:
                     return (Int32)EnumMLComponentError.FailOpenCommunicationPort;
                 case -2:
                     return 7;
@@ -3595,10 +3595,10 @@ namespace TELRIVIA.MLV5.Common.Component {
                     return (Int32)EnumMLComponentError.TimeoutOutputCommand;
                 case -3:
                     return (Int32)EnumMLComponentError.FailInputComunication;
-                case -4:
-                case -18:
+                case CommunicationException.COMMUNICATION_RESULT_TIMEOUT:
+                case CommunicationException.COMMUNICATION_RESULT_STATUSNONE:
                     return (Int32)EnumMLComponentError.TimeoutInputComunication;
-                case -5:
+                case CommunicationException.COMMUNICATION_RESULT_NOTREADY:
                     return 11;
                 case -21:
                     return (Int32)EnumMLComponentError.ThereIsNoEnumPort;
