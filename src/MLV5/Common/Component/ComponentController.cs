@@ -2694,7 +2694,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                 return oArray.ToArray();
             }
         }
-        private class PrintThreadArgArgument {
+        private class PrintThreadArgument {
             public ComponentControllerBase.OutputTypes OutputType { get; set; }
             public OutputParam OutputParam { get; set; }
             public Int32 Result { get; set; }
@@ -2708,10 +2708,10 @@ namespace TELRIVIA.MLV5.Common.Component {
             // A new thread does not inherit the ML culture set on the caller, so it is set here
             // before any formatting or parsing.
             Thread.CurrentThread.CurrentCulture = LibCulture.GetMLDefaultCulture( );
-            if ( !( parameter is PrintThreadArgArgument ) ) {
+            if ( !( parameter is PrintThreadArgument ) ) {
                 throw new ArgumentException( );
             }
-            var args = parameter as PrintThreadArgArgument;
+            var args = parameter as PrintThreadArgument;
             var eOutputType = args.OutputType;
             var oOutputParam = args.OutputParam;
 
@@ -3048,7 +3048,7 @@ namespace TELRIVIA.MLV5.Common.Component {
 
         private Int32 OutputPrc(OutputTypes eOutputType, OutputParam oOutputParam) {
             try {
-                var paramArg = new PrintThreadArgArgument
+                var paramArg = new PrintThreadArgument
                 {
                     OutputType = eOutputType,
                     OutputParam = oOutputParam
