@@ -1990,19 +1990,19 @@ namespace TELRIVIA.MLV5.Common.Component {
                     }
 
                     // 先頭レイアウトファイル2014-01-15
-                    String bufSyukkhaku;
+                    String sHeadLayout;
                     try {
-                        bufSyukkhaku = oMLFile.InputSettings.PrintOperationSettings.HeaderTailSettings.HeaderFileName;
+                        sHeadLayout = oMLFile.InputSettings.PrintOperationSettings.HeaderTailSettings.HeaderFileName;
 
-                        if (!String.IsNullOrEmpty( bufSyukkhaku ) ) {
-                            if (!System.IO.Path.IsPathRooted( bufSyukkhaku ) ) {
-                                bufSyukkhaku = LibString.GetRootedPathFromBasePath(
+                        if (!String.IsNullOrEmpty( sHeadLayout ) ) {
+                            if (!System.IO.Path.IsPathRooted( sHeadLayout ) ) {
+                                sHeadLayout = LibString.GetRootedPathFromBasePath(
                                     GetLayoutFullPath( this.m_sLayoutFile ),
-                                    bufSyukkhaku );
+                                    sHeadLayout );
                             }
                         }
 
-                        HeadLayout = bufSyukkhaku;
+                        HeadLayout = sHeadLayout;
                         return (Int32)EnumMLComponentError.Success;
                     } catch ( Exception ex ) {
                         HeadLayout = String.Empty;
@@ -2039,19 +2039,19 @@ namespace TELRIVIA.MLV5.Common.Component {
                     }
 
                     // 後尾レイアウトファイル 2014-01-15
-                    String bufSyukkhaku;
+                    String sTailLayout;
                     try {
-                        bufSyukkhaku = oMLFile.InputSettings.PrintOperationSettings.HeaderTailSettings.TailFileName;
+                        sTailLayout = oMLFile.InputSettings.PrintOperationSettings.HeaderTailSettings.TailFileName;
 
-                        if (!String.IsNullOrEmpty( bufSyukkhaku ) ) {
-                            if (!System.IO.Path.IsPathRooted( bufSyukkhaku ) ) {
-                                bufSyukkhaku = LibString.GetRootedPathFromBasePath(
+                        if (!String.IsNullOrEmpty( sTailLayout ) ) {
+                            if (!System.IO.Path.IsPathRooted( sTailLayout ) ) {
+                                sTailLayout = LibString.GetRootedPathFromBasePath(
                                     GetLayoutFullPath( this.m_sLayoutFile ),
-                                    bufSyukkhaku );
+                                    sTailLayout );
                             }
                         }
 
-                        TailLayout = bufSyukkhaku;
+                        TailLayout = sTailLayout;
                         return (Int32)EnumMLComponentError.Success;
                     } catch ( Exception ex ) {
                         TailLayout = String.Empty;
