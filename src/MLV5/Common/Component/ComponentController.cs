@@ -2362,21 +2362,21 @@ namespace TELRIVIA.MLV5.Common.Component {
         private void LoadCommonSettings() {
             lock ( m_oSyncCommonSettings ) {
                 if ( ComponentController.CommonSettings == null ) {
-                    var asSettingResource = String.Empty;
-                    var asLanguageResource = String.Empty;
+                    var sSettingResource = String.Empty;
+                    var sLanguageResource = String.Empty;
 
                     switch ( ComponentType ) {
                         case EnumComponentType.MLWatch:
                             throw new InvalidOperationException( );
                         case EnumComponentType.MLComponent:
-                            asSettingResource = "TELRIVIA.MLComponent.Common.CommonSettings.CommonSettings.bin";
-                            asLanguageResource = "TELRIVIA.MLComponent.Common.CommonSettings.ja.CommonSettingsLanguage.xml";
-                            ComponentController.CommonSettings = this.LoadCommonSettings( asSettingResource, asLanguageResource );
+                            sSettingResource = "TELRIVIA.MLComponent.Common.CommonSettings.CommonSettings.bin";
+                            sLanguageResource = "TELRIVIA.MLComponent.Common.CommonSettings.ja.CommonSettingsLanguage.xml";
+                            ComponentController.CommonSettings = this.LoadCommonSettings( sSettingResource, sLanguageResource );
                             break;
                         case EnumComponentType.MLWebComponent:
-                            asSettingResource = "TELRIVIA.MLWebComponent.Common.CommonSettings.CommonSettings.bin";
-                            asLanguageResource = "TELRIVIA.MLWebComponent.Common.CommonSettings.ja.CommonSettingsLanguage.xml";
-                            ComponentController.CommonSettings = this.LoadCommonSettings( asSettingResource, asLanguageResource );
+                            sSettingResource = "TELRIVIA.MLWebComponent.Common.CommonSettings.CommonSettings.bin";
+                            sLanguageResource = "TELRIVIA.MLWebComponent.Common.CommonSettings.ja.CommonSettingsLanguage.xml";
+                            ComponentController.CommonSettings = this.LoadCommonSettings( sSettingResource, sLanguageResource );
                             break;
                         default:
                             throw new NotImplementedException( );
