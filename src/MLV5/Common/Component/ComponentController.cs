@@ -1990,19 +1990,19 @@ namespace TELRIVIA.MLV5.Common.Component {
                     }
 
                     // 先頭レイアウトファイル2014-01-15
-                    String bufSyukkhaku;
+                    String sHeadLayout;
                     try {
-                        bufSyukkhaku = oMLFile.InputSettings.PrintOperationSettings.HeaderTailSettings.HeaderFileName;
+                        sHeadLayout = oMLFile.InputSettings.PrintOperationSettings.HeaderTailSettings.HeaderFileName;
 
-                        if (!String.IsNullOrEmpty( bufSyukkhaku ) ) {
-                            if (!System.IO.Path.IsPathRooted( bufSyukkhaku ) ) {
-                                bufSyukkhaku = LibString.GetRootedPathFromBasePath(
+                        if (!String.IsNullOrEmpty( sHeadLayout ) ) {
+                            if (!System.IO.Path.IsPathRooted( sHeadLayout ) ) {
+                                sHeadLayout = LibString.GetRootedPathFromBasePath(
                                     GetLayoutFullPath( this.m_sLayoutFile ),
-                                    bufSyukkhaku );
+                                    sHeadLayout );
                             }
                         }
 
-                        HeadLayout = bufSyukkhaku;
+                        HeadLayout = sHeadLayout;
                         return (Int32)EnumMLComponentError.Success;
                     } catch ( Exception ex ) {
                         HeadLayout = String.Empty;
@@ -2039,19 +2039,19 @@ namespace TELRIVIA.MLV5.Common.Component {
                     }
 
                     // 後尾レイアウトファイル 2014-01-15
-                    String bufSyukkhaku;
+                    String sTailLayout;
                     try {
-                        bufSyukkhaku = oMLFile.InputSettings.PrintOperationSettings.HeaderTailSettings.TailFileName;
+                        sTailLayout = oMLFile.InputSettings.PrintOperationSettings.HeaderTailSettings.TailFileName;
 
-                        if (!String.IsNullOrEmpty( bufSyukkhaku ) ) {
-                            if (!System.IO.Path.IsPathRooted( bufSyukkhaku ) ) {
-                                bufSyukkhaku = LibString.GetRootedPathFromBasePath(
+                        if (!String.IsNullOrEmpty( sTailLayout ) ) {
+                            if (!System.IO.Path.IsPathRooted( sTailLayout ) ) {
+                                sTailLayout = LibString.GetRootedPathFromBasePath(
                                     GetLayoutFullPath( this.m_sLayoutFile ),
-                                    bufSyukkhaku );
+                                    sTailLayout );
                             }
                         }
 
-                        TailLayout = bufSyukkhaku;
+                        TailLayout = sTailLayout;
                         return (Int32)EnumMLComponentError.Success;
                     } catch ( Exception ex ) {
                         TailLayout = String.Empty;
@@ -2099,7 +2099,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                         oList.Add( this.GetInputFieldInfo( oInput ) );
 
                     InputCount = oList.Count;
-                    InputStatus = (Object)oList.ToArray();
+                    InputStatus = oList.ToArray();
                 } finally {
                     if ( bChanged ) {
                         this.m_oCultureController.RestoreCurrentThreadCulture();
@@ -2362,21 +2362,21 @@ namespace TELRIVIA.MLV5.Common.Component {
         private void LoadCommonSettings() {
             lock ( m_oSyncCommonSettings ) {
                 if ( ComponentController.CommonSettings == null ) {
-                    var asSettingResource = String.Empty;
-                    var asLanguageResource = String.Empty;
+                    var sSettingResource = String.Empty;
+                    var sLanguageResource = String.Empty;
 
                     switch ( ComponentType ) {
                         case EnumComponentType.MLWatch:
                             throw new InvalidOperationException( );
                         case EnumComponentType.MLComponent:
-                            asSettingResource = "TELRIVIA.MLComponent.Common.CommonSettings.CommonSettings.bin";
-                            asLanguageResource = "TELRIVIA.MLComponent.Common.CommonSettings.ja.CommonSettingsLanguage.xml";
-                            ComponentController.CommonSettings = this.LoadCommonSettings( asSettingResource, asLanguageResource );
+                            sSettingResource = "TELRIVIA.MLComponent.Common.CommonSettings.CommonSettings.bin";
+                            sLanguageResource = "TELRIVIA.MLComponent.Common.CommonSettings.ja.CommonSettingsLanguage.xml";
+                            ComponentController.CommonSettings = this.LoadCommonSettings( sSettingResource, sLanguageResource );
                             break;
                         case EnumComponentType.MLWebComponent:
-                            asSettingResource = "TELRIVIA.MLWebComponent.Common.CommonSettings.CommonSettings.bin";
-                            asLanguageResource = "TELRIVIA.MLWebComponent.Common.CommonSettings.ja.CommonSettingsLanguage.xml";
-                            ComponentController.CommonSettings = this.LoadCommonSettings( asSettingResource, asLanguageResource );
+                            sSettingResource = "TELRIVIA.MLWebComponent.Common.CommonSettings.CommonSettings.bin";
+                            sLanguageResource = "TELRIVIA.MLWebComponent.Common.CommonSettings.ja.CommonSettingsLanguage.xml";
+                            ComponentController.CommonSettings = this.LoadCommonSettings( sSettingResource, sLanguageResource );
                             break;
                         default:
                             throw new NotImplementedException( );
@@ -2391,8 +2391,7 @@ namespace TELRIVIA.MLV5.Common.Component {
         /// serial][,serial], BT:address. Returns false without changing the port type when the text
         /// is invalid.
         /// </summary>
-        private Boolean AnalyzeSetting(String m_sSetting) {
-            var sSetting = m_sSetting;
+        private Boolean AnalyzeSetting(String sSetting) {
             if ( String.IsNullOrEmpty( sSetting ) )
                 return false;
 
@@ -2501,17 +2500,17 @@ namespace TELRIVIA.MLV5.Common.Component {
                 var sIP = String.Format( "{0}.{1}.{2}.{3}", nIPAddress[0], nIPAddress[1], nIPAddress[2], nIPAddress[3] );
                 // -1 marks a port that was not given; OpenPort picks the constructor from these
                 // markers.
-                var nPort2 = -1;
-                if ( sLANSettings.Length >= 2 && !int.TryParse( sLANSettings[1], out nPort2 ) )
+                var nLanPort1 = -1;
+                if ( sLANSettings.Length >= 2 && !int.TryParse( sLANSettings[1], out nLanPort1 ) )
                     return false;
-                var nPort3 = -1;
-                if ( sLANSettings.Length >= 3 && !int.TryParse( sLANSettings[2], out nPort3 ) )
+                var nLanPort2 = -1;
+                if ( sLANSettings.Length >= 3 && !int.TryParse( sLANSettings[2], out nLanPort2 ) )
                     return false;
 
                 this.m_sPortType = "LAN";
                 this.m_sIpAddress = sIP;
-                this.m_nLanPort1 = nPort2;
-                this.m_nLanPort2 = nPort3;
+                this.m_nLanPort1 = nLanPort1;
+                this.m_nLanPort2 = nLanPort2;
             } else if ( sSetting.Length >= 4 && sSetting.Substring( 0, 4 ) == "DRVX" ) // DRVX
               {
                 sSetting = sSetting.Substring( 4 );
@@ -2648,7 +2647,7 @@ namespace TELRIVIA.MLV5.Common.Component {
             }
         }
         private OutputParam CreateOutputParam() {
-            var eOutputParam = new OutputParam {
+            return new OutputParam {
                 StatusID = this.m_nStatusID,
                 JobName = this.ConvertNullString( this.m_sJobName ),
                 LayoutPath = GetLayoutFullPath( this.m_sLayoutFile ),
@@ -2676,8 +2675,6 @@ namespace TELRIVIA.MLV5.Common.Component {
                 GlobalTableFileInfos = this.m_oGlobalTableFileInfos,
                 GlobalCheckTableFileInfos = this.m_oGlobalCheckTableFileInfos
             };
-
-            return eOutputParam;
         }
 
         /// <summary>
@@ -2697,7 +2694,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                 return oArray.ToArray();
             }
         }
-        private class PrintThreadArgArgument {
+        private class PrintThreadArgument {
             public ComponentControllerBase.OutputTypes OutputType { get; set; }
             public OutputParam OutputParam { get; set; }
             public Int32 Result { get; set; }
@@ -2711,10 +2708,10 @@ namespace TELRIVIA.MLV5.Common.Component {
             // A new thread does not inherit the ML culture set on the caller, so it is set here
             // before any formatting or parsing.
             Thread.CurrentThread.CurrentCulture = LibCulture.GetMLDefaultCulture( );
-            if ( !( parameter is PrintThreadArgArgument ) ) {
+            if ( !( parameter is PrintThreadArgument ) ) {
                 throw new ArgumentException( );
             }
-            var args = parameter as PrintThreadArgArgument;
+            var args = parameter as PrintThreadArgument;
             var eOutputType = args.OutputType;
             var oOutputParam = args.OutputParam;
 
@@ -2739,10 +2736,8 @@ namespace TELRIVIA.MLV5.Common.Component {
             }
 
             // 不正黒ビットマップのマージを検出するか
-            var bIsDetectBadBitmap = oOutputParam.LayoutFile.InputSettings.PrintOperationSettings.OtherSettings.IsDetectBadBitmap;
-            if (bIsDetectBadBitmap) {
-                var isValidateBitmapBlack = BitmapCheck.IsValidateBitmapBlack();
-                if (isValidateBitmapBlack) {
+            if (oOutputParam.LayoutFile.InputSettings.PrintOperationSettings.OtherSettings.IsDetectBadBitmap) {
+                if (BitmapCheck.IsValidateBitmapBlack()) {
                     return (Int32)EnumMLComponentError.DetectBadBlackBitmap;
                 }
             }
@@ -2919,9 +2914,8 @@ namespace TELRIVIA.MLV5.Common.Component {
                             oOutputParam.GlobalTableFileInfos,
                             oOutputParam.GlobalCheckTableFileInfos
                         );
-                        var asyncResult = AsyncProcess.Run();
 
-                        if ( asyncResult != EnumResult.Success ) {
+                        if ( AsyncProcess.Run() != EnumResult.Success ) {
                             // When Run fails without recording a cause, 202 is returned and the
                             // failure is written to the event log, so the error is still
                             // traceable.
@@ -2957,17 +2951,17 @@ namespace TELRIVIA.MLV5.Common.Component {
                                 this.m_oCommunication.OutputAckCheck = true;
 
                             try {
-                                var MCDelayTime = 0;
+                                var nFrontAckCount = 0;
                                 this.m_oCommunication.StartDoc();
                                 foreach ( var oPrintCommandInfo in AsyncProcess.MLComponentPrintInfo.CommandInfos ) {
                                     // A form overlay clear command is sent before the block that
                                     // asks for it, followed by a 200 ms pause before the next
                                     // block.
                                     if ( oPrintCommandInfo.FormoverlayClear ) {
-                                        var abRet = new Byte[] { 0x02, 0x1B, 0x41, 0x1B, 0x2A, 0x26, 0x1B, 0x5A, 0x03 };
-                                        var nRet3 = this.m_oCommunication.Output( abRet, 1 );
-                                        if ( nRet3 != 0 ) {
-                                            return this.ConvertCommunicationError( nRet3 );
+                                        var abFormoverlayClear = new Byte[] { 0x02, 0x1B, 0x41, 0x1B, 0x2A, 0x26, 0x1B, 0x5A, 0x03 };
+                                        var nRet = this.m_oCommunication.Output( abFormoverlayClear, 1 );
+                                        if ( nRet != 0 ) {
+                                            return this.ConvertCommunicationError( nRet );
                                         }
                                         System.Threading.Thread.Sleep( 200 );
                                     }
@@ -2978,16 +2972,16 @@ namespace TELRIVIA.MLV5.Common.Component {
                                     // together after the back is sent.
                                     if ( oPrintCommandInfo.IsBothSide ) { // 両面プリンター専用
                                         if ( !oPrintCommandInfo.IsBackCommand ) {
-                                            MCDelayTime = oPrintCommandInfo.HeaderAckCount + oPrintCommandInfo.FooterAckCount;
+                                            nFrontAckCount = oPrintCommandInfo.HeaderAckCount + oPrintCommandInfo.FooterAckCount;
                                             var nRet = this.m_oCommunication.Output( oPrintCommandInfo.GetBytes(), 0 );
                                             if ( nRet == 0 ) continue;
                                             return this.ConvertCommunicationError( nRet );
                                         } else {
-                                            var nRet2 = this.m_oCommunication.Output( oPrintCommandInfo.GetBytes(), oPrintCommandInfo.HeaderAckCount + oPrintCommandInfo.FooterAckCount + MCDelayTime );
-                                            if ( nRet2 != 0 ) {
-                                                return this.ConvertCommunicationError( nRet2 );
+                                            var nRet = this.m_oCommunication.Output( oPrintCommandInfo.GetBytes(), oPrintCommandInfo.HeaderAckCount + oPrintCommandInfo.FooterAckCount + nFrontAckCount );
+                                            if ( nRet != 0 ) {
+                                                return this.ConvertCommunicationError( nRet );
                                             }
-                                            MCDelayTime = 0;
+                                            nFrontAckCount = 0;
                                         }
                                     } else {
                                         var nRet = this.m_oCommunication.Output( oPrintCommandInfo.GetBytes(), oPrintCommandInfo.HeaderAckCount + oPrintCommandInfo.FooterAckCount );
@@ -3054,7 +3048,7 @@ namespace TELRIVIA.MLV5.Common.Component {
 
         private Int32 OutputPrc(OutputTypes eOutputType, OutputParam oOutputParam) {
             try {
-                var paramArg = new PrintThreadArgArgument
+                var paramArg = new PrintThreadArgument
                 {
                     OutputType = eOutputType,
                     OutputParam = oOutputParam
@@ -3168,18 +3162,18 @@ namespace TELRIVIA.MLV5.Common.Component {
                         var nTimeOut = this.m_nTimeout * 1000;
 
                         while ( true ) {
-                            Byte[] abInput2;
+                            Byte[] abInputBuff;
                             // USB reads pass 0 (take whatever is buffered) while the other ports
                             // read one byte at a time, so the end-character scan sees each byte as
                             // it arrives.
                             if ( this.m_oCommunication is CommunicationUsb )
-                                abInput2 = this.m_oCommunication.GetInputData( 0 );
+                                abInputBuff = this.m_oCommunication.GetInputData( 0 );
                             else
-                                abInput2 = this.m_oCommunication.GetInputData( 1 );
-                            if ( abInput2 != null && abInput2.Length > 0 ) {
+                                abInputBuff = this.m_oCommunication.GetInputData( 1 );
+                            if ( abInputBuff != null && abInputBuff.Length > 0 ) {
                                 var nLen = abInput.Length;
-                                Array.Resize<Byte>( ref abInput, abInput.Length + abInput2.Length );
-                                abInput2.CopyTo( abInput, nLen );
+                                Array.Resize<Byte>( ref abInput, abInput.Length + abInputBuff.Length );
+                                abInputBuff.CopyTo( abInput, nLen );
                                 // Reading stops once at least Length bytes have arrived; the
                                 // buffer may hold more than Length bytes if one read returned
                                 // extra.
@@ -3189,7 +3183,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                                 // The match is on any single byte of EndChar, not on the whole
                                 // sequence, and only the newest chunk is scanned.
                                 if ( byEndChar != null ) {
-                                    foreach ( var c in abInput2 ) {
+                                    foreach ( var c in abInputBuff ) {
                                         if ( ( byEndChar.Contains( c ) ) ) {
                                             bFind = true;
                                             break;
@@ -3388,19 +3382,13 @@ namespace TELRIVIA.MLV5.Common.Component {
             if ( oInput.IsRow ) {
                 sX = "0";
                 sY = "0";
-                var nW = oInput.InputWidth;
-                sW = nW.ToString();
-                var nH = oInput.InputHeight;
-                sH = nH.ToString();
+                sW = oInput.InputWidth.ToString();
+                sH = oInput.InputHeight.ToString();
             } else {
-                var nX = oInput.X;
-                sX = nX.ToString();
-                var nY = oInput.Y;
-                sY = nY.ToString();
-                var nW = oInput.Width;
-                sW = nW.ToString();
-                var nH = oInput.Height;
-                sH = nH.ToString();
+                sX = oInput.X.ToString();
+                sY = oInput.Y.ToString();
+                sW = oInput.Width.ToString();
+                sH = oInput.Height.ToString();
             }
 
             // The field rectangle is given as Y, X, H and W; row inputs always report position 0,0
@@ -3597,9 +3585,9 @@ namespace TELRIVIA.MLV5.Common.Component {
         /// </summary>
         public Int32 ConvertCommunicationError(Int32 nCommunicationError) {
             switch ( nCommunicationError ) {
-                case -99:
+                case CommunicationException.COMMUNICATION_RESULT_NONE:
                     return (Int32)EnumMLComponentError.NotSupport;
-                case -1:
+                case CommunicationException.COMMUNICATION_RESULT_HANDLELESS:
                     return (Int32)EnumMLComponentError.FailOpenCommunicationPort;
                 case -2:
                     return 7;
@@ -3607,10 +3595,10 @@ namespace TELRIVIA.MLV5.Common.Component {
                     return (Int32)EnumMLComponentError.TimeoutOutputCommand;
                 case -3:
                     return (Int32)EnumMLComponentError.FailInputComunication;
-                case -4:
-                case -18:
+                case CommunicationException.COMMUNICATION_RESULT_TIMEOUT:
+                case CommunicationException.COMMUNICATION_RESULT_STATUSNONE:
                     return (Int32)EnumMLComponentError.TimeoutInputComunication;
-                case -5:
+                case CommunicationException.COMMUNICATION_RESULT_NOTREADY:
                     return 11;
                 case -21:
                     return (Int32)EnumMLComponentError.ThereIsNoEnumPort;
@@ -3846,7 +3834,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                     // Results are sent through ReportProgress, so the events are raised on the
                     // thread that started the worker, with the event number standing in for the
                     // percentage.
-                    oWorker.ReportProgress( (Int32)ComponentController.Const.Event.CancelStatus, nRes );
+                    oWorker.ReportProgress( ComponentController.Const.Event.CancelStatus, nRes );
                 }
 
                 OutParam oOutParam = null;
@@ -3878,7 +3866,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                             JobName = oOutParam.OutputParam.JobName,
                             Result = nRes
                         };
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.OutputStatus, oStatusParam );
+                        oWorker.ReportProgress( ComponentController.Const.Event.OutputStatus, oStatusParam );
                     } else if ( oOutParam.MethodType == MethodTypes.OutputHeader ) {
                         var nRes = this.OutputPrc( OutputTypes.Header, oOutParam.OutputParam );
                         if ( this.m_bIsLog ) {
@@ -3897,7 +3885,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                             JobName = oOutParam.OutputParam.JobName,
                             Result = nRes
                         };
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.OutputStatus, oStatusParam );
+                        oWorker.ReportProgress( ComponentController.Const.Event.OutputStatus, oStatusParam );
                     } else if ( oOutParam.MethodType == MethodTypes.OutputTail ) {
                         var nRes = this.OutputPrc( OutputTypes.Tail, oOutParam.OutputParam );
                         if ( this.m_bIsLog ) {
@@ -3916,14 +3904,14 @@ namespace TELRIVIA.MLV5.Common.Component {
                             JobName = oOutParam.OutputParam.JobName,
                             Result = nRes
                         };
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.OutputStatus, oStatusParam );
+                        oWorker.ReportProgress( ComponentController.Const.Event.OutputStatus, oStatusParam );
                     } else if ( oOutParam.MethodType == MethodTypes.ExOutput ) {
                         var nRes = this.ExOutputPrc( oOutParam.StringCommand );
                         if ( this.m_bIsLog ) {
                             var sLogItems = new[] { this.GetNowtimeString(), "ExOutput", nRes.ToString() };
                             this.WriteLogfile( this.m_sLogFile, sLogItems );
                         }
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.ExOutputStatus, nRes );
+                        oWorker.ReportProgress( ComponentController.Const.Event.ExOutputStatus, nRes );
                     } else if ( oOutParam.MethodType == MethodTypes.ExOutputB ) {
                         var nRes = this.ExOutputPrc( oOutParam.ByteCommand );
                         if ( nRes == (Int32)EnumMLComponentError.InvalidInputData )
@@ -3932,7 +3920,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                             var sLogItems = new[] { this.GetNowtimeString(), "ExOutputB", nRes.ToString() };
                             this.WriteLogfile( this.m_sLogFile, sLogItems );
                         }
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.ExOutputStatus, nRes );
+                        oWorker.ReportProgress( ComponentController.Const.Event.ExOutputStatus, nRes );
                     } else if ( oOutParam.MethodType == MethodTypes.SendStringData ) {
                         Byte[] abRecv;
                         var nRes = this.SendDataPrc( oOutParam.StringCommand, oOutParam.Length, oOutParam.EndChar, out abRecv );
@@ -3945,7 +3933,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                             InputDataType = oOutParam.InputDataType,
                             InputData = abRecv
                         };
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.SendDataStatus, sendStatusParam );
+                        oWorker.ReportProgress( ComponentController.Const.Event.SendDataStatus, sendStatusParam );
                     } else if ( oOutParam.MethodType == MethodTypes.SendRawData ) {
                         Byte[] abRecv;
                         var nRes = this.SendDataPrc( oOutParam.ByteCommand, oOutParam.Length, oOutParam.EndChar, out abRecv );
@@ -3960,7 +3948,7 @@ namespace TELRIVIA.MLV5.Common.Component {
                             InputDataType = oOutParam.InputDataType,
                             InputData = abRecv
                         };
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.SendDataStatus, sendStatusParam );
+                        oWorker.ReportProgress( ComponentController.Const.Event.SendDataStatus, sendStatusParam );
                     } else if ( oOutParam.MethodType == MethodTypes.GetStatus ) {
                         String sStatus;
                         var nRes = this.GetStatusPrc( out sStatus );
@@ -3972,14 +3960,14 @@ namespace TELRIVIA.MLV5.Common.Component {
                             Status = sStatus,
                             Result = nRes
                         };
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.RecvStatus, recvStatusParam );
+                        oWorker.ReportProgress( ComponentController.Const.Event.RecvStatus, recvStatusParam );
                     } else if ( oOutParam.MethodType == MethodTypes.Cut ) {
                         var nRes = this.CutPrc( oOutParam.OutputParam );
                         if ( this.m_bIsLog ) {
                             var sLogItems = new[] { this.GetNowtimeString(), "Cut", nRes.ToString() };
                             this.WriteLogfile( this.m_sLogFile, sLogItems );
                         }
-                        oWorker.ReportProgress( (Int32)ComponentController.Const.Event.CutStatus, nRes );
+                        oWorker.ReportProgress( ComponentController.Const.Event.CutStatus, nRes );
                     }
                 }
 
