@@ -776,8 +776,8 @@ namespace TELRIVIA.MLV5.Common.Component
         {
             int nRet = 0;
             byte[] sendData = new byte[1];
-            // The single byte 5 is the status request. Its reply is read by StatusOfGetStatus.
-            sendData[0] = (byte)5;
+            // The single byte ENQ is the status request. Its reply is read by StatusOfGetStatus.
+            sendData[0] = (byte)CommonDefinition.CHARACTER_CODE.ENQ;
             status = new byte[0];
 
             try
@@ -1245,12 +1245,12 @@ namespace TELRIVIA.MLV5.Common.Component
 				// データを受信出来ませんでした。
 				statusValue = -18;
 			}
-			else if (status[0] == 0x06)
+			else if (status[0] == (byte)CommonDefinition.CHARACTER_CODE.ACK)
 			{
 				// 送信成功
 				statusValue = 0;
 			}
-			else if (status[0] == 0x15)
+			else if (status[0] == (byte)CommonDefinition.CHARACTER_CODE.NAK)
 			{
 				// 送信失敗
 				statusValue = -5;
@@ -1329,7 +1329,7 @@ namespace TELRIVIA.MLV5.Common.Component
 				for (int i = 0; i < recvDataByte.Length; i++)
 				{
 					// ETX
-					if ((isStx == true) && (recvDataByte[i] == 0x03))
+					if ((isStx == true) && (recvDataByte[i] == (byte)CommonDefinition.CHARACTER_CODE.ETX))
 					{
 						isEtx = true;
 					}
@@ -1345,7 +1345,7 @@ namespace TELRIVIA.MLV5.Common.Component
 					}
 
 					// STX
-					if (recvDataByte[i] == 0x02)
+					if (recvDataByte[i] == (byte)CommonDefinition.CHARACTER_CODE.STX)
 					{
 						isStx = true;
 					}
