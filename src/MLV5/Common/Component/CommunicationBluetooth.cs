@@ -181,7 +181,7 @@ namespace TELRIVIA.MLV5.Common.Component
 		public CommunicationBluetooth(string sDeviceAddress)
 		{
 			// デバイスアドレス
-			m_nDeviceAddress = sDeviceAddress;
+			m_sDeviceAddress = sDeviceAddress;
 		}
 
         /// <summary>
@@ -202,7 +202,7 @@ namespace TELRIVIA.MLV5.Common.Component
 		{
 			get
 			{
-				return m_nDeviceAddress;
+				return m_sDeviceAddress;
 			}
 		}
 
@@ -419,7 +419,7 @@ namespace TELRIVIA.MLV5.Common.Component
 		/// </summary>
 		private IntPtr m_oSocket = IntPtr.Zero;
 
-		private string m_nDeviceAddress;
+		private string m_sDeviceAddress;
 
 		#endregion
 
@@ -940,8 +940,8 @@ namespace TELRIVIA.MLV5.Common.Component
 				// The search timeout is counted in 1.28-second units, e.g. 5 gives round(3.906) =
 				// 4 units, about 5.12 s. A value above 255 units does not parse as a byte and
 				// leaves the multiplier at 0.
-				double sTimeOut = Math.Round((double)Timeout / 1.28);
-				byte.TryParse(sTimeOut.ToString(), out nTimeOut);
+				double dTimeOut = Math.Round((double)Timeout / 1.28);
+				byte.TryParse(dTimeOut.ToString(), out nTimeOut);
 
 				// 検索条件
 				BLUETOOTH_DEVICE_SEARCH_PARAMS searchParams = new BLUETOOTH_DEVICE_SEARCH_PARAMS();
@@ -1189,12 +1189,12 @@ namespace TELRIVIA.MLV5.Common.Component
 			// 既に受け取ったデータをコピーする
 			if (recvTotalSize > 0)
 			{
-				int reveiveIdx = 0;
+				int receiveIdx = 0;
 				// 数ブロックだけある場合がある。
-				foreach (byte[] recvByres in recvEnqueue)
+				foreach (byte[] recvBytes in recvEnqueue)
 				{
-					Array.Copy(recvByres, 0, recvData, reveiveIdx, recvByres.Length);
-					reveiveIdx += recvByres.Length;
+					Array.Copy(recvBytes, 0, recvData, receiveIdx, recvBytes.Length);
+					receiveIdx += recvBytes.Length;
 				}
 			}
 			
