@@ -1086,7 +1086,7 @@ namespace TELRIVIA.MLV5.Common.Component
 
 				//  select関数のタイムアウト時間切れ
 				//  select関数の内部でエラー発生
-				if (nRes == -1)
+				if (nRes == SOCKET_ERROR)
 				{
 					nError = Marshal.GetLastWin32Error();
 					break;
@@ -1157,7 +1157,7 @@ namespace TELRIVIA.MLV5.Common.Component
 
 						//  select関数のタイムアウト時間切れ
 						//  select関数の内部でエラー発生
-						if (nRes == -1)
+						if (nRes == SOCKET_ERROR)
 						{
 							nError = Marshal.GetLastWin32Error();
 							break;
