@@ -938,7 +938,7 @@ namespace TELRIVIA.MLV5.Common.Component
                 else
                 {
                     // TickCountが一周した場合はInt64の範囲で経過時間を計算する
-                    countTimer = 2147483647L - nextBaseTime + (currenttickCount - -2147483648L);
+                    countTimer = (Int64)Int32.MaxValue - nextBaseTime + (currenttickCount - (Int64)Int32.MinValue);
                 }
 
                 if (timeout < countTimer)
