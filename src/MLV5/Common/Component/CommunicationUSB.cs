@@ -813,7 +813,6 @@ namespace TELRIVIA.MLV5.Common.Component
                 // breaks on ACK or NAK, or ends as UNCONDITIONED.
                 for (int index = 0; index < receiveData.Length; index++)
                 {
-                    Byte ch = receiveData[0];
                     if (receiveData[receiveData.Length - 1] == (Byte)CommonDefinition.CHARACTER_CODE.ACK)
                     {
                         toReturn = CommunicationException.COMMUNICATION_RESULT_SUCCESS;
