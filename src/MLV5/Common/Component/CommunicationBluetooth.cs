@@ -181,7 +181,7 @@ namespace TELRIVIA.MLV5.Common.Component
 		public CommunicationBluetooth(string sDeviceAddress)
 		{
 			// デバイスアドレス
-			m_nDeviceAddress = sDeviceAddress;
+			m_sDeviceAddress = sDeviceAddress;
 		}
 
         /// <summary>
@@ -202,7 +202,7 @@ namespace TELRIVIA.MLV5.Common.Component
 		{
 			get
 			{
-				return m_nDeviceAddress;
+				return m_sDeviceAddress;
 			}
 		}
 
@@ -419,7 +419,7 @@ namespace TELRIVIA.MLV5.Common.Component
 		/// </summary>
 		private IntPtr m_oSocket = IntPtr.Zero;
 
-		private string m_nDeviceAddress;
+		private string m_sDeviceAddress;
 
 		#endregion
 
@@ -776,8 +776,8 @@ namespace TELRIVIA.MLV5.Common.Component
         {
             int nRet = 0;
             byte[] sendData = new byte[1];
-            // The single byte 5 is the status request. Its reply is read by StatusOfGetStatus.
-            sendData[0] = (byte)5;
+            // The single byte ENQ is the status request. Its reply is read by StatusOfGetStatus.
+            sendData[0] = (byte)CommonDefinition.CHARACTER_CODE.ENQ;
             status = new byte[0];
 
             try
@@ -940,8 +940,8 @@ namespace TELRIVIA.MLV5.Common.Component
 				// The search timeout is counted in 1.28-second units, e.g. 5 gives round(3.906) =
 				// 4 units, about 5.12 s. A value above 255 units does not parse as a byte and
 				// leaves the multiplier at 0.
-				double sTimeOut = Math.Round((double)Timeout / 1.28);
-				byte.TryParse(sTimeOut.ToString(), out nTimeOut);
+				double dTimeOut = Math.Round((double)Timeout / 1.28);
+				byte.TryParse(dTimeOut.ToString(), out nTimeOut);
 
 				// 検索条件
 				BLUETOOTH_DEVICE_SEARCH_PARAMS searchParams = new BLUETOOTH_DEVICE_SEARCH_PARAMS();
@@ -1086,7 +1086,7 @@ namespace TELRIVIA.MLV5.Common.Component
 
 				//  select関数のタイムアウト時間切れ
 				//  select関数の内部でエラー発生
-				if (nRes == -1)
+				if (nRes == SOCKET_ERROR)
 				{
 					nError = Marshal.GetLastWin32Error();
 					break;
@@ -1157,7 +1157,7 @@ namespace TELRIVIA.MLV5.Common.Component
 
 						//  select関数のタイムアウト時間切れ
 						//  select関数の内部でエラー発生
-						if (nRes == -1)
+						if (nRes == SOCKET_ERROR)
 						{
 							nError = Marshal.GetLastWin32Error();
 							break;
@@ -1189,12 +1189,12 @@ namespace TELRIVIA.MLV5.Common.Component
 			// 既に受け取ったデータをコピーする
 			if (recvTotalSize > 0)
 			{
-				int reveiveIdx = 0;
+				int receiveIdx = 0;
 				// 数ブロックだけある場合がある。
-				foreach (byte[] recvByres in recvEnqueue)
+				foreach (byte[] recvBytes in recvEnqueue)
 				{
-					Array.Copy(recvByres, 0, recvData, reveiveIdx, recvByres.Length);
-					reveiveIdx += recvByres.Length;
+					Array.Copy(recvBytes, 0, recvData, receiveIdx, recvBytes.Length);
+					receiveIdx += recvBytes.Length;
 				}
 			}
 			
@@ -1245,12 +1245,12 @@ namespace TELRIVIA.MLV5.Common.Component
 				// データを受信出来ませんでした。
 				statusValue = -18;
 			}
-			else if (status[0] == 0x06)
+			else if (status[0] == (byte)CommonDefinition.CHARACTER_CODE.ACK)
 			{
 				// 送信成功
 				statusValue = 0;
 			}
-			else if (status[0] == 0x15)
+			else if (status[0] == (byte)CommonDefinition.CHARACTER_CODE.NAK)
 			{
 				// 送信失敗
 				statusValue = -5;
@@ -1329,7 +1329,7 @@ namespace TELRIVIA.MLV5.Common.Component
 				for (int i = 0; i < recvDataByte.Length; i++)
 				{
 					// ETX
-					if ((isStx == true) && (recvDataByte[i] == 0x03))
+					if ((isStx == true) && (recvDataByte[i] == (byte)CommonDefinition.CHARACTER_CODE.ETX))
 					{
 						isEtx = true;
 					}
@@ -1345,7 +1345,7 @@ namespace TELRIVIA.MLV5.Common.Component
 					}
 
 					// STX
-					if (recvDataByte[i] == 0x02)
+					if (recvDataByte[i] == (byte)CommonDefinition.CHARACTER_CODE.STX)
 					{
 						isStx = true;
 					}

@@ -813,7 +813,6 @@ namespace TELRIVIA.MLV5.Common.Component
                 // breaks on ACK or NAK, or ends as UNCONDITIONED.
                 for (int index = 0; index < receiveData.Length; index++)
                 {
-                    Byte ch = receiveData[0];
                     if (receiveData[receiveData.Length - 1] == (Byte)CommonDefinition.CHARACTER_CODE.ACK)
                     {
                         toReturn = CommunicationException.COMMUNICATION_RESULT_SUCCESS;
@@ -938,7 +937,7 @@ namespace TELRIVIA.MLV5.Common.Component
                 else
                 {
                     // TickCountが一周した場合はInt64の範囲で経過時間を計算する
-                    countTimer = 2147483647L - nextBaseTime + (currenttickCount - -2147483648L);
+                    countTimer = (Int64)Int32.MaxValue - nextBaseTime + (currenttickCount - (Int64)Int32.MinValue);
                 }
 
                 if (timeout < countTimer)
