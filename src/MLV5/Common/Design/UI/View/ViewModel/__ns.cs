@@ -1,6 +1,0 @@
-namespace TELRIVIA.MLV5.Common.Design.UI.View.ViewModel
-{
-    internal class __ns
-    {
-    }
-}
