@@ -14,7 +14,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 		/// <summary>
 		/// 画面表示倍率
 		/// </summary>
-        private int m_nZoomRatio = 100;
+        private int m_nZoomRatio = Const.Zoom.Default;
 		public int ZoomRatio
 		{
 			get
