@@ -490,7 +490,7 @@ namespace TELRIVIA.MLV5.Common.Design.Data
 
             System.Windows.Media.Color oLineColor = GetOnColor();
             // Fixed opaque white background for the monochrome halftone image.
-            System.Windows.Media.Color oBackColor = System.Windows.Media.Color.FromArgb(255, 255, 255, 255);
+            System.Windows.Media.Color oBackColor = System.Windows.Media.Colors.White;
 
             // Border widths are passed through as dots, with no scaling.
             Func<int, double> funcBorder = (nDot) => { return (double)nDot; };
