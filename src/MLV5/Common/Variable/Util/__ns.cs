@@ -1,6 +1,0 @@
-namespace TELRIVIA.MLV5.Common.Variable.Util
-{
-    internal class __ns
-    {
-    }
-}
