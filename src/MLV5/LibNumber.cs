@@ -287,7 +287,7 @@ namespace TELRIVIA.MLV5
 		/// <param name="oInvalidNumbers">使用しない番号</param>
 		/// <returns>true:新規番号を取得、false:取得失敗</returns>
 		public static bool GetNewNumber(List<int> oNumbers, out int nNewNumber,
-				int nMin = 1, int nMax = 2147483647, IList<int> oInvalidNumbers = null)
+				int nMin = 1, int nMax = int.MaxValue, IList<int> oInvalidNumbers = null)
 		{
 			nNewNumber = 0;
 
