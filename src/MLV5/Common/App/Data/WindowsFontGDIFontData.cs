@@ -122,10 +122,9 @@ namespace TELRIVIA.MLV5.Common.App.Data
 				// the system has no fonts, each call enumerates again.
 				if (m_oGDIFontData.Count <= 0)
 				{
-                    List<Win32APIs.GDI32.FontData> keyValueList = FontService.GetAllGDIFonts();
-                    foreach (Win32APIs.GDI32.FontData fontDataLogFont in keyValueList)
+                    List<Win32APIs.GDI32.FontData> fontDataList = FontService.GetAllGDIFonts();
+                    foreach (Win32APIs.GDI32.FontData fontData in fontDataList)
 					{
-                        Win32APIs.GDI32.FontData fontData = fontDataLogFont;
                         string key = fontData.LogFont.elfLogFont.lfFaceName;
 						// Several GDI entries can share a face name, one for each character set.
 						// Only the first one enumerated is kept, so a later charset of that face
