@@ -74,10 +74,10 @@ namespace TELRIVIA.MLWebComponent.File
 
             #region コンストラクタ
 
-            public TextRowData(string nRowFields, long nNextRowPosition)
+            public TextRowData(string sRowData, long nNextRowOffset)
             {
-                m_sRowData = nRowFields;
-                m_nNextRowOffset = nNextRowPosition;
+                m_sRowData = sRowData;
+                m_nNextRowOffset = nNextRowOffset;
             }
 
             #endregion
