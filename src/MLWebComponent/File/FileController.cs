@@ -635,7 +635,7 @@ namespace TELRIVIA.MLWebComponent.File
                     m_oFileStream.Close();
                     m_oFileStream.Dispose();
                     m_oFileStream = null;
-                    SetCurrentRow(-1, string.Empty, -1);
+                    SetCurrentRow(RowPositions.EmptyFileOrNotOpen, string.Empty, -1);
                     m_oCacheList.Clear();
                     m_nRecordCount = RecordCounts.EmptyFileOrNotOpen;
                     m_nNextOffset = 0;
