@@ -1411,10 +1411,8 @@ namespace TELRIVIA.MLWebComponent.File
                 // stored next offset.
                 if (oCacheMax.Key < nTargetIndex)
                 {
-                    KeyValuePair<int, TextRowData> oCacheLast = m_oCacheList.Last();
-                    nReadIndex = oCacheLast.Key + 1;
-                    KeyValuePair<int, TextRowData> oCacheMaxNext = m_oCacheList.Last();
-                    nNextRowOffset = oCacheMaxNext.Value.NextRowOffset;
+                    nReadIndex = oCacheMax.Key + 1;
+                    nNextRowOffset = oCacheMax.Value.NextRowOffset;
                 }
                 else if (m_oCacheList.First().Key > nTargetIndex)
                 {
