@@ -1187,18 +1187,18 @@ namespace TELRIVIA.MLWebComponent.File
         private string FormatRowData(string[] sRowData)
         {
             StringBuilder sb = new StringBuilder();
-            string sFormat = "\t";
-            bool bAddOffsetStr = false;
+            string sSeparator = "\t";
+            bool bAddSeparator = false;
             foreach (string sData in sRowData)
             {
-                if (bAddOffsetStr)
+                if (bAddSeparator)
                 {
-                    sb.AppendFormat("{0}", sFormat);
+                    sb.AppendFormat("{0}", sSeparator);
                 }
                 sb.Append(sData);
-                if (!bAddOffsetStr)
+                if (!bAddSeparator)
                 {
-                    bAddOffsetStr = true;
+                    bAddSeparator = true;
                 }
             }
             return sb.ToString();
