@@ -434,7 +434,7 @@ namespace TELRIVIA.MLWebComponent.Web
                             {
                                 // The number of labels in the width direction
                                 nPitch = Library.MmToDot(m_oLayoutFile.DesignSettings.PrinterDpm,
-                                    (double)m_oLayoutFile.DesignSettings.SheetSettings.SheetHeight);
+                                    m_oLayoutFile.DesignSettings.SheetSettings.SheetHeight);
                                 nAcross = oMLFile.DesignSettings.MultipleSettings.GetSheetAll(nPitch);
                             }
 
