@@ -591,7 +591,7 @@ namespace TELRIVIA.MLWebComponent.Web
             {
                 blnChgCulture = m_oCultureController.ChangeCurrentThreadCultureToMLCulture();
 
-                if (Param != 0 && Param != 1)
+                if (Param != (int)EnumDriverNameList.TelriviaOnly && Param != (int)EnumDriverNameList.All)
                 {
                     return string.Empty;
                 }
@@ -599,7 +599,7 @@ namespace TELRIVIA.MLWebComponent.Web
                 Dictionary<string, string> oPrinters = new Dictionary<string, string>();
                 try
                 {
-                    EnumDriverNameList eList = (Param == 0) ? EnumDriverNameList.TelriviaOnly : EnumDriverNameList.All;
+                    EnumDriverNameList eList = (Param == (int)EnumDriverNameList.TelriviaOnly) ? EnumDriverNameList.TelriviaOnly : EnumDriverNameList.All;
                     oPrinters = GetInstalledPrinterCaptions(eList);
                 }
                 catch
