@@ -74,10 +74,10 @@ namespace TELRIVIA.MLWebComponent.File
 
             #region コンストラクタ
 
-            public TextRowData(string nRowFields, long nNextRowPosition)
+            public TextRowData(string sRowData, long nNextRowOffset)
             {
-                m_sRowData = nRowFields;
-                m_nNextRowOffset = nNextRowPosition;
+                m_sRowData = sRowData;
+                m_nNextRowOffset = nNextRowOffset;
             }
 
             #endregion
@@ -635,7 +635,7 @@ namespace TELRIVIA.MLWebComponent.File
                     m_oFileStream.Close();
                     m_oFileStream.Dispose();
                     m_oFileStream = null;
-                    SetCurrentRow(-1, string.Empty, -1);
+                    SetCurrentRow(RowPositions.EmptyFileOrNotOpen, string.Empty, -1);
                     m_oCacheList.Clear();
                     m_nRecordCount = RecordCounts.EmptyFileOrNotOpen;
                     m_nNextOffset = 0;
@@ -1187,18 +1187,18 @@ namespace TELRIVIA.MLWebComponent.File
         private string FormatRowData(string[] sRowData)
         {
             StringBuilder sb = new StringBuilder();
-            string sFormat = "\t";
-            bool bAddOffsetStr = false;
+            string sSeparator = "\t";
+            bool bAddSeparator = false;
             foreach (string sData in sRowData)
             {
-                if (bAddOffsetStr)
+                if (bAddSeparator)
                 {
-                    sb.AppendFormat("{0}", sFormat);
+                    sb.AppendFormat("{0}", sSeparator);
                 }
                 sb.Append(sData);
-                if (!bAddOffsetStr)
+                if (!bAddSeparator)
                 {
-                    bAddOffsetStr = true;
+                    bAddSeparator = true;
                 }
             }
             return sb.ToString();
@@ -1411,10 +1411,8 @@ namespace TELRIVIA.MLWebComponent.File
                 // stored next offset.
                 if (oCacheMax.Key < nTargetIndex)
                 {
-                    KeyValuePair<int, TextRowData> oCacheLast = m_oCacheList.Last();
-                    nReadIndex = oCacheLast.Key + 1;
-                    KeyValuePair<int, TextRowData> oCacheMaxNext = m_oCacheList.Last();
-                    nNextRowOffset = oCacheMaxNext.Value.NextRowOffset;
+                    nReadIndex = oCacheMax.Key + 1;
+                    nNextRowOffset = oCacheMax.Value.NextRowOffset;
                 }
                 else if (m_oCacheList.First().Key > nTargetIndex)
                 {
