@@ -393,7 +393,7 @@ namespace TELRIVIA.MLV5.Common.Component
             }
 
             // 通信プロトコルが未定義ならエラー
-            if (CommunicationProtocol.None == this.Protocol)
+            if (Protocols.None == this.Protocol)
             {
                 return CommunicationException.COMMUNICATION_RESULT_NONE;
             }
@@ -505,7 +505,7 @@ namespace TELRIVIA.MLV5.Common.Component
             }
 
             // 通信プロトコルが未定義ならエラー
-            if (CommunicationProtocol.None == this.Protocol)
+            if (Protocols.None == this.Protocol)
             {
                 status = new Byte[1];
 
@@ -624,7 +624,7 @@ namespace TELRIVIA.MLV5.Common.Component
             }
 
             // 通信プロトコルが未定義ならエラー
-            if (CommunicationProtocol.None == this.Protocol)
+            if (Protocols.None == this.Protocol)
             {
                 status = new Byte[1];
 
@@ -1078,10 +1078,6 @@ namespace TELRIVIA.MLV5.Common.Component
                                                         UInt32* lpNumberOfBytesRead,
                                                         OVERLAPPED* lpOverlapped);
         #endregion
-        private static class CommunicationProtocol
-        {
-            public const Protocols None = Protocols.None;
-        }
 
         /// <summary>
         /// Device path of an interface, read from SetupDi: the first call gives the size of the
