@@ -116,7 +116,7 @@ namespace TELRIVIA.MLV5.Common.Print
 									}
 								}
 							}
-							EnumSortingMarkCutType enumSortingMarkCutType = this.m_oPrintOperationSettings.PrintSettings.SortingMarkCutType;
+							EnumSortingMarkCutType sortingMarkCutType = this.m_oPrintOperationSettings.PrintSettings.SortingMarkCutType;
 							if (this.PrintPresetData != null)
 							{
 								int printNumber;
@@ -124,11 +124,11 @@ namespace TELRIVIA.MLV5.Common.Print
 								// The type and print number it returns overwrite the shared print
 								// settings, so later records and later code see the last values
 								// set.
-								this.PrintPresetData.GetSortingMarkCutType(this.m_oLayoutFile.DesignSettings.DeviceType, recordNumber - this.m_nBeginRecordNumber - 1, out enumSortingMarkCutType, out printNumber);
-								this.m_oPrintOperationSettings.PrintSettings.SortingMarkCutType = enumSortingMarkCutType;
+								this.PrintPresetData.GetSortingMarkCutType(this.m_oLayoutFile.DesignSettings.DeviceType, recordNumber - this.m_nBeginRecordNumber - 1, out sortingMarkCutType, out printNumber);
+								this.m_oPrintOperationSettings.PrintSettings.SortingMarkCutType = sortingMarkCutType;
 								this.m_oPrintOperationSettings.PrintSettings.PrintNumber = printNumber;
 							}
-							if (enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber)
+							if (sortingMarkCutType == EnumSortingMarkCutType.PrintNumber)
 							{
 								RecordHead recordHead = new RecordHead(fields);
 								// PrintNumber with a print number of 0, or a record quantity of 0,
@@ -136,7 +136,7 @@ namespace TELRIVIA.MLV5.Common.Print
 								// line.
 								if (this.m_oPrintOperationSettings.PrintSettings.PrintNumber == 0 || recordHead.PrintQty == 0)
 								{
-									enumSortingMarkCutType = EnumSortingMarkCutType.Disable;
+									sortingMarkCutType = EnumSortingMarkCutType.Disable;
 								}
 							}
 							bool isBatched = isAlwaysBatched;
@@ -144,45 +144,45 @@ namespace TELRIVIA.MLV5.Common.Print
 							// is false. It enables the batch path only for the PrintNumber type.
 							if (this.m_oPrinter.PrinterInfo.Print.SortMark && (!this.IsMLComponent || isSortCutForced) && !isBatched)
 							{
-								isBatched = (enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber);
+								isBatched = (sortingMarkCutType == EnumSortingMarkCutType.PrintNumber);
 							}
-							if (enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber && isBatched)
+							if (sortingMarkCutType == EnumSortingMarkCutType.PrintNumber && isBatched)
 							{
-								RecordHead recordHead2 = new RecordHead(fields);
-								totalQty += recordHead2.PrintQty;
-								recordHead2.SortType = 1;
-								recordHead2.CutType = 1;
+								RecordHead recordHead = new RecordHead(fields);
+								totalQty += recordHead.PrintQty;
+								recordHead.SortType = 1;
+								recordHead.CutType = 1;
 								// Splits the quantity into batches of at most CutQty. Example:
 								// PrintQty 10 with CutQty 4 writes three lines of 4, 4 and 2. Each
 								// line adds its own quantity to the running group total.
-								int remainingQty = recordHead2.PrintQty;
-								int cutQty = recordHead2.CutQty;
+								int remainingQty = recordHead.PrintQty;
+								int cutQty = recordHead.CutQty;
 								int batchIndex = 0;
 								while (remainingQty > 0)
 								{
 									if (remainingQty >= cutQty)
 									{
-										recordHead2.PrintQty = cutQty;
+										recordHead.PrintQty = cutQty;
 										groupQty += cutQty;
 										remainingQty -= cutQty;
 									}
 									else
 									{
-										recordHead2.PrintQty = remainingQty;
+										recordHead.PrintQty = remainingQty;
 										groupQty += remainingQty;
 										remainingQty = 0;
 									}
 									// When SetMLComponetHeadTail returns true it has set the
 									// header and trailer itself, and the timing rules below are
 									// skipped.
-									if (!this.SetMLComponetHeadTail(ref recordHead2))
+									if (!this.SetMLComponetHeadTail(ref recordHead))
 									{
 										// With SortingCut timing every batch gets its own header
 										// number. Header and trailer numbers count up separately,
 										// and 0 means none.
 										if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut)
 										{
-											recordHead2.HeadLayout = headLayoutNumber;
+											recordHead.HeadLayout = headLayoutNumber;
 											headLayoutNumber++;
 										}
 										else
@@ -192,33 +192,33 @@ namespace TELRIVIA.MLV5.Common.Print
 											// first record of the range.
 											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead && batchIndex == 0)
 											{
-												recordHead2.HeadLayout = headLayoutNumber;
+												recordHead.HeadLayout = headLayoutNumber;
 												headLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row && batchIndex == 0)
 												{
-													recordHead2.HeadLayout = headLayoutNumber;
+													recordHead.HeadLayout = headLayoutNumber;
 													headLayoutNumber++;
 												}
 												else
 												{
-													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && batchIndex == 0 && this.SearchNewPageRecord(recordHead2.RecordNum, true))
+													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && batchIndex == 0 && this.SearchNewPageRecord(recordHead.RecordNum, true))
 													{
-														recordHead2.HeadLayout = headLayoutNumber;
+														recordHead.HeadLayout = headLayoutNumber;
 														headLayoutNumber++;
 													}
 													else
 													{
-														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && batchIndex == 0 && this.SearchSortCutItemRecord(recordHead2.RecordNum, true))
+														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && batchIndex == 0 && this.SearchSortCutItemRecord(recordHead.RecordNum, true))
 														{
-															recordHead2.HeadLayout = headLayoutNumber;
+															recordHead.HeadLayout = headLayoutNumber;
 															headLayoutNumber++;
 														}
 														else
 														{
-															recordHead2.HeadLayout = 0;
+															recordHead.HeadLayout = 0;
 														}
 													}
 												}
@@ -226,7 +226,7 @@ namespace TELRIVIA.MLV5.Common.Print
 										}
 										if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut)
 										{
-											recordHead2.TailLayout = tailLayoutNumber;
+											recordHead.TailLayout = tailLayoutNumber;
 											tailLayoutNumber++;
 										}
 										else
@@ -236,14 +236,14 @@ namespace TELRIVIA.MLV5.Common.Print
 											// batches are never separated by a trailer.
 											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd && remainingQty <= 0)
 											{
-												recordHead2.TailLayout = tailLayoutNumber;
+												recordHead.TailLayout = tailLayoutNumber;
 												tailLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row && remainingQty <= 0)
 												{
-													recordHead2.TailLayout = tailLayoutNumber;
+													recordHead.TailLayout = tailLayoutNumber;
 													tailLayoutNumber++;
 												}
 												else
@@ -251,9 +251,9 @@ namespace TELRIVIA.MLV5.Common.Print
 													// A page trailer also goes on the last record when
 													// this is the final page file, or when the range end
 													// is treated as a page end.
-													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && remainingQty <= 0 && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead2.RecordNum, false)))
+													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && remainingQty <= 0 && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead.RecordNum, false)))
 													{
-														recordHead2.TailLayout = tailLayoutNumber;
+														recordHead.TailLayout = tailLayoutNumber;
 														tailLayoutNumber++;
 													}
 													else
@@ -261,14 +261,14 @@ namespace TELRIVIA.MLV5.Common.Print
 														// An item-value trailer also goes on the last record
 														// when this is the final page file, or when the
 														// range end is treated as the next sort cut.
-														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && remainingQty <= 0 && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead2.RecordNum, false)))
+														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && remainingQty <= 0 && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead.RecordNum, false)))
 														{
-															recordHead2.TailLayout = tailLayoutNumber;
+															recordHead.TailLayout = tailLayoutNumber;
 															tailLayoutNumber++;
 														}
 														else
 														{
-															recordHead2.TailLayout = 0;
+															recordHead.TailLayout = 0;
 														}
 													}
 												}
@@ -285,23 +285,23 @@ namespace TELRIVIA.MLV5.Common.Print
 										{
 											if (!isSortMarkWritten)
 											{
-												recordHead2.SortType = 1;
+												recordHead.SortType = 1;
 												isSortMarkWritten = true;
 											}
 											else
 											{
-												recordHead2.SortType = 0;
+												recordHead.SortType = 0;
 											}
 										}
 										else
 										{
-											recordHead2.SortType = 0;
+											recordHead.SortType = 0;
 										}
 									}
 									// The header values are written back into the field array
 									// before the array is joined into one comma-separated, quoted
 									// line.
-									recordHead2.SetField(fields);
+									recordHead.SetField(fields);
 									string line = LibString.MakeSeparatorText<string>(fields, ',', '"', true, true);
 									// writtenLineNumber counts written lines, not input records. A split
 									// record adds one per batch, and group ends in groupTotals refer to
@@ -312,7 +312,7 @@ namespace TELRIVIA.MLV5.Common.Print
 									// lines written so far, which is the last line of the group,
 									// and the group's quantity. The running sum then restarts for
 									// the next group.
-									if (recordHead2.TailLayout > 0)
+									if (recordHead.TailLayout > 0)
 									{
 										groupTotals.Add(new TotalQtyInfo(writtenLineNumber, groupQty));
 										groupQty = 0;
@@ -322,79 +322,79 @@ namespace TELRIVIA.MLV5.Common.Print
 							}
 							else
 							{
-								RecordHead recordHead3 = new RecordHead(fields);
-								totalQty += recordHead3.PrintQty;
-								groupQty += recordHead3.PrintQty;
+								RecordHead recordHead = new RecordHead(fields);
+								totalQty += recordHead.PrintQty;
+								groupQty += recordHead.PrintQty;
 								// PrinterSetting marks the record with type 2 for both sort and
 								// cut. The printer's own setting decides the break.
-								if (enumSortingMarkCutType == EnumSortingMarkCutType.PrinterSetting)
+								if (sortingMarkCutType == EnumSortingMarkCutType.PrinterSetting)
 								{
-									recordHead3.SortType = 2;
-									recordHead3.CutType = 2;
-									if (!this.SetMLComponetHeadTail(ref recordHead3))
+									recordHead.SortType = 2;
+									recordHead.CutType = 2;
+									if (!this.SetMLComponetHeadTail(ref recordHead))
 									{
 										if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 										{
-											recordHead3.HeadLayout = headLayoutNumber;
+											recordHead.HeadLayout = headLayoutNumber;
 											headLayoutNumber++;
 										}
 										else
 										{
 											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 											{
-												recordHead3.HeadLayout = headLayoutNumber;
+												recordHead.HeadLayout = headLayoutNumber;
 												headLayoutNumber++;
 											}
 											else
 											{
-												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
+												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead.RecordNum, true))
 												{
-													recordHead3.HeadLayout = headLayoutNumber;
+													recordHead.HeadLayout = headLayoutNumber;
 													headLayoutNumber++;
 												}
 												else
 												{
-													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
+													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead.RecordNum, true))
 													{
-														recordHead3.HeadLayout = headLayoutNumber;
+														recordHead.HeadLayout = headLayoutNumber;
 														headLayoutNumber++;
 													}
 													else
 													{
-														recordHead3.HeadLayout = 0;
+														recordHead.HeadLayout = 0;
 													}
 												}
 											}
 										}
 										if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 										{
-											recordHead3.TailLayout = tailLayoutNumber;
+											recordHead.TailLayout = tailLayoutNumber;
 											tailLayoutNumber++;
 										}
 										else
 										{
 											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 											{
-												recordHead3.TailLayout = tailLayoutNumber;
+												recordHead.TailLayout = tailLayoutNumber;
 												tailLayoutNumber++;
 											}
 											else
 											{
-												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
+												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead.RecordNum, false)))
 												{
-													recordHead3.TailLayout = tailLayoutNumber;
+													recordHead.TailLayout = tailLayoutNumber;
 													tailLayoutNumber++;
 												}
 												else
 												{
-													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
+													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead.RecordNum, false)))
 													{
-														recordHead3.TailLayout = tailLayoutNumber;
+														recordHead.TailLayout = tailLayoutNumber;
 														tailLayoutNumber++;
 													}
 													else
 													{
-														recordHead3.TailLayout = 0;
+														recordHead.TailLayout = 0;
 													}
 												}
 											}
@@ -405,130 +405,122 @@ namespace TELRIVIA.MLV5.Common.Print
 								{
 									// Disable clears both marks. Headers and trailers still follow
 									// their own timing and are not tied to any cut.
-									if (enumSortingMarkCutType == EnumSortingMarkCutType.Disable)
+									if (sortingMarkCutType == EnumSortingMarkCutType.Disable)
 									{
-										recordHead3.SortType = 0;
-										recordHead3.CutType = 0;
-										if (!this.SetMLComponetHeadTail(ref recordHead3))
+										recordHead.SortType = 0;
+										recordHead.CutType = 0;
+										if (!this.SetMLComponetHeadTail(ref recordHead))
 										{
-											bool headOnRecord = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead;
-											if (headOnRecord)
+											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 											{
-												recordHead3.HeadLayout = headLayoutNumber;
+												recordHead.HeadLayout = headLayoutNumber;
 												headLayoutNumber++;
 											}
 											else
 											{
-												bool headOnRow = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row;
-												if (headOnRow)
+												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 												{
-													recordHead3.HeadLayout = headLayoutNumber;
+													recordHead.HeadLayout = headLayoutNumber;
 													headLayoutNumber++;
 												}
 												else
 												{
-													bool headOnPage = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true);
-													if (headOnPage)
+													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead.RecordNum, true))
 													{
-														recordHead3.HeadLayout = headLayoutNumber;
+														recordHead.HeadLayout = headLayoutNumber;
 														headLayoutNumber++;
 													}
 													else
 													{
-														bool headOnItemValue = this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true);
-														if (headOnItemValue)
+														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead.RecordNum, true))
 														{
-															recordHead3.HeadLayout = headLayoutNumber;
+															recordHead.HeadLayout = headLayoutNumber;
 															headLayoutNumber++;
 														}
 														else
 														{
-															recordHead3.HeadLayout = 0;
+															recordHead.HeadLayout = 0;
 														}
 													}
 												}
 											}
-											bool tailOnRecord = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd;
-											if (tailOnRecord)
+											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 											{
-												recordHead3.TailLayout = tailLayoutNumber;
+												recordHead.TailLayout = tailLayoutNumber;
 												tailLayoutNumber++;
 											}
 											else
 											{
-												bool tailOnRow = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row;
-												if (tailOnRow)
+												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 												{
-													recordHead3.TailLayout = tailLayoutNumber;
+													recordHead.TailLayout = tailLayoutNumber;
 													tailLayoutNumber++;
 												}
 												else
 												{
-													bool tailOnPage = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false));
-													if (tailOnPage)
+													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead.RecordNum, false)))
 													{
-														recordHead3.TailLayout = tailLayoutNumber;
+														recordHead.TailLayout = tailLayoutNumber;
 														tailLayoutNumber++;
 													}
 													else
 													{
-														bool tailOnItemValue = this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false));
-														if (tailOnItemValue)
+														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead.RecordNum, false)))
 														{
-															recordHead3.TailLayout = tailLayoutNumber;
+															recordHead.TailLayout = tailLayoutNumber;
 															tailLayoutNumber++;
 														}
 														else
 														{
-															recordHead3.TailLayout = 0;
+															recordHead.TailLayout = 0;
 														}
 													}
 												}
 											}
 										}
 									}
-									else if (enumSortingMarkCutType == EnumSortingMarkCutType.Row)
+									else if (sortingMarkCutType == EnumSortingMarkCutType.Row)
 									{
-										recordHead3.SortType = 1;
-										recordHead3.CutType = 1;
-										if (!this.SetMLComponetHeadTail(ref recordHead3))
+										recordHead.SortType = 1;
+										recordHead.CutType = 1;
+										if (!this.SetMLComponetHeadTail(ref recordHead))
 										{
 											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 											{
-												recordHead3.HeadLayout = headLayoutNumber;
+												recordHead.HeadLayout = headLayoutNumber;
 												headLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut)
 												{
-													recordHead3.HeadLayout = headLayoutNumber;
+													recordHead.HeadLayout = headLayoutNumber;
 													headLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 													{
-														recordHead3.HeadLayout = headLayoutNumber;
+														recordHead.HeadLayout = headLayoutNumber;
 														headLayoutNumber++;
 													}
 													else
 													{
-														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
+														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead.RecordNum, true))
 														{
-															recordHead3.HeadLayout = headLayoutNumber;
+															recordHead.HeadLayout = headLayoutNumber;
 															headLayoutNumber++;
 														}
 														else
 														{
-															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
+															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead.RecordNum, true))
 															{
-																recordHead3.HeadLayout = headLayoutNumber;
+																recordHead.HeadLayout = headLayoutNumber;
 																headLayoutNumber++;
 															}
 															else
 															{
-																recordHead3.HeadLayout = 0;
+																recordHead.HeadLayout = 0;
 															}
 														}
 													}
@@ -536,40 +528,40 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 											{
-												recordHead3.TailLayout = tailLayoutNumber;
+												recordHead.TailLayout = tailLayoutNumber;
 												tailLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut)
 												{
-													recordHead3.TailLayout = tailLayoutNumber;
+													recordHead.TailLayout = tailLayoutNumber;
 													tailLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 													{
-														recordHead3.TailLayout = tailLayoutNumber;
+														recordHead.TailLayout = tailLayoutNumber;
 														tailLayoutNumber++;
 													}
 													else
 													{
-														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
+														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead.RecordNum, false)))
 														{
-															recordHead3.TailLayout = tailLayoutNumber;
+															recordHead.TailLayout = tailLayoutNumber;
 															tailLayoutNumber++;
 														}
 														else
 														{
-															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
+															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead.RecordNum, false)))
 															{
-																recordHead3.TailLayout = tailLayoutNumber;
+																recordHead.TailLayout = tailLayoutNumber;
 																tailLayoutNumber++;
 															}
 															else
 															{
-																recordHead3.TailLayout = 0;
+																recordHead.TailLayout = 0;
 															}
 														}
 													}
@@ -577,79 +569,79 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 										}
 									}
-									else if (enumSortingMarkCutType == EnumSortingMarkCutType.Page)
+									else if (sortingMarkCutType == EnumSortingMarkCutType.Page)
 									{
 										// The Page type marks a sort where a new page starts and a
 										// cut where a page ends. The range end also cuts when this
 										// is the final page file or the range end is treated as a
 										// page end.
-										bool isSort = this.SearchNewPageRecord(recordHead3.RecordNum, true);
+										bool isSort = this.SearchNewPageRecord(recordHead.RecordNum, true);
 										if (isSort)
 										{
-											recordHead3.SortType = 1;
+											recordHead.SortType = 1;
 										}
 										else
 										{
-											recordHead3.SortType = 0;
+											recordHead.SortType = 0;
 										}
 										bool isCut;
-										if (this.SearchNewPageRecord(recordHead3.RecordNum, false) || (this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd))
+										if (this.SearchNewPageRecord(recordHead.RecordNum, false) || (this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd))
 										{
 											isCut = true;
-											recordHead3.CutType = 1;
+											recordHead.CutType = 1;
 										}
 										else
 										{
 											isCut = false;
-											recordHead3.CutType = 0;
+											recordHead.CutType = 0;
 										}
 										// When isSortCutForced is set, sort and cut are forced on and
 										// the SortingCut header and trailer follow them.
 										if (isSortCutForced)
 										{
-											recordHead3.SortType = 1;
-											recordHead3.CutType = 1;
+											recordHead.SortType = 1;
+											recordHead.CutType = 1;
 											isSort = true;
 											isCut = true;
 										}
-										if (!this.SetMLComponetHeadTail(ref recordHead3))
+										if (!this.SetMLComponetHeadTail(ref recordHead))
 										{
 											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 											{
-												recordHead3.HeadLayout = headLayoutNumber;
+												recordHead.HeadLayout = headLayoutNumber;
 												headLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && isSort)
 												{
-													recordHead3.HeadLayout = headLayoutNumber;
+													recordHead.HeadLayout = headLayoutNumber;
 													headLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 													{
-														recordHead3.HeadLayout = headLayoutNumber;
+														recordHead.HeadLayout = headLayoutNumber;
 														headLayoutNumber++;
 													}
 													else
 													{
-														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
+														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead.RecordNum, true))
 														{
-															recordHead3.HeadLayout = headLayoutNumber;
+															recordHead.HeadLayout = headLayoutNumber;
 															headLayoutNumber++;
 														}
 														else
 														{
-															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
+															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead.RecordNum, true))
 															{
-																recordHead3.HeadLayout = headLayoutNumber;
+																recordHead.HeadLayout = headLayoutNumber;
 																headLayoutNumber++;
 															}
 															else
 															{
-																recordHead3.HeadLayout = 0;
+																recordHead.HeadLayout = 0;
 															}
 														}
 													}
@@ -657,40 +649,40 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 											{
-												recordHead3.TailLayout = tailLayoutNumber;
+												recordHead.TailLayout = tailLayoutNumber;
 												tailLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && isCut)
 												{
-													recordHead3.TailLayout = tailLayoutNumber;
+													recordHead.TailLayout = tailLayoutNumber;
 													tailLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 													{
-														recordHead3.TailLayout = tailLayoutNumber;
+														recordHead.TailLayout = tailLayoutNumber;
 														tailLayoutNumber++;
 													}
 													else
 													{
-														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
+														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead.RecordNum, false)))
 														{
-															recordHead3.TailLayout = tailLayoutNumber;
+															recordHead.TailLayout = tailLayoutNumber;
 															tailLayoutNumber++;
 														}
 														else
 														{
-															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
+															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead.RecordNum, false)))
 															{
-																recordHead3.TailLayout = tailLayoutNumber;
+																recordHead.TailLayout = tailLayoutNumber;
 																tailLayoutNumber++;
 															}
 															else
 															{
-																recordHead3.TailLayout = 0;
+																recordHead.TailLayout = 0;
 															}
 														}
 													}
@@ -698,77 +690,77 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 										}
 									}
-									else if (enumSortingMarkCutType == EnumSortingMarkCutType.ItemValue)
+									else if (sortingMarkCutType == EnumSortingMarkCutType.ItemValue)
 									{
 										// The ItemValue type marks a sort where the sort-cut item
 										// starts a new group and a cut where it ends one. The
 										// range end also cuts for the final page file or when the
 										// range end is treated as the next sort cut.
-										bool isSort = this.SearchSortCutItemRecord(recordHead3.RecordNum, true);
+										bool isSort = this.SearchSortCutItemRecord(recordHead.RecordNum, true);
 										if (isSort)
 										{
-											recordHead3.SortType = 1;
+											recordHead.SortType = 1;
 										}
 										else
 										{
-											recordHead3.SortType = 0;
+											recordHead.SortType = 0;
 										}
 										bool isCut;
-										if (this.SearchSortCutItemRecord(recordHead3.RecordNum, false) || (this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd))
+										if (this.SearchSortCutItemRecord(recordHead.RecordNum, false) || (this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd))
 										{
 											isCut = true;
-											recordHead3.CutType = 1;
+											recordHead.CutType = 1;
 										}
 										else
 										{
 											isCut = false;
-											recordHead3.CutType = 0;
+											recordHead.CutType = 0;
 										}
 										if (isSortCutForced)
 										{
-											recordHead3.SortType = 1;
-											recordHead3.CutType = 1;
+											recordHead.SortType = 1;
+											recordHead.CutType = 1;
 											isSort = true;
 											isCut = true;
 										}
-										if (!this.SetMLComponetHeadTail(ref recordHead3))
+										if (!this.SetMLComponetHeadTail(ref recordHead))
 										{
 											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 											{
-												recordHead3.HeadLayout = headLayoutNumber;
+												recordHead.HeadLayout = headLayoutNumber;
 												headLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && isSort)
 												{
-													recordHead3.HeadLayout = headLayoutNumber;
+													recordHead.HeadLayout = headLayoutNumber;
 													headLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 													{
-														recordHead3.HeadLayout = headLayoutNumber;
+														recordHead.HeadLayout = headLayoutNumber;
 														headLayoutNumber++;
 													}
 													else
 													{
-														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
+														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead.RecordNum, true))
 														{
-															recordHead3.HeadLayout = headLayoutNumber;
+															recordHead.HeadLayout = headLayoutNumber;
 															headLayoutNumber++;
 														}
 														else
 														{
-															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
+															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead.RecordNum, true))
 															{
-																recordHead3.HeadLayout = headLayoutNumber;
+																recordHead.HeadLayout = headLayoutNumber;
 																headLayoutNumber++;
 															}
 															else
 															{
-																recordHead3.HeadLayout = 0;
+																recordHead.HeadLayout = 0;
 															}
 														}
 													}
@@ -776,40 +768,40 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 											{
-												recordHead3.TailLayout = tailLayoutNumber;
+												recordHead.TailLayout = tailLayoutNumber;
 												tailLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && isCut)
 												{
-													recordHead3.TailLayout = tailLayoutNumber;
+													recordHead.TailLayout = tailLayoutNumber;
 													tailLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 													{
-														recordHead3.TailLayout = tailLayoutNumber;
+														recordHead.TailLayout = tailLayoutNumber;
 														tailLayoutNumber++;
 													}
 													else
 													{
-														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
+														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead.RecordNum, false)))
 														{
-															recordHead3.TailLayout = tailLayoutNumber;
+															recordHead.TailLayout = tailLayoutNumber;
 															tailLayoutNumber++;
 														}
 														else
 														{
-															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
+															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead.RecordNum, false)))
 															{
-																recordHead3.TailLayout = tailLayoutNumber;
+																recordHead.TailLayout = tailLayoutNumber;
 																tailLayoutNumber++;
 															}
 															else
 															{
-																recordHead3.TailLayout = 0;
+																recordHead.TailLayout = 0;
 															}
 														}
 													}
@@ -817,7 +809,7 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 										}
 									}
-									else if (enumSortingMarkCutType == EnumSortingMarkCutType.Operation)
+									else if (sortingMarkCutType == EnumSortingMarkCutType.Operation)
 									{
 										// The Operation type sorts only at the first record of the
 										// first page file and cuts only at the last record of the
@@ -825,66 +817,66 @@ namespace TELRIVIA.MLV5.Common.Print
 										bool isSort = this.m_bFirstPageFile && isRecordHead;
 										if (isSort)
 										{
-											recordHead3.SortType = 1;
+											recordHead.SortType = 1;
 										}
 										else
 										{
-											recordHead3.SortType = 0;
+											recordHead.SortType = 0;
 										}
 										bool isCut = this.m_bFinalPageFile && isRecordEnd;
 										if (isCut)
 										{
-											recordHead3.CutType = 1;
+											recordHead.CutType = 1;
 										}
 										else
 										{
-											recordHead3.CutType = 0;
+											recordHead.CutType = 0;
 										}
 										if (isSortCutForced)
 										{
-											recordHead3.SortType = 1;
-											recordHead3.CutType = 1;
+											recordHead.SortType = 1;
+											recordHead.CutType = 1;
 											isSort = true;
 											isCut = true;
 										}
-										if (!this.SetMLComponetHeadTail(ref recordHead3))
+										if (!this.SetMLComponetHeadTail(ref recordHead))
 										{
 											if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Record && isRecordHead)
 											{
-												recordHead3.HeadLayout = headLayoutNumber;
+												recordHead.HeadLayout = headLayoutNumber;
 												headLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.SortingCut && isSort)
 												{
-													recordHead3.HeadLayout = headLayoutNumber;
+													recordHead.HeadLayout = headLayoutNumber;
 													headLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Row)
 													{
-														recordHead3.HeadLayout = headLayoutNumber;
+														recordHead.HeadLayout = headLayoutNumber;
 														headLayoutNumber++;
 													}
 													else
 													{
-														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead3.RecordNum, true))
+														if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.Page && this.SearchNewPageRecord(recordHead.RecordNum, true))
 														{
-															recordHead3.HeadLayout = headLayoutNumber;
+															recordHead.HeadLayout = headLayoutNumber;
 															headLayoutNumber++;
 														}
 														else
 														{
-															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead3.RecordNum, true))
+															if (this.m_oHeadFile != null && headerOutputTiming == EnumHeaderOutputTiming.ItemValue && this.SearchSortCutItemRecord(recordHead.RecordNum, true))
 															{
-																recordHead3.HeadLayout = headLayoutNumber;
+																recordHead.HeadLayout = headLayoutNumber;
 																headLayoutNumber++;
 															}
 															else
 															{
-																recordHead3.HeadLayout = 0;
+																recordHead.HeadLayout = 0;
 															}
 														}
 													}
@@ -892,40 +884,40 @@ namespace TELRIVIA.MLV5.Common.Print
 											}
 											if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Record && isRecordEnd)
 											{
-												recordHead3.TailLayout = tailLayoutNumber;
+												recordHead.TailLayout = tailLayoutNumber;
 												tailLayoutNumber++;
 											}
 											else
 											{
 												if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.SortingCut && isCut)
 												{
-													recordHead3.TailLayout = tailLayoutNumber;
+													recordHead.TailLayout = tailLayoutNumber;
 													tailLayoutNumber++;
 												}
 												else
 												{
 													if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Row)
 													{
-														recordHead3.TailLayout = tailLayoutNumber;
+														recordHead.TailLayout = tailLayoutNumber;
 														tailLayoutNumber++;
 													}
 													else
 													{
-														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead3.RecordNum, false)))
+														if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.Page && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsPageEnd && isRecordEnd) || this.SearchNewPageRecord(recordHead.RecordNum, false)))
 														{
-															recordHead3.TailLayout = tailLayoutNumber;
+															recordHead.TailLayout = tailLayoutNumber;
 															tailLayoutNumber++;
 														}
 														else
 														{
-															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead3.RecordNum, false)))
+															if (this.m_oTailFile != null && tailOutputTiming == EnumTailOutputTiming.ItemValue && ((this.m_bFinalPageFile && isRecordEnd) || (this.m_bIsRecordEndAsNextSortCut && isRecordEnd) || this.SearchSortCutItemRecord(recordHead.RecordNum, false)))
 															{
-																recordHead3.TailLayout = tailLayoutNumber;
+																recordHead.TailLayout = tailLayoutNumber;
 																tailLayoutNumber++;
 															}
 															else
 															{
-																recordHead3.TailLayout = 0;
+																recordHead.TailLayout = 0;
 															}
 														}
 													}
@@ -938,10 +930,10 @@ namespace TELRIVIA.MLV5.Common.Print
 										// Here PrintNumber is reached only when the batch path was
 										// not taken. The record is marked once as a whole, without
 										// headers, trailers or splitting.
-										if (enumSortingMarkCutType == EnumSortingMarkCutType.PrintNumber)
+										if (sortingMarkCutType == EnumSortingMarkCutType.PrintNumber)
 										{
-											recordHead3.SortType = 1;
-											recordHead3.CutType = 1;
+											recordHead.SortType = 1;
+											recordHead.CutType = 1;
 										}
 									}
 								}
@@ -951,24 +943,24 @@ namespace TELRIVIA.MLV5.Common.Print
 									{
 										if (!isSortMarkWritten)
 										{
-											recordHead3.SortType = 1;
+											recordHead.SortType = 1;
 											isSortMarkWritten = true;
 										}
 										else
 										{
-											recordHead3.SortType = 0;
+											recordHead.SortType = 0;
 										}
 									}
 									else
 									{
-										recordHead3.SortType = 0;
+										recordHead.SortType = 0;
 									}
 								}
-								recordHead3.SetField(fields);
+								recordHead.SetField(fields);
 								string line = LibString.MakeSeparatorText<string>(fields, ',', '"', true, true);
 								MemoryMappedStreamController.WriteLine(ref memoryMappedFile, ref stream, line);
 								writtenLineNumber++;
-								if (recordHead3.TailLayout > 0)
+								if (recordHead.TailLayout > 0)
 								{
 									groupTotals.Add(new TotalQtyInfo(writtenLineNumber, groupQty));
 									groupQty = 0;
@@ -1052,7 +1044,7 @@ namespace TELRIVIA.MLV5.Common.Print
 						{
 							lineNumber++;
 							string[] fields = MemoryMappedStreamController.ReadFields(memoryMappedViewStream);
-							RecordHead recordHead4 = new RecordHead(fields);
+							RecordHead recordHead = new RecordHead(fields);
 							int totalPrintQty;
 							if (groupTotals.Count == 0)
 							{
@@ -1072,8 +1064,8 @@ namespace TELRIVIA.MLV5.Common.Print
 								}
 								totalPrintQty = groupTotals[index].TotaltQty;
 							}
-							recordHead4.TotalPrintQty = totalPrintQty;
-							recordHead4.SetField(fields);
+							recordHead.TotalPrintQty = totalPrintQty;
+							recordHead.SetField(fields);
 							string line = LibString.MakeSeparatorText<string>(fields, ',', '"', true, true);
 							MemoryMappedStreamController.WriteLine(ref memoryMappedFile, ref stream, line);
 							if (this.m_oCancelToken.HasValue)
